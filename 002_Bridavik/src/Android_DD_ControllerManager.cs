@@ -1,0 +1,99 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using VRStandardAssets.Utils;
+
+public class Android_DD_ControllerManager : MonoBehaviour
+{
+	public GameObject daydream;
+	private GameObject[] objects;
+	private uint[] indices;
+	private uint daydreamIndex;
+	bool[] connected = new bool[1];
+
+	void Awake ()
+	{
+		objects = new GameObject[1];
+		indices = new uint[1];
+
+		objects [0] = daydream;
+
+		indices [0] = 0;
+	}
+
+	public void Init ()
+	{
+		int i;
+
+		for (i = 0; i < objects.Length; ++i) {
+			GameObject o = objects [i];
+
+			// Hides every object and marks it disconnected, then refreshes at once so an already
+			// connected controller shows without waiting for Update.
+			connected [i] = false;
+			if (o != null) {
+				o.SetActive (false);
+			}
+		}
+
+		OnTrackedDeviceRoleChanged ();
+	}
+
+	void OnTrackedDeviceRoleChanged (params object[] args)
+	{
+		Refresh ();
+	}
+
+	void RegisterDevice (int objectIndex)
+	{
+		GameObject o = objects [objectIndex];
+		if (o != null) {
+			// Activated first because Unity sends no messages to inactive objects.
+			o.SetActive (true);
+			o.BroadcastMessage ("RegisterControllerHandles", SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	void UnregisterDevice (int objectIndex)
+	{
+		GameObject o = objects [objectIndex];
+		if (o != null) {
+			o.SetActive (true);
+			o.BroadcastMessage ("UnRegisterControllerHandles", SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	public void Refresh ()
+	{
+		for (int objectIndex = 0; objectIndex < connected.Length; ++objectIndex) {
+			bool connect = false;
+
+			// daydreamIndex is never assigned, so it stays 0 and matches the only slot.
+			if (objectIndex == daydreamIndex && GvrController.State == GvrConnectionState.Connected) {
+				connect = true;
+			}
+
+			if (!connected [objectIndex]) {
+				if (connect) {
+					objects [objectIndex].SetActive (connect);
+					connected [objectIndex] = connect;
+					// Unregister runs before register, so receivers always get the two messages in
+					// that order.
+					UnregisterDevice (objectIndex);
+					RegisterDevice (objectIndex);
+				}
+			} else {
+				if (!connect) {
+					objects [objectIndex].SetActive (connect);
+					connected [objectIndex] = connect;
+					UnregisterDevice (objectIndex);
+				}
+			}
+		}
+	}
+
+	void Update ()
+	{
+		Refresh ();
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// FadedIn is 0, so a fresh field starts out as faded in.
+/// </summary>
+public enum FadeState
+{
+    FadedIn,
+    FadedOut
+}
