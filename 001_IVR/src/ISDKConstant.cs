@@ -5,7 +5,7 @@ namespace IVR
     public class ISDKConstant
     {
         // 服务器常量定义
-        public static readonly string SERVER_IP     = "https://test.store.example";	// 测试服务器
+        public static readonly string SERVER_IP     = System.Environment.GetEnvironmentVariable( "IVR_STORE_URL" ) ?? "https://test.store.example";	// 测试服务器
         public static readonly string USER_LOGIN_URL    = "/user/login";
         public static readonly string USER_LOGOUT_URL   = "/user/logout";
 

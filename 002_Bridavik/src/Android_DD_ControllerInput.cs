@@ -1,4 +1,3 @@
-using Apex.FancyInControl;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

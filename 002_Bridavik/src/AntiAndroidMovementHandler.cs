@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Apex.FancyInControl;
-using Apex.Services;
 using VRStandardAssets.Utils;
 
 public class AntiAndroidMovementHandler : AntiMovementHandler

@@ -548,8 +548,10 @@ public class BridavikCaching2 : MonoBehaviour
 
                     if (dirtyCache)
                     {
-                        System.IO.File.Delete("file:///" + iconPath + "/" + d.id + "_0.jpg");
-                        System.IO.File.Delete("file:///" + iconPath + "/" + d.id + "_1.jpg");
+                        System.IO.File.Delete(iconPath + "/" + d.id + "_0.jpg");
+                        System.IO.File.Delete(iconPath + "/" + d.id + "_1.jpg");
+                        cachedIcons0.Remove(d.id);
+                        cachedIcons1.Remove(d.id);
 
                         StartCoroutine(LoadImage(d.thumbnail, d.id, 0));
                         StartCoroutine(LoadImage(d.detailImage, d.id, 1));
@@ -607,9 +609,10 @@ public class BridavikCaching2 : MonoBehaviour
         header.GetResponseHeaders().TryGetValue("Content-Length", out value);
         int.TryParse(value, out length);
 
-        if (cachedIconSize != downloadIconSize) {
+        if (cachedIconSize != length) {
             Debug.LogWarning("Icon " + id + " has new icon.");
             yield return true;
+            yield break;
         }
         yield return false;
     }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using BRIDAVIK_JSON_1_1;
-using Bridavik.Caching2;
 
 
 public class BridavikJsonManager : MonoBehaviour {
@@ -248,7 +247,7 @@ public class BRIDAVIK_VIDEODATA
                 bool matched = false;
                 foreach (string region in region_whitelist)
                 {
-                    if (region == Bridavik.Caching2.BridavikCaching2.Region)
+                    if (region == BridavikCaching2.Region)
                     {
                         matched = true;
                         break;
@@ -266,7 +265,7 @@ public class BRIDAVIK_VIDEODATA
                 bool matched = false;
                 foreach (string region in region_blacklist)
                 {
-                    if (region == Bridavik.Caching2.BridavikCaching2.Region)
+                    if (region == BridavikCaching2.Region)
                     {
                         matched = true;
                         break;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.VR;
 
-using Ps4Vr;
 
 
 [RequireComponent( typeof( Canvas ) )]

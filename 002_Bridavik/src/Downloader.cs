@@ -4,7 +4,6 @@ using System.Collections;
 using System.IO;
 using System;
 using System.Collections.Generic;
-using LoadingSystem;
 using Newtonsoft.Json;
 using BRIDAVIKControllerSystem;
 
@@ -210,6 +209,9 @@ public class Downloader : MonoBehaviour
         callback.Del_OnContentDeleted = new ContentDownloader.Listener.OnContentDeleted(OnDownloadDeleted);
 
         ContentDownloader.AddListener(callback);
+        ipcInstance.SubscribeToHeartbeatResponseEvent(HeartbeatResponseHandler);
+        ipcInstance.SubscribeToDownloadCompletedEvent(DownloadCompletedHandler);
+        StartCoroutine(QueueMonitor());
     }
 
     public void Update()

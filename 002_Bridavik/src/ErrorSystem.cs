@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Bridavik;
-using Ps4Vr;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

@@ -1,0 +1,198 @@
+// Stand-in for Unity's Object: identity, null after Destroy, Instantiate and DontDestroyOnLoad.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId;
+        readonly int id = ++nextId;
+        internal bool destroyed;
+        string objectName = "";
+
+        public virtual string name { get { return objectName; } set { objectName = value; } }
+
+        public int GetInstanceID() { return id; }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
+
+        public override int GetHashCode() { return id; }
+
+        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+        /// <summary>Destroys at the end of the frame, or after t seconds.</summary>
+        public static void Destroy(Object obj, float t = 0f)
+        {
+            if (IsNull(obj)) return;
+            EngineLoop.DestroyLater(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
+
+        internal virtual void DestroyNow() { destroyed = true; }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+
+        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>();
+            foreach (GameObject go in GameObject.All.ToArray())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) found.Add(go);
+                found.AddRange(go.components.Where(c => type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)));
+            }
+            return found.ToArray();
+        }
+
+        /// <summary>A copy of this object: GameObjects and components are copied with their
+        /// children and components, with references inside the copy pointed at the copy.</summary>
+        protected virtual Object Copy() { var o = (Object)MemberwiseClone(); o.Renumber(); return o; }
+
+        void Renumber() { typeof(Object).GetField("id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, ++nextId); }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            T copy = Instantiate(original);
+            Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
+            if (t != null) t.SetParent(parent, worldPositionStays);
+            return copy;
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            T copy = Instantiate(original);
+            Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
+            if (t != null) { t.position = position; t.rotation = rotation; }
+            return copy;
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            if (original is Component c) return CopyTree(c.gameObject).Item2[c];
+            if (original is GameObject go) return CopyTree(go).Item1;
+            Object copy = original.Copy();
+            copy.name = original.name + "(Clone)";
+            return copy;
+        }
+
+        static Tuple<GameObject, Dictionary<Object, Object>> CopyTree(GameObject original)
+        {
+            var map = new Dictionary<Object, Object>();
+            GameObject root = CopyObject(original, null, map);
+            root.name = original.name + "(Clone)";
+            foreach (var pair in map)
+            {
+                if (pair.Key is Component) Remap(pair.Value, map);
+            }
+            root.Activate();
+            return Tuple.Create(root, map);
+        }
+
+        static GameObject CopyObject(GameObject original, Transform parent, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(original.name, original.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0], false);
+            go.tag = original.tag;
+            go.layer = original.layer;
+            go.activeSelf = original.activeSelf;
+            map[original] = go;
+            map[original.transform] = go.transform;
+            go.transform.CopyLocal(original.transform);
+            if (parent != null) go.transform.SetParent(parent, false);
+            foreach (Component c in original.components)
+            {
+                if (c is Transform) continue;
+                map[c] = go.AttachCopy(c);
+            }
+            foreach (Transform child in original.transform.children.ToArray())
+            {
+                CopyObject(child.gameObject, go.transform, map);
+            }
+            return go;
+        }
+
+        internal static IEnumerable<FieldInfo> Fields(Type t)
+        {
+            for (; t != null && t != typeof(Object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    yield return f;
+                }
+            }
+        }
+
+        /// <summary>Project components get their serialized fields copied (public or
+        /// [SerializeField]); stand-in components keep all of their state.</summary>
+        internal static void CopyFields(Component from, Component to)
+        {
+            bool stub = from.GetType().Assembly == typeof(Object).Assembly;
+            foreach (FieldInfo f in Fields(from.GetType()))
+            {
+                if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                if (f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour)) continue;
+                if (stub || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                {
+                    object value = f.GetValue(from);
+                    if (value is IList list && !(value is Array a && a.Rank > 1) && (f.FieldType.IsArray || f.FieldType.IsGenericType))
+                    {
+                        IList copy = f.FieldType.IsArray ? (IList)Array.CreateInstance(f.FieldType.GetElementType(), list.Count) : (IList)Activator.CreateInstance(f.FieldType);
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            if (f.FieldType.IsArray) copy[i] = list[i]; else copy.Add(list[i]);
+                        }
+                        value = copy;
+                    }
+                    f.SetValue(to, value);
+                }
+            }
+        }
+
+        static void Remap(Object target, Dictionary<Object, Object> map)
+        {
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                object value = f.GetValue(target);
+                if (value is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(target, mapped);
+                else if (value is Events.UnityEventBase ev) f.SetValue(target, ev.CopyFor(map));
+                else if (value is IList list && !(value is string))
+                {
+                    for (int i = 0; i < list.Count; i++)
+                    {
+                        if (list[i] is Object e && map.TryGetValue(e, out Object m)) list[i] = m;
+                    }
+                }
+            }
+        }
+    }
+}

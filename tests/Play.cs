@@ -1,0 +1,42 @@
+// Starts the app as the start does, in a fresh data folder, and steps its frames.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Play
+{
+    /// <summary>Forgets every object and scene, and points persistentDataPath at a new empty folder.</summary>
+    public static string Fresh()
+    {
+        SceneManager.Clear();
+        string data = Path.Combine(Path.GetTempPath(), "bridavik-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
+        return data;
+    }
+
+    /// <summary>The start: the scene list and build index 0.</summary>
+    public static void Start()
+    {
+        Scenes.AddToBuild();
+        SceneManager.LoadScene(0);
+        EngineLoop.Step(0);
+    }
+
+    /// <summary>Steps frames of a thirtieth of a second until the condition holds; false after the time of the game given.</summary>
+    public static bool Until(Func<bool> condition, float seconds = 10)
+    {
+        for (float t = 0; t < seconds; t += 1f / 30)
+        {
+            if (condition()) return true;
+            EngineLoop.Step(1f / 30);
+            System.Threading.Thread.Sleep(1);
+        }
+        return condition();
+    }
+
+    public static string Scene { get { return SceneManager.GetActiveScene().name; } }
+}
