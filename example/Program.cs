@@ -166,7 +166,6 @@ static class Program
     static void TouchPad()
     {
         Console.WriteLine("== Touchpad");
-        IVRManager.mInstence.m_useResetPosition = true;
         IVRTouchPad pad = new GameObject("IVRTouchPad").AddComponent<IVRTouchPad>();
         IVRTouchPad.TouchEvent_onSwipe += swipe => Console.WriteLine("  swipe " + swipe);
         IVRTouchPad.TouchEvent_onSingleTap += () => Console.WriteLine("  single tap");

@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using Servers;
 using UnityEngine.SceneManagement;
 
 static class Program
@@ -11,7 +12,9 @@ static class Program
     {
         int serve = Array.IndexOf(args, "--serve");
         if (serve >= 0) return Serve(args.ElementAtOrDefault(serve + 1));
+        if (!args.Contains("--no-servers")) StaticFileServer.Start();
         Scenes.AddToBuild();
+        if (args.Contains("--home3d")) Scenes.UseHome3D();
         SceneManager.LoadScene(0);
         ConsoleController.ReadStandardInput();
         EngineLoop.Run();
@@ -23,9 +26,14 @@ static class Program
     {
         switch (which)
         {
+            case "catalogue":
+                StaticFileServer.Start();
+                break;
             default:
-                Console.Error.WriteLine("Usage: Host.exe [--serve catalogue|store|downloader]");
+                Console.Error.WriteLine("Usage: Host.exe [--no-servers] | --serve catalogue");
                 return 2;
         }
+        while (Console.In.ReadLine() != null) { }
+        return 0;
     }
 }

@@ -18,6 +18,17 @@ static class Play
         return data;
     }
 
+    /// <summary>Starts the catalogue stand-in over the sample catalogue (or the folder given) on a free port, and points the app at it.</summary>
+    public static void Catalogue(string folder = null)
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Servers.StaticFileServer.Start(folder, port);
+        Environment.SetEnvironmentVariable("BRIDAVIK_CATALOGUE_URL", Servers.StaticFileServer.Address + "catalogue.json");
+    }
+
     /// <summary>The start: the scene list and build index 0.</summary>
     public static void Start()
     {

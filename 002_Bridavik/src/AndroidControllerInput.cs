@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using VRStandardAssets.Utils;
 #if UNITY_5_6_OR_NEWER
-using UnityEngine.XR;
 #elif UNITY_5_4_OR_NEWER
 using UnityEngine.VR;
 #endif

@@ -36,7 +36,7 @@ public class BackgroundSky : MonoBehaviour {
 	public void OnChangedGridScene(CanvasBasedGrid.GridState newGridState)
 	{
 		if (newGridState == CanvasBasedGrid.GridState.isTweeningToDetail) {
-			// Only detailOrGrid is tweened; the brightness changes only when Fade is called.
+			// Each step of the tween sets detailOrGrid and recomputes the brightness through Fade.
 			LeanTween.value(this.gameObject, OnUpdateDetailOrGrid, 0 ,1, 0.5f).setEase(LeanTweenType.easeInOutCubic);
 		}else if (newGridState == CanvasBasedGrid.GridState.isTweeningToGrid) {
 			LeanTween.value(this.gameObject, OnUpdateDetailOrGrid, 1 ,0, 0.5f).setEase(LeanTweenType.easeInOutCubic);
@@ -46,5 +46,6 @@ public class BackgroundSky : MonoBehaviour {
 	public void OnUpdateDetailOrGrid(float val)
 	{
 		detailOrGrid = val;
+		Fade();
 	}
 }

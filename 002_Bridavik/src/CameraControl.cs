@@ -18,7 +18,7 @@ public class CameraControl : MonoBehaviour {
 	void Start () {
 		InputWrapper.ActionEvent += OnAction;
 
-		if (gameObject.GetComponent<CameraRenderMode>() == null)
+		if (CameraRenderMode.instance == null && gameObject.GetComponent<CameraRenderMode>() == null)
 			gameObject.AddComponent<CameraRenderMode>();
 	}
 
@@ -76,7 +76,7 @@ public class CameraControl : MonoBehaviour {
             targetReached = false;
 
 			UISounds.Instance.OnSelect();
-		} else if (action == InputWrapperActions.cancel && Home.State.Position == Home.DETAIL) {
+		} else if (action == InputWrapperActions.back && Home.State.Position == Home.DETAIL) {
 			targetZ = gridZ;
             targetReached = false;
 

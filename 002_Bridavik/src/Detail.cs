@@ -240,6 +240,10 @@ public class Detail : MonoBehaviour, IFadeable
 				string[] p = ContentDownloader.GetLocalAudioPaths(data.data.id);
 				if(p == null)
 					return;
+
+				VideoPlayerController.InitVideo(data.data.id);
+				FadeController.FadeCompleteEvent += OnFadeComplete;
+				FadeController.instance.FadeOut();
 			}
 
 			if (Home.State.Position == Home.DETAIL && layout.Focused == download){

@@ -100,7 +100,7 @@ public class VideoPause : MonoBehaviour {
             }
         }
 
-        if( action == InputWrapperActions.changeMenu && IsPaused )
+        if( action == InputWrapperActions.back && IsPaused )
             StartCoroutine( Hide() );
     }
 

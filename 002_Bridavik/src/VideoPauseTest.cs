@@ -15,7 +15,7 @@ internal class VideoPauseTest : MonoBehaviour {
     IEnumerator Start() {
 		InputWrapper.ActionEvent += OnAction;
 
-        string jsonRoute = "http://media-dev.example/PCMacStandalone/JsonStaging/Carousel1.json";
+        string jsonRoute = System.Environment.GetEnvironmentVariable("BRIDAVIK_CATALOGUE_URL") ?? "http://media-dev.example/PCMacStandalone/JsonStaging/Carousel1.json";
 
         WWW jsonReq = new WWW(jsonRoute);
         yield return jsonReq;

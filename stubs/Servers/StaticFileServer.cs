@@ -11,6 +11,12 @@ namespace Servers
         static HttpListener listener;
         static string root;
 
+        /// <summary>The base address served, e.g. http://127.0.0.1:8088/; the sample data's urls name
+        /// the default one, and JSON files are answered with it in their place.</summary>
+        public static string Address { get; private set; }
+
+        const string SampleAddress = "http://127.0.0.1:8088/";
+
         /// <summary>Bytes a second each answer's body is sent at; 0 sends at full speed. Default from BRIDAVIK_CATALOGUE_THROTTLE.</summary>
         public static int BytesPerSecond = EnvInt("BRIDAVIK_CATALOGUE_THROTTLE", 0);
 
@@ -24,7 +30,8 @@ namespace Servers
             if (port == 0) port = EnvInt("BRIDAVIK_CATALOGUE_PORT", 8088);
             root = Path.GetFullPath(folder);
             listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            Address = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(Address);
             listener.Start();
             HttpListener own = listener;
             new Thread(() => Serve(own)) { IsBackground = true }.Start();
@@ -63,9 +70,15 @@ namespace Servers
                     return;
                 }
                 FileInfo file = new FileInfo(path);
-                response.ContentLength64 = file.Length;
+                Stream body = path.EndsWith(".json")
+                    ? new MemoryStream(System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(path).Replace(SampleAddress, Address)))
+                    : (Stream)file.OpenRead();
+                response.ContentLength64 = body.Length;
                 response.Headers[HttpResponseHeader.LastModified] = file.LastWriteTimeUtc.ToString("R");
-                if (!head) Send(path, response.OutputStream);
+                using (body)
+                {
+                    if (!head) Send(body, response.OutputStream);
+                }
                 response.Close();
             }
             catch (Exception)
@@ -75,25 +88,22 @@ namespace Servers
             }
         }
 
-        static void Send(string path, Stream output)
+        static void Send(Stream input, Stream output)
         {
-            using (FileStream input = File.OpenRead(path))
+            int rate = BytesPerSecond;
+            if (rate <= 0)
             {
-                int rate = BytesPerSecond;
-                if (rate <= 0)
-                {
-                    input.CopyTo(output);
-                    return;
-                }
-                // A tenth of the rate every tenth of a second.
-                byte[] chunk = new byte[Math.Max(1, rate / 10)];
-                int read;
-                while ((read = input.Read(chunk, 0, chunk.Length)) > 0)
-                {
-                    output.Write(chunk, 0, read);
-                    output.Flush();
-                    Thread.Sleep(100);
-                }
+                input.CopyTo(output);
+                return;
+            }
+            // A tenth of the rate every tenth of a second.
+            byte[] chunk = new byte[Math.Max(1, rate / 10)];
+            int read;
+            while ((read = input.Read(chunk, 0, chunk.Length)) > 0)
+            {
+                output.Write(chunk, 0, read);
+                output.Flush();
+                Thread.Sleep(100);
             }
         }
 

@@ -29,7 +29,7 @@ namespace UnityEngine.EventSystems
             return (raycaster == null || raycaster.enabled) && CanvasGroup.Allows(go, false);
         }
 
-        /// <summary>Pointer enter, down, up and click on the object, each going up its hierarchy as a real pointer's
+        /// <summary>Pointer enter, down, up and submit or click on the object, each going up its hierarchy as a real pointer's
         /// would (an object with no handler of its own stands for the first child that takes clicks).</summary>
         public static bool Click(string name)
         {
@@ -59,7 +59,11 @@ namespace UnityEngine.EventSystems
             data.pointerPress = pressed;
             data.rawPointerPress = go;
             ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
-            if (pressed != null && pressed == clickTaker) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+            // As the app's input module does: a release submits up the hierarchy; a click goes where nothing took the submit.
+            if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.submitHandler) == null && pressed != null && pressed == clickTaker)
+            {
+                ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+            }
             return true;
         }
 

@@ -85,7 +85,6 @@ namespace UnityEngine
         internal Component AttachCopy(Component original)
         {
             var c = (Component)Activator.CreateInstance(original.GetType(), true);
-            c.name = name;
             Attach(c);
             Object.CopyFields(original, c);
             return c;
@@ -103,7 +102,7 @@ namespace UnityEngine
                 }
             }
             var c = (Component)Activator.CreateInstance(type, true);
-            c.name = name;
+            Object.SerializedDefaults(c);
             Attach(c);
             if (activeInHierarchy) (c as Behaviour)?.Wake();
             return c;

@@ -178,6 +178,20 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>As Unity's serializer does: a project component's serialized lists, arrays and strings
+        /// start empty rather than null.</summary>
+        internal static void SerializedDefaults(Component c)
+        {
+            if (c.GetType().Assembly == typeof(Object).Assembly) return;
+            foreach (FieldInfo f in Fields(c.GetType()))
+            {
+                if (f.IsInitOnly || f.GetValue(c) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+            }
+        }
+
         static void Remap(Object target, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in Fields(target.GetType()))

@@ -32,17 +32,6 @@ namespace UnityEngine
 
         public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-        }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -119,10 +108,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
         public void Rotate(Vector3 eulers, Space space = Space.Self)
         {
             Quaternion q = Quaternion.Euler(eulers);
@@ -131,7 +116,11 @@ namespace UnityEngine
 
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
-        public void Translate(Vector3 t) { localPosition += localRotation * t; }
+        public void Rotate(Vector3 axis, float angle, Space space = Space.Self)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            if (space == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
+        }
 
         public void LookAt(Transform target) { LookAt(target.position); }
 

@@ -9,6 +9,19 @@ namespace UnityEngine
 
         public Color(float r, float g, float b) : this(r, g, b, 1) { }
 
+        /// <summary>r, g, b, a by index 0 to 3.</summary>
+        public float this[int index]
+        {
+            get { return index == 0 ? r : index == 1 ? g : index == 2 ? b : a; }
+            set
+            {
+                if (index == 0) r = value;
+                else if (index == 1) g = value;
+                else if (index == 2) b = value;
+                else a = value;
+            }
+        }
+
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
@@ -19,8 +32,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-
-        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
     public struct Color32

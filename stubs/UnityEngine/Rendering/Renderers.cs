@@ -8,11 +8,8 @@ namespace UnityEngine
         Material current;
         int instancedFor;
 
-        /// <summary>The material as set on the renderer, shared with its copies.</summary>
-        public Material sharedMaterial { get { return current; } set { current = value; instancedFor = 0; } }
-
-        /// <summary>This renderer's own material: on first use a copy of the shared one is made, so
-        /// changing it leaves other renderers alone.</summary>
+        /// <summary>This renderer's own material. A renderer copied by Instantiate makes its own copy
+        /// of the material on first use, so changing it leaves the original alone.</summary>
         public Material material
         {
             get

@@ -1,0 +1,75 @@
+// The loading scene's persistent error dialog: the ErrorSystem, its ErrorGUI and the older messaging panels.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    /// <summary>The ErrorSystem with its dialog (the ErrorGUI: a canvas with a title, a text and buttons A, B and C,
+    /// a fading sphere and two cameras) and the MessagingUI panels that the dialog replaced.</summary>
+    static partial void ErrorSystem()
+    {
+        // Filled while inactive and then woken, as a scene's objects wake with their inspector values set.
+        var root = Node("ErrorSystem", null);
+        root.SetActive(false);
+        var system = root.AddComponent<global::ErrorSystem>();
+        system.isErrorSystem = true;
+        system.listOfAllTiles = new List<RaycastableSelectableElement>();
+
+        var gui = Node("ErrorGUI", root.transform).AddComponent<ErrorGUI>();
+        var canvas = Ui("ErrorCanvas", gui.transform, typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup));
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(1.4f, 0.9f);
+        var panel = Ui("Panel", canvas.transform, typeof(Image));
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(1.4f, 0.9f);
+        gui.error = new ErrorMenuItem
+        {
+            title = Ui("Title", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
+            text = Ui("Text", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
+            ButtonA = ErrorButton("ButtonA", canvas.transform, system.ErrorButtonATriggered),
+            ButtonB = ErrorButton("ButtonB", canvas.transform, system.ErrorButtonBTriggered),
+            ButtonC = ErrorButton("ButtonC", canvas.transform, system.ErrorButtonCTriggered),
+        };
+        gui.errorCanvasGroup = canvas.GetComponent<CanvasGroup>();
+        gui.Sphere = Node("ErrorSphere", gui.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        gui.cam2D = Node("ErrorCam2D", gui.transform, typeof(Camera)).GetComponent<Camera>();
+        gui.cam2D.stereoTargetEye = StereoTargetEyeMask.None;
+        gui.camVR = Node("ErrorCamVR", gui.transform, typeof(Camera)).GetComponent<Camera>();
+        system.ErrorUI = gui;
+        system.ErrorCanvas = canvas;
+
+        // The dialog replaced these panels, so their canvas is off; their texts still come from languages.json.
+        var messaging = Node("MessagingUI", root.transform, typeof(Canvas)).AddComponent<MessagingUI>();
+        messaging.GetComponent<Canvas>().enabled = false;
+        messaging.ErrorMessages = Ui("ErrorMessages", messaging.transform);
+        messaging.NoConnection = Message("NoConnection", messaging.ErrorMessages.transform, LanguageEnum.Keys.NO_CONNECTION);
+        messaging.LowBandwidth = Message("LowBandwidth", messaging.ErrorMessages.transform, LanguageEnum.Keys.LOW_BANDWIDTH);
+
+        root.SetActive(true);
+    }
+
+    /// <summary>A dialog button: its image and label are children, and a click calls the ErrorSystem's handler.</summary>
+    static ErrorMenuButton ErrorButton(string name, Transform parent, UnityAction click)
+    {
+        var button = Ui(name, parent, typeof(Button));
+        ((RectTransform)button.transform).sizeDelta = new Vector2(0.3f, 0.12f);
+        button.transform.localPosition = new Vector3(0, -0.3f, 0);
+        button.GetComponent<Button>().onClick.AddPersistentListener(click);
+        return new ErrorMenuButton
+        {
+            ButtonImage = Ui("Image", button.transform, typeof(Image)).GetComponent<Image>(),
+            ButtonText = Ui("Label", button.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
+        };
+    }
+
+    /// <summary>A messaging panel whose 2D and 3D texts show the message of that key.</summary>
+    static GameObject Message(string name, Transform parent, LanguageEnum.Keys key)
+    {
+        var message = Ui(name, parent).AddComponent<MessagingUIText>();
+        message.MessageKey = key;
+        message.text2D = Ui("Text2D", message.transform, typeof(Text)).GetComponent<Text>();
+        message.text3D = Ui("Text3D", message.transform, typeof(Text)).GetComponent<Text>();
+        return message.gameObject;
+    }
+}
