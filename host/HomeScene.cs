@@ -97,6 +97,7 @@ public static partial class Scenes
         var holder = Node("Prefabs", null);
         holder.SetActive(false);
         var cell = Ui("Tile", holder.transform);
+        ((RectTransform)cell.transform).sizeDelta = new Vector2(0.8f, 1.0f);
         var tileObject = Stretched(Ui("Thumbnail", cell.transform));
         tileObject.AddComponent<RawImage>();
         var tile = tileObject.AddComponent<CanvasTile>();

@@ -7,10 +7,15 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    /// <summary>The catalogue's address: BRIDAVIK_CATALOGUE_URL, or the catalogue stand-in on this machine.</summary>
+    /// <summary>The catalogue's address: BRIDAVIK_CATALOGUE_URL, or the catalogue stand-in on this machine
+    /// (at port BRIDAVIK_CATALOGUE_PORT, default 8088).</summary>
     public static string CatalogueUrl
     {
-        get { return Environment.GetEnvironmentVariable("BRIDAVIK_CATALOGUE_URL") ?? "http://127.0.0.1:8088/catalogue.json"; }
+        get
+        {
+            return Environment.GetEnvironmentVariable("BRIDAVIK_CATALOGUE_URL")
+                ?? "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("BRIDAVIK_CATALOGUE_PORT") ?? "8088") + "/catalogue.json";
+        }
     }
 
     public static void AddToBuild()

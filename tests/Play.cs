@@ -44,7 +44,7 @@ static class Play
         {
             if (condition()) return true;
             EngineLoop.Step(1f / 30);
-            System.Threading.Thread.Sleep(1);
+            System.Threading.Thread.Sleep(3);
         }
         return condition();
     }

@@ -193,8 +193,9 @@ namespace UnityEngine
             Broadcast(false);
             foreach (Component c in components.ToArray())
             {
-                c.DestroyNow();
+                if (c != t) c.DestroyNow();
             }
+            t.destroyed = true;
             t.parent?.children.Remove(t);
             All.Remove(this);
             base.DestroyNow();

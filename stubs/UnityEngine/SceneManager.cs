@@ -75,7 +75,7 @@ namespace UnityEngine.SceneManagement
             pendingOp = null;
             foreach (GameObject go in GameObject.All.ToArray())
             {
-                if (go.transform.parent == null && !go.keepOnLoad) go.DestroyNow();
+                if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) go.DestroyNow();
             }
             active = new Scene { name = scenes[index].Key, buildIndex = index };
             Debug.Log("Scene loaded: " + active.name + " (" + index + ")");
