@@ -180,7 +180,9 @@ public static partial class Scenes
         detail.playStream = DetailButton("Stream", view.transform, streamSlot, detail.ClickedStreamButton);
         detail.playDownloaded = DetailButton("Play", view.transform, streamSlot, detail.ClickedPlayDownloadedButton);
         detail.download = DetailButton("Download", view.transform, downloadSlot, detail.ClickedDownloadButton);
-        detail.cancelDownload = DetailButton("Cancel", view.transform, downloadSlot, detail.ClickedCancelDownloadButton);
+        // Named apart from the persistent "Cancel" sound, so that a click by name finds the button.
+        detail.cancelDownload = DetailButton("CancelDownload", view.transform, downloadSlot, detail.ClickedCancelDownloadButton);
+        detail.cancelDownload.GetComponentInChildren<TextMeshProUGUI>().text = "Cancel";
         detail.deleteDownload = DetailButton("Delete", view.transform, downloadSlot, detail.ClickedDeleteDownloadButton);
         detail.back = DetailButton("Back", view.transform, new Vector2(-0.25f, -0.3f), grid.MoveToGridOnlyIfInDetail);
         var fill = Ui("Progress", detail.cancelDownload.transform);

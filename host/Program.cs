@@ -18,10 +18,12 @@ static class Program
         SceneManager.LoadScene(0);
         ConsoleController.ReadStandardInput();
         EngineLoop.Run();
+        // As the player does on quit: the process ends, with the app's own threads.
+        Environment.Exit(0);
         return 0;
     }
 
-    /// <summary>Runs a server stand-in until its standard input ends.</summary>
+    /// <summary>Runs a server stand-in until the process is stopped.</summary>
     static int Serve(string which)
     {
         switch (which)
@@ -29,11 +31,14 @@ static class Program
             case "catalogue":
                 StaticFileServer.Start();
                 break;
+            case "downloader":
+                BackgroundDownloader.Start();
+                break;
             default:
-                Console.Error.WriteLine("Usage: Host.exe [--no-servers] | --serve catalogue");
+                Console.Error.WriteLine("Usage: Host.exe [--no-servers] | --serve catalogue|downloader");
                 return 2;
         }
-        while (Console.In.ReadLine() != null) { }
+        System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         return 0;
     }
 }
