@@ -197,12 +197,16 @@ public static partial class Scenes
         sky.SetActive(true);
     }
 
-    /// <summary>The video scene's scrub slider (with its CanvasBasedButtonHandler): a click, submit or drag on it
-    /// as the play button's partner, its handle passing events on to it; and the left video's start log.</summary>
-    public static void DecorateVideo(Slider scrollBar, GameObject handle, CanvasBasedButtonHandler playButton, GameObject videoLeft)
+    /// <summary>The video scene's playback UI: its buffering spinners turn; its scrubber resumes on a click or
+    /// submit and, while dragged, holds the play button's selection (both need a CanvasBasedButtonHandler), its
+    /// handle passing pointer events on to it; the left eye's video logs when it first shows.</summary>
+    public static void DecorateVideo(CanvasBasedVideoPlaybackUI ui, GameObject videoLeft)
     {
-        scrollBar.gameObject.AddComponent<ScrollBarSelectHandler>().playButton = playButton;
-        handle.AddComponent<ScrollBarDragForwarder>();
+        ui.bigBufferingImage.gameObject.AddComponent<RotateConstantly>();
+        ui.miniBufferingImage.gameObject.AddComponent<RotateConstantly>();
+        Slider scrubber = ui.GetComponentInChildren<Slider>(true);
+        scrubber.gameObject.AddComponent<ScrollBarSelectHandler>().playButton = ui.playButton.GetComponent<CanvasBasedButtonHandler>();
+        Ui("Handle", scrubber.transform, typeof(Image), typeof(ScrollBarDragForwarder));
         videoLeft.AddComponent<isActiveCheck>();
     }
 }

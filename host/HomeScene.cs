@@ -177,19 +177,18 @@ public static partial class Scenes
         detail.queuedDownloadText = Label("Queued", view.transform, new Vector2(0.45f, -0.2f), "");
 
         Vector2 streamSlot = new Vector2(0.1f, -0.3f), downloadSlot = new Vector2(0.45f, -0.3f);
-        detail.playStream = DetailButton("Stream", view.transform, streamSlot, detail.ClickedStreamButton);
-        detail.playDownloaded = DetailButton("Play", view.transform, streamSlot, detail.ClickedPlayDownloadedButton);
-        detail.download = DetailButton("Download", view.transform, downloadSlot, detail.ClickedDownloadButton);
+        detail.playStream = DetailButton("Stream", "Stream", view.transform, streamSlot, detail.ClickedStreamButton);
+        detail.playDownloaded = DetailButton("Play", "Play", view.transform, streamSlot, detail.ClickedPlayDownloadedButton);
+        detail.download = DetailButton("Download", "Download", view.transform, downloadSlot, detail.ClickedDownloadButton);
         // Named apart from the persistent "Cancel" sound, so that a click by name finds the button.
-        detail.cancelDownload = DetailButton("CancelDownload", view.transform, downloadSlot, detail.ClickedCancelDownloadButton);
-        detail.cancelDownload.GetComponentInChildren<TextMeshProUGUI>().text = "Cancel";
-        detail.deleteDownload = DetailButton("Delete", view.transform, downloadSlot, detail.ClickedDeleteDownloadButton);
-        detail.back = DetailButton("Back", view.transform, new Vector2(-0.25f, -0.3f), grid.MoveToGridOnlyIfInDetail);
+        detail.cancelDownload = DetailButton("CancelDownload", "Cancel", view.transform, downloadSlot, detail.ClickedCancelDownloadButton);
+        detail.deleteDownload = DetailButton("Delete", "Delete", view.transform, downloadSlot, detail.ClickedDeleteDownloadButton);
+        detail.back = DetailButton("Back", "Back", view.transform, new Vector2(-0.25f, -0.3f), grid.MoveToGridOnlyIfInDetail);
         var fill = Ui("Progress", detail.cancelDownload.transform);
         ((RectTransform)fill.transform).sizeDelta = new Vector2(0.1f, 0.1f);
         detail.circleFill = fill.AddComponent<Image>();
 
-        var wifi = DetailButton("WifiOnly", view.transform, new Vector2(0.45f, -0.42f), null);
+        var wifi = DetailButton("WifiOnly", "WifiOnly", view.transform, new Vector2(0.45f, -0.42f), null);
         detail.wifiOnly = wifi;
         var toggle = wifi.GetComponent<CanvasToggleButtonHandler>();
         toggle.toggleOnColor = Color.white;
@@ -224,7 +223,7 @@ public static partial class Scenes
 
     /// <summary>A detail button: its image, its label as a child, the canvas button handler (the toggle's
     /// for the Wi-Fi-only button) and its click wired to the detail.</summary>
-    static Button DetailButton(string name, Transform parent, Vector2 position, UnityAction click)
+    static Button DetailButton(string name, string label, Transform parent, Vector2 position, UnityAction click)
     {
         var go = Ui(name, parent);
         ((RectTransform)go.transform).sizeDelta = new Vector2(0.3f, 0.1f);
@@ -232,7 +231,7 @@ public static partial class Scenes
         go.AddComponent<Image>();
         var button = go.AddComponent<Button>();
         if (click != null) button.onClick.AddPersistentListener(click);
-        Label("Label", go.transform, Vector2.zero, name);
+        Label("Label", go.transform, Vector2.zero, label);
         if (click != null) go.AddComponent<CanvasBasedButtonHandler>();
         else go.AddComponent<CanvasToggleButtonHandler>();
         return button;

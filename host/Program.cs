@@ -15,6 +15,8 @@ static class Program
         if (!args.Contains("--no-servers")) StaticFileServer.Start();
         Scenes.AddToBuild();
         if (args.Contains("--home3d")) Scenes.UseHome3D();
+        if (args.Contains("--gaze")) Scenes.UseGaze();
+        GvrController.AddConsoleCommands();
         SceneManager.LoadScene(0);
         ConsoleController.ReadStandardInput();
         EngineLoop.Run();

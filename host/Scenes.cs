@@ -81,7 +81,7 @@ public static partial class Scenes
     static void Startup()
     {
         var rig = Node("CameraRig", null, typeof(CameraRenderMode));
-        EyeCamera("Main Camera", rig.transform);
+        HeadsetStartup(rig, EyeCamera("Main Camera", rig.transform));
         var canvas = Ui("Canvas", null, typeof(Canvas));
         Ui("IdealStart", canvas.transform, typeof(Image), typeof(IdealStart));
     }
@@ -112,6 +112,7 @@ public static partial class Scenes
         sfx.BackgroundAudioMainMenu = Node("BackgroundAudioMainMenu", sfx.transform, typeof(AudioSource)).GetComponent<AudioSource>();
 
         ErrorSystem();
+        Controllers();
     }
 
     /// <summary>The transition scene: its TransitionController loads the next level.</summary>

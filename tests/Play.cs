@@ -1,6 +1,7 @@
 // Starts the app as the start does, in a fresh data folder, and steps its frames.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,22 +10,38 @@ using Xunit;
 
 static class Play
 {
-    /// <summary>Forgets every object and scene, and points persistentDataPath at a new empty folder.</summary>
+    /// <summary>As a new start of the app: forgets every object and scene, sets the app's static fields as
+    /// a new process has them, and points persistentDataPath at a new empty folder.</summary>
     public static string Fresh()
     {
         SceneManager.Clear();
+        foreach (Type type in typeof(BridavikCaching2).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters) continue;
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
+            }
+            type.TypeInitializer?.Invoke(null, null);
+        }
         string data = Path.Combine(Path.GetTempPath(), "bridavik-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
         return data;
     }
 
-    /// <summary>Starts the catalogue stand-in over the sample catalogue (or the folder given) on a free port, and points the app at it.</summary>
+    static int port;
+
+    /// <summary>Starts the catalogue stand-in over the sample catalogue (or the folder given) on a port free at
+    /// the first call, the same for the whole run (the app keeps the catalogue's address once read), and points the app at it.</summary>
     public static void Catalogue(string folder = null)
     {
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        if (port == 0)
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+        }
         Servers.StaticFileServer.Start(folder, port);
         Environment.SetEnvironmentVariable("BRIDAVIK_CATALOGUE_URL", Servers.StaticFileServer.Address + "catalogue.json");
     }

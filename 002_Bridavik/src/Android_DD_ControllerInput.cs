@@ -111,10 +111,6 @@ public class Android_DD_ControllerInput : MotionControllerInputFancyInControl
 		for (int i = 0; i < Cursors.Length; ++i) {
 
 
-			// Cursor flags are forced on every frame, so a hide from
-			// SetCursorVisibleStateForGameObject lasts only until the next Process.
-			enableOrDisableCursorMasterToggle = true;
-			enableOrDisableCursor[i] = true;
 			UpdateCameraPosition(i);
 
 			bool result = GetLookPointerEventData (i);

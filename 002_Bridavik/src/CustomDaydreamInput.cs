@@ -72,6 +72,7 @@ public class CustomDaydreamInput : MonoBehaviour
     private void Update()
     {
         CheckControllerStatus();
+        UpdatePointer();
 
         if (enableDirectionalClicks) {
             CheckDirectionalClicks();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// The app's input module. Each motion controller (or the gaze) is a pointer: its ray leaves a
@@ -30,6 +31,11 @@ public abstract class MotionControllerInputFancyInControl : BaseInputModule
     /// What each pointer is on now.
     /// </summary>
     public GameObject[] CurrentPoint;
+
+    /// <summary>
+    /// The look of the cursors this module makes.
+    /// </summary>
+    public Sprite cursorSprite;
 
     /// <summary>
     /// How far, in degrees, a controller must turn from where it pressed before the press drags.
@@ -131,7 +137,10 @@ public abstract class MotionControllerInputFancyInControl : BaseInputModule
             enableOrDisableCursor[i] = true;
             if (Cursors[i] == null)
             {
-                Cursors[i] = (RectTransform)new GameObject("Cursor " + i, typeof(RectTransform)).transform;
+                var cursor = new GameObject("Cursor " + i, typeof(RectTransform), typeof(Image));
+                cursor.GetComponent<Image>().sprite = cursorSprite;
+                cursor.GetComponent<Image>().raycastTarget = false;
+                Cursors[i] = (RectTransform)cursor.transform;
                 Cursors[i].SetParent(transform, false);
                 Cursors[i].gameObject.SetActive(false);
             }
@@ -140,13 +149,14 @@ public abstract class MotionControllerInputFancyInControl : BaseInputModule
 
     /// <summary>
     /// Casts the pointer's ray from the controller camera as it stands now, against every canvas
-    /// shown (each is pointed at that camera, those shown since as well). False when that pointer
-    /// is switched off.
+    /// shown (each is pointed at that camera, those shown since as well). False, with its cursor
+    /// hidden, when that pointer is switched off.
     /// </summary>
     protected bool GetLookPointerEventData(int index)
     {
         if (!enableOrDisableCursorMasterToggle || !enableOrDisableCursor[index])
         {
+            Cursors[index].gameObject.SetActive(false);
             return false;
         }
         if (PointEvents[index] == null)
