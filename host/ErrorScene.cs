@@ -19,14 +19,13 @@ public static partial class Scenes
         system.listOfAllTiles = new List<RaycastableSelectableElement>();
 
         var gui = Node("ErrorGUI", root.transform).AddComponent<ErrorGUI>();
+        // Sizes are in metres: the canvas is not scaled, and SetButtons places the buttons at -0.4 to 0.4.
         var canvas = Ui("ErrorCanvas", gui.transform, typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup));
-        ((RectTransform)canvas.transform).sizeDelta = new Vector2(1.4f, 0.9f);
-        var panel = Ui("Panel", canvas.transform, typeof(Image));
-        ((RectTransform)panel.transform).sizeDelta = new Vector2(1.4f, 0.9f);
+        var panel = Ui("Panel", canvas.transform);
         gui.error = new ErrorMenuItem
         {
-            title = Ui("Title", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
-            text = Ui("Text", panel.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
+            title = SizedAt(Ui("Title", panel.transform, typeof(TextMeshProUGUI)), 1.2f, 0.15f, 0.3f).GetComponent<TextMeshProUGUI>(),
+            text = SizedAt(Ui("Text", panel.transform, typeof(TextMeshProUGUI)), 1.2f, 0.3f, 0.05f).GetComponent<TextMeshProUGUI>(),
             ButtonA = ErrorButton("ButtonA", canvas.transform, system.ErrorButtonATriggered),
             ButtonB = ErrorButton("ButtonB", canvas.transform, system.ErrorButtonBTriggered),
             ButtonC = ErrorButton("ButtonC", canvas.transform, system.ErrorButtonCTriggered),
@@ -43,8 +42,8 @@ public static partial class Scenes
         var messaging = Node("MessagingUI", root.transform, typeof(Canvas)).AddComponent<MessagingUI>();
         messaging.GetComponent<Canvas>().enabled = false;
         messaging.ErrorMessages = Ui("ErrorMessages", messaging.transform);
-        messaging.NoConnection = Message("NoConnection", messaging.ErrorMessages.transform, LanguageEnum.Keys.NO_CONNECTION);
-        messaging.LowBandwidth = Message("LowBandwidth", messaging.ErrorMessages.transform, LanguageEnum.Keys.LOW_BANDWIDTH);
+        messaging.NoConnection = MessagePanel("NoConnection", messaging.ErrorMessages.transform, LanguageEnum.Keys.NO_CONNECTION);
+        messaging.LowBandwidth = MessagePanel("LowBandwidth", messaging.ErrorMessages.transform, LanguageEnum.Keys.LOW_BANDWIDTH);
 
         root.SetActive(true);
     }
@@ -52,19 +51,26 @@ public static partial class Scenes
     /// <summary>A dialog button: its image and label are children, and a click calls the ErrorSystem's handler.</summary>
     static ErrorMenuButton ErrorButton(string name, Transform parent, UnityAction click)
     {
-        var button = Ui(name, parent, typeof(Button));
-        ((RectTransform)button.transform).sizeDelta = new Vector2(0.3f, 0.12f);
-        button.transform.localPosition = new Vector3(0, -0.3f, 0);
+        var button = SizedAt(Ui(name, parent, typeof(Button)), 0.3f, 0.12f, -0.3f);
         button.GetComponent<Button>().onClick.AddPersistentListener(click);
         return new ErrorMenuButton
         {
-            ButtonImage = Ui("Image", button.transform, typeof(Image)).GetComponent<Image>(),
-            ButtonText = Ui("Label", button.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>(),
+            ButtonImage = SizedAt(Ui("Image", button.transform, typeof(Image)), 0.3f, 0.12f, 0).GetComponent<Image>(),
+            ButtonText = SizedAt(Ui("Label", button.transform, typeof(TextMeshProUGUI)), 0.3f, 0.12f, 0).GetComponent<TextMeshProUGUI>(),
         };
     }
 
+    /// <summary>Gives a UI object its size and height in its parent.</summary>
+    static GameObject SizedAt(GameObject ui, float width, float height, float y)
+    {
+        var rect = (RectTransform)ui.transform;
+        rect.sizeDelta = new Vector2(width, height);
+        rect.localPosition = new Vector3(0, y, 0);
+        return ui;
+    }
+
     /// <summary>A messaging panel whose 2D and 3D texts show the message of that key.</summary>
-    static GameObject Message(string name, Transform parent, LanguageEnum.Keys key)
+    static GameObject MessagePanel(string name, Transform parent, LanguageEnum.Keys key)
     {
         var message = Ui(name, parent).AddComponent<MessagingUIText>();
         message.MessageKey = key;
