@@ -1,4 +1,4 @@
-// The Home scene: the grid of videos on a world-space canvas, the detail view, the app's input module and the camera.
+// The Home scene: the grid of videos on a world-space canvas, the detail view, the camera, and the controller rig it holds.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -18,24 +18,15 @@ public static partial class Scenes
         var rig = Node("CameraRig", null);
         rig.SetActive(false);
         Camera cam = EyeCamera("Main Camera", rig.transform);
-        var manager = Node("ControllerManager", rig.transform).AddComponent<Android_DD_ControllerManager>();
-        // Held at the right hand, pointing ahead: its ray passes below the grid and the detail.
-        manager.daydream = Node("Daydream", manager.transform);
-        manager.daydream.transform.localPosition = new Vector3(0.2f, -0.5f, 0.3f);
-        manager.daydream.AddComponent<Android_DD_TrackedObject>().index = Android_DD_TrackedObject.EIndex.Daydream;
-        Node("GvrControllerMain", rig.transform).AddComponent<GvrController>();
-        GvrController.AddConsoleCommands();
-
-        var events = Node("EventSystem", null);
-        events.SetActive(false);
-        events.AddComponent<EventSystem>();
-        events.AddComponent<Android_DD_ControllerInput>();
+        // The input, event system and controllers that persist from here on (a copy brought again goes).
+        GameObject controllers = ControllerRig();
+        ControllerTimeouts();
 
         CanvasBasedGrid grid = HomeGrid();
         GameObject detail = Detail(cam, grid);
 
         rig.SetActive(true);
-        events.SetActive(true);
+        controllers.SetActive(true);
         grid.transform.root.gameObject.SetActive(true);
         detail.SetActive(true);
 
@@ -55,7 +46,7 @@ public static partial class Scenes
         canvas.AddComponent<GraphicRaycaster>();
         var canvasRect = (RectTransform)canvas.transform;
         canvasRect.sizeDelta = new Vector2(3.5f, 1.2f);
-        canvasRect.position = new Vector3(0f, 0.1f, 3f);
+        canvasRect.position = new Vector3(0f, 0.25f, 3f);
 
         var scrollView = Stretched(Ui("ScrollView", canvas.transform));
         var viewport = Stretched(Ui("Viewport", scrollView.transform));
@@ -173,22 +164,22 @@ public static partial class Scenes
         detail.splash = splash.transform;
         detail.title = Label("Title", view.transform, new Vector2(0.4f, 0.35f), "");
         detail.author = Label("Author", view.transform, new Vector2(0.4f, 0.25f), "");
-        detail.description = Label("Description", view.transform, new Vector2(0.4f, 0.1f), "");
-        detail.queuedDownloadText = Label("Queued", view.transform, new Vector2(0.45f, -0.2f), "");
+        detail.description = Label("Description", view.transform, new Vector2(0.4f, 0.05f), "");
+        detail.queuedDownloadText = Label("Queued", view.transform, new Vector2(0.45f, -0.1f), "");
 
-        Vector2 streamSlot = new Vector2(0.1f, -0.3f), downloadSlot = new Vector2(0.45f, -0.3f);
+        Vector2 streamSlot = new Vector2(0.1f, -0.2f), downloadSlot = new Vector2(0.45f, -0.2f);
         detail.playStream = DetailButton("Stream", "Stream", view.transform, streamSlot, detail.ClickedStreamButton);
         detail.playDownloaded = DetailButton("Play", "Play", view.transform, streamSlot, detail.ClickedPlayDownloadedButton);
         detail.download = DetailButton("Download", "Download", view.transform, downloadSlot, detail.ClickedDownloadButton);
         // Named apart from the persistent "Cancel" sound, so that a click by name finds the button.
         detail.cancelDownload = DetailButton("CancelDownload", "Cancel", view.transform, downloadSlot, detail.ClickedCancelDownloadButton);
         detail.deleteDownload = DetailButton("Delete", "Delete", view.transform, downloadSlot, detail.ClickedDeleteDownloadButton);
-        detail.back = DetailButton("Back", "Back", view.transform, new Vector2(-0.25f, -0.3f), grid.MoveToGridOnlyIfInDetail);
+        detail.back = DetailButton("Back", "Back", view.transform, new Vector2(-0.25f, -0.2f), grid.MoveToGridOnlyIfInDetail);
         var fill = Ui("Progress", detail.cancelDownload.transform);
         ((RectTransform)fill.transform).sizeDelta = new Vector2(0.1f, 0.1f);
         detail.circleFill = fill.AddComponent<Image>();
 
-        var wifi = DetailButton("WifiOnly", "WifiOnly", view.transform, new Vector2(0.45f, -0.42f), null);
+        var wifi = DetailButton("WifiOnly", "WifiOnly", view.transform, new Vector2(0.45f, -0.35f), null);
         detail.wifiOnly = wifi;
         var toggle = wifi.GetComponent<CanvasToggleButtonHandler>();
         toggle.toggleOnColor = Color.white;

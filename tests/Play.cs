@@ -54,10 +54,12 @@ static class Play
         EngineLoop.Step(0);
     }
 
-    /// <summary>Steps frames of a thirtieth of a second until the condition holds; false after the time of the game given.</summary>
+    /// <summary>Steps frames of a thirtieth of a second until the condition holds; false after the time of the game
+    /// given, once at least a quarter of it has passed in real time too (requests take real time).</summary>
     public static bool Until(Func<bool> condition, float seconds = 10)
     {
-        for (float t = 0; t < seconds; t += 1f / 30)
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (float t = 0; t < seconds || clock.Elapsed.TotalSeconds < seconds / 4; t += 1f / 30)
         {
             if (condition()) return true;
             EngineLoop.Step(1f / 30);

@@ -1,0 +1,77 @@
+// Home (issue 4): the grid of videos, a tile's detail and the way back.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class HomeTests
+{
+    static string Screen { get { return ConsolePointer.Screen(); } }
+
+    /// <summary>Starts the app over the sample catalogue and waits for Home's three tiles.</summary>
+    internal static void StartHome()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        Play.Start();
+        Assert.True(Shown("tile: 2"));
+    }
+
+    /// <summary>Home is up with that text on the screen, and its fade-in (which holds keys back) is over.</summary>
+    internal static bool Shown(string text)
+    {
+        return Play.Until(() => Play.Scene == "HomeAndroid" && Screen.Contains(text) && !BridavikInput.Fading, 20);
+    }
+
+    /// <summary>Runs a console line and the frames after it.</summary>
+    internal static void Type(string line)
+    {
+        ConsoleController.Enqueue(line);
+        Play.Until(() => false, 0.1f);
+    }
+
+    internal static void Open(string tile)
+    {
+        Type("click " + tile);
+        Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Detail));
+    }
+
+    [Fact]
+    public void TilesShowTitlesAndATileOpensItsDetailUntilEscape()
+    {
+        StartHome();
+        Assert.Contains("tile: 0: \"Harbour at Dawn\"", Screen);
+        Assert.Contains("tile: 1: \"Forest Walk\"", Screen);
+        Assert.Contains("tile: 2: \"Mountain Ridge\"", Screen);
+
+        Open("tile: 0");
+        Assert.Contains("Title: \"Harbour at Dawn\"", Screen);
+        Assert.Contains("Author: \"Sample Studio\"", Screen);
+        Assert.Contains("Description: \"Boats leave the harbour as the sun comes up.\"", Screen);
+        Assert.Contains("Stream: [button]", Screen);
+        Assert.Contains("Download: [button]", Screen);
+
+        Type("key Escape");
+        Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid && !Screen.Contains("Title: \"Harbour")));
+    }
+
+    [Fact]
+    public void DetailOffersWhatTheEntryAllowsAndBackReturnsToItsTile()
+    {
+        StartHome();
+        Open("tile: 1");
+        Assert.Contains("Download: [button]", Screen);
+        Assert.DoesNotContain("Stream:", Screen);
+        Type("click Back");
+        Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid));
+        Assert.True(Play.Until(() => EventSystem.current.currentSelectedGameObject == GameObject.Find("tile: 1").transform.GetChild(0).gameObject));
+
+        // The cancel key on the grid stays on the grid (the grid's way back must not open a detail).
+        Type("key Escape");
+        Assert.Equal(CanvasBasedGrid.GridState.Grid, CanvasBasedGrid.gridState);
+
+        Open("tile: 2");
+        Assert.Contains("Stream: [button]", Screen);
+        Assert.DoesNotContain("Download:", Screen);
+        Assert.Contains("Title: \"Mountain Ridge\"", Screen);
+    }
+}
