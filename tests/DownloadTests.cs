@@ -59,7 +59,7 @@ public class DownloadTests
         Play.Start();
         Assert.True(HomeTests.Shown("tile: 2"));
 
-        StaticFileServer.BytesPerSecond = 20;
+        StaticFileServer.BytesPerSecond = 200;
         try
         {
             Download("tile: 0");

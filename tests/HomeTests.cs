@@ -19,7 +19,7 @@ public class HomeTests
     /// <summary>Home is up with that text on the screen, and its fade-in (which holds keys back) is over.</summary>
     internal static bool Shown(string text)
     {
-        return Play.Until(() => Play.Scene == "HomeAndroid" && Screen.Contains(text) && !BridavikInput.Fading, 20);
+        return Play.Until(() => Play.Scene == "HomeAndroid" && Screen.Contains(text) && !BridavikInput.Fading, 30);
     }
 
     /// <summary>Runs a console line and the frames after it.</summary>

@@ -54,16 +54,21 @@ static class Play
         EngineLoop.Step(0);
     }
 
-    /// <summary>Steps frames of a thirtieth of a second until the condition holds; false after the time of the game
-    /// given, once at least a quarter of it has passed in real time too (requests take real time).</summary>
+    /// <summary>Steps frames until the condition holds; false after the time of the game given. The game runs
+    /// at most four times as fast as real time, so requests and downloads keep their pace with its timeouts.</summary>
     public static bool Until(Func<bool> condition, float seconds = 10)
     {
         var clock = System.Diagnostics.Stopwatch.StartNew();
-        for (float t = 0; t < seconds || clock.Elapsed.TotalSeconds < seconds / 4; t += 1f / 30)
+        double last = 0;
+        for (float t = 0; t < seconds; )
         {
             if (condition()) return true;
-            EngineLoop.Step(1f / 30);
-            System.Threading.Thread.Sleep(3);
+            System.Threading.Thread.Sleep(2);
+            double now = clock.Elapsed.TotalSeconds;
+            float dt = (float)Math.Min(1.0 / 30, 4 * (now - last));
+            last = now;
+            EngineLoop.Step(dt);
+            t += dt;
         }
         return condition();
     }

@@ -448,7 +448,7 @@ public class BridavikInput
 
     public static float Horizontal {
         get { 
-            return 0;
+            return Incontrol_Analog(IncontrolAnalogs.Direction).x;
         } 
     }
     public static bool HorizontalButton {
@@ -461,7 +461,7 @@ public class BridavikInput
 
     public static float Vertical {
         get { 
-            return 0;
+            return Incontrol_Analog(IncontrolAnalogs.Direction).y;
         } 
     }
     public static bool VerticalButton {

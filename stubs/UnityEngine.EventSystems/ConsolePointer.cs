@@ -15,10 +15,11 @@ namespace UnityEngine.EventSystems
         /// <summary>Extra words for the screen about an object (null for none): a scene can name what its own components show.</summary>
         public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>>();
 
-        /// <summary>An active object of that name, preferring one a pointer can reach.</summary>
+        /// <summary>An active object of that name, or else showing that text (a button's label), preferring one a pointer can reach.</summary>
         static GameObject Find(string name)
         {
             GameObject[] found = GameObject.All.Where(g => g.activeInHierarchy && g.name == name).ToArray();
+            if (found.Length == 0) found = GameObject.All.Where(g => g.activeInHierarchy && (g.GetComponent<Text>()?.text == name || g.GetComponent<TMPro.TextMeshProUGUI>()?.text == name)).ToArray();
             return found.FirstOrDefault(Reachable) ?? found.FirstOrDefault();
         }
 

@@ -25,7 +25,7 @@ namespace UnityEngine
             get { return Environment.GetEnvironmentVariable("BRIDAVIK_STREAMING_ASSETS") ?? Path.Combine(dataPath, "StreamingAssets"); }
         }
 
-        public static string dataPath { get { return Path.GetDirectoryName(typeof(Application).Assembly.Location); } }
+        public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 

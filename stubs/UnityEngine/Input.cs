@@ -39,7 +39,14 @@ namespace UnityEngine
 
         public static bool GetButtonUp(string name) { return up.Contains(name); }
 
-        public static float GetAxisRaw(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
+        /// <summary>An axis set from the console, or Unity's default axes: the arrow keys for Horizontal and Vertical.</summary>
+        public static float GetAxisRaw(string name)
+        {
+            if (axes.TryGetValue(name, out float v)) return v;
+            if (name == "Horizontal") return (GetKey(KeyCode.RightArrow) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) ? 1 : 0);
+            if (name == "Vertical") return (GetKey(KeyCode.UpArrow) ? 1 : 0) - (GetKey(KeyCode.DownArrow) ? 1 : 0);
+            return 0f;
+        }
 
         public static Vector3 mousePosition { get { return Vector3.zero; } }
     }
