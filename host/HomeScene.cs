@@ -25,6 +25,7 @@ public static partial class Scenes
         CanvasBasedGrid grid = HomeGrid();
         GameObject detail = Detail(cam, grid);
 
+        DecorateHome(cam);
         rig.SetActive(true);
         controllers.SetActive(true);
         grid.transform.root.gameObject.SetActive(true);
@@ -92,14 +93,11 @@ public static partial class Scenes
         var tileObject = Stretched(Ui("Thumbnail", cell.transform));
         tileObject.AddComponent<RawImage>();
         var tile = tileObject.AddComponent<CanvasTile>();
-        var button = tileObject.AddComponent<Button>();
-        tile.button = button;
+        tile.button = tileObject.AddComponent<Button>();
         tile.mobileShader = new Shader { name = "Mobile/Tile" };
         tile.mobileShaderSelected = new Shader { name = "Mobile/TileSelected" };
         tile.transparentShader = new Shader { name = "Mobile/TileTransparent" };
         tile.defaultMaterial = new Material(tile.mobileShader);
-        // The app's pointer submits the tile; a click on its button does the same.
-        button.onClick.AddPersistentListener(() => tile.OnSubmit(null));
 
         var catcher = Stretched(Ui("PointerArea", tileObject.transform));
         catcher.AddComponent<RawImage>().color = new Color(1f, 1f, 1f, 0f);

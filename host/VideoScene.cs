@@ -1,9 +1,7 @@
 // The video scene: the Android video player with its eye spheres, the playback controls, analytics, 360 audio,
-// music, the PC and PS4 players that remove themselves, and the app's input module.
+// music, and the PC and PS4 players that remove themselves.
 using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 
@@ -12,28 +10,9 @@ public static partial class Scenes
     /// <summary>"VideoPlayerWithNewUI_v3": each root is filled while inactive and then woken, as on Home.</summary>
     static partial void VideoPlayer()
     {
-        // The playback UI loads this prefab when no idle-controller monitor runs yet; the monitor keeps itself
-        // across scenes. Each scene holds its own event system and controller, as Home does.
-        var prefabs = Node("Prefabs", null);
-        prefabs.SetActive(false);
-        var monitor = Node("Input_EventSystem_Controllers-DoNotDestroy", prefabs.transform).AddComponent<AntiMovementMonitorDisablerController>();
-        monitor.gameObjectModels = new AntiMovementObject[0];
-        Resources.Register(monitor.name, monitor.gameObject);
-
-        var rig = Node("CameraRig", null);
-        rig.SetActive(false);
-        Camera cam = EyeCamera("Main Camera", rig.transform);
-        var manager = Node("ControllerManager", rig.transform).AddComponent<Android_DD_ControllerManager>();
-        manager.daydream = Node("Daydream", manager.transform);
-        manager.daydream.transform.localPosition = new Vector3(0.2f, -0.5f, 0.3f);
-        manager.daydream.AddComponent<Android_DD_TrackedObject>().index = Android_DD_TrackedObject.EIndex.Daydream;
-        Node("GvrControllerMain", rig.transform).AddComponent<GvrController>();
-        GvrController.AddConsoleCommands();
-
-        var events = Node("EventSystem", null);
-        events.SetActive(false);
-        events.AddComponent<EventSystem>();
-        events.AddComponent<Android_DD_ControllerInput>();
+        Camera cam = EyeCamera("Main Camera", null);
+        // The controller rig comes from Home (or, when missing, the playback UI loads it); here its cursor is off.
+        ControllerTimeouts();
 
         var audio = Node("Audio360", null);
         audio.SetActive(false);
@@ -53,9 +32,10 @@ public static partial class Scenes
 
         AndroidVideoPlayer player = Player(cam, audio360);
         CanvasBasedVideoPlaybackUI ui = PlaybackUI(cam, player);
+        DecorateVideo(ui, player.VideoLeftMacro.gameObject);
 
         Node("GoogleAnalytics", null, typeof(GoogleAnalyticsV3), typeof(GoogleAnalyticsReporter));
-        foreach (GameObject root in new[] { rig, events, audio, music, ui.transform.root.gameObject, player.gameObject })
+        foreach (GameObject root in new[] { audio, music, ui.transform.root.gameObject, player.gameObject })
         {
             root.SetActive(true);
         }
@@ -134,7 +114,7 @@ public static partial class Scenes
 
         // The scrubber counts the 30 steps of the playback UI; its first listener is the one the UI switches
         // off while moving it from code.
-        var scrubber = Ui("Scrubber", paused).AddComponent<Slider>();
+        var scrubber = Ui("Scrubber", paused, typeof(CanvasBasedButtonHandler)).AddComponent<Slider>();
         ((RectTransform)scrubber.transform).sizeDelta = new Vector2(0.7f, 0.04f);
         scrubber.maxValue = 30f;
         scrubber.wholeNumbers = true;
@@ -162,6 +142,8 @@ public static partial class Scenes
         ((RectTransform)go.transform).sizeDelta = new Vector2(0.3f, 0.1f);
         go.transform.localPosition = position;
         Label("Label", go.transform, Vector2.zero, text);
-        return go.AddComponent<Button>();
+        var button = go.AddComponent<Button>();
+        go.AddComponent<CanvasBasedButtonHandler>();
+        return button;
     }
 }

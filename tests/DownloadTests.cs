@@ -73,7 +73,7 @@ public class DownloadTests
         }
         Assert.Contains("Download: [button]", Screen);
         Assert.False(Downloader.GetDownloaded(1));
-        Assert.False(Directory.Exists(Folder(1)) && Directory.GetFiles(Folder(1)).Length > 0);
+        Assert.False(Directory.Exists(Folder(1)));
 
         HomeTests.Type("key Escape");
         Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid));
@@ -138,9 +138,6 @@ public class DownloadTests
         Assert.Contains("tile: 0: \"Harbour at Dawn\"", Screen);
         Assert.Contains("image 1_thumb.jpg", Screen);
         Assert.Equal(ErrorType.NoNetworkWithDownloadedContent, ErrorSystem.activeErrorType);
-        // Closed for the tests after this one (the dialog's state is static).
-        ErrorSystem.HideErrorGUI();
-        Assert.True(Play.Until(() => !ErrorSystem.errorVisible && ErrorSystem.activeErrorType == ErrorType.None));
     }
 
     /// <summary>A new start over the same data folder.</summary>

@@ -52,7 +52,7 @@ namespace Servers
                 HttpListenerContext context;
                 try { context = own.GetContext(); }
                 catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+                new Thread(() => Answer(context)) { IsBackground = true }.Start();
             }
         }
 

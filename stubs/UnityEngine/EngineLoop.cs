@@ -45,7 +45,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame of dt seconds: Start, Update, coroutines, LateUpdate, end of frame, destroys, scene loads.</summary>
+        /// <summary>Runs one frame of dt seconds: Start, Update, coroutines, LateUpdate, end of frame, scene loads, destroys.</summary>
         public static void Step(float dt)
         {
             loopThread = Thread.CurrentThread;
@@ -68,13 +68,13 @@ namespace UnityEngine
             Call("LateUpdate", b => b.started);
             Frame?.Invoke();
             Resume(true);
+            SceneManagement.SceneManager.LoadPending();
             foreach (var pair in destroys.Where(p => p.Key <= Time.time).ToArray())
             {
                 destroys.Remove(pair);
                 pair.Value.DestroyNow();
             }
             behaviours.RemoveAll(b => b.destroyed);
-            SceneManagement.SceneManager.LoadPending();
         }
 
         /// <summary>Runs frames in real time (about 60 a second) until Application.Quit.</summary>

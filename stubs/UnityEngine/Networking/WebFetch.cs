@@ -33,7 +33,7 @@ namespace UnityEngine.Networking
             this.data = data;
             this.requestHeaders = requestHeaders;
             this.finished = finished;
-            ThreadPool.QueueUserWorkItem(_ => Run());
+            new Thread(Run) { IsBackground = true }.Start();
         }
 
         public void Abort()

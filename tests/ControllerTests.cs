@@ -1,0 +1,136 @@
+// Controllers (issue 8): the Daydream controller stand-in pointing, clicking, swiping and idling on Home, as the
+// start joins its rig.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class ControllerTests
+{
+    /// <summary>Starts the app with the Daydream controller stand-in connected; once Home is up, raises the
+    /// controller (at rest it points below the grid) until its pointer rests on a tile and Home's fade-in (which
+    /// holds buttons back) is over; returns that tile.</summary>
+    static CanvasTile Home()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        GvrController.AddConsoleCommands();
+        Type("controller state connected", "controller recenter");
+        Play.Start();
+        Assert.True(Play.Until(() => Play.Scene == "HomeAndroid", 30));
+        Type("controller orient -10 0 0");
+        Assert.True(Play.Until(() => Pointed() != null && Pointed().data != null && !BridavikInput.Fading, 10));
+        return Pointed();
+    }
+
+    static CanvasTile Pointed()
+    {
+        Android_DD_ControllerInput input = Android_DD_ControllerInput.Instance;
+        GameObject point = input != null && input.CurrentPoint != null ? input.CurrentPoint[0] : null;
+        return point != null ? point.GetComponentInParent<CanvasTile>() : null;
+    }
+
+    static CanvasBasedDetail Detail { get { return UnityEngine.Object.FindObjectOfType<CanvasBasedDetail>(); } }
+
+    static void Type(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            ConsoleController.Enqueue(line);
+        }
+    }
+
+    [Fact]
+    public void ClickOpensTheTileThePointerSelects()
+    {
+        CanvasTile tile = Home();
+        Assert.Equal(tile.gameObject, EventSystem.current.currentSelectedGameObject);
+        Type("controller click");
+        Assert.True(Play.Until(() => Detail.title.text == tile.data.Title, 5));
+    }
+
+    [Fact]
+    public void SwipeReachesTheScrollListeners()
+    {
+        Home();
+        var swipes = new List<BridavikInput.SwipeDirection>();
+        Action<BridavikInput.SwipeDirection> listener = swipes.Add;
+        BridavikInput.SubscribeToScrollEvents(listener);
+        try
+        {
+            Type("controller touch 0.5 0.9", "controller touch 0.5 0.2", "controller release");
+            Assert.True(Play.Until(() => swipes.Count > 0, 3));
+            Assert.Equal(BridavikInput.SwipeDirection.Up, Assert.Single(swipes));
+        }
+        finally
+        {
+            BridavikInput.UnsubscribeToScrollEvents(listener);
+        }
+    }
+
+    [Fact]
+    public void IdleControllerHidesItsModelAndCursorUntilItMoves()
+    {
+        Home();
+        GameObject model = UnityEngine.Object.FindObjectOfType<Android_DD_ControllerManager>().daydream.transform.GetChild(0).gameObject;
+        GameObject cursor = Android_DD_ControllerInput.Instance.Cursors[0].gameObject;
+        Assert.True(Play.Until(() => !model.activeSelf && !cursor.activeSelf, 40));
+        Type("controller orient -12 0 0");
+        Assert.True(Play.Until(() => model.activeSelf && cursor.activeSelf, 3));
+    }
+
+    [Fact]
+    public void AppButtonGoesBackFromTheDetail()
+    {
+        Home();
+        Type("controller click");
+        Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Detail, 5));
+        Type("controller app");
+        Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid, 5));
+    }
+
+    /// <summary>Only a connected controller points: otherwise the rig says why, its pointer leaves the tiles and
+    /// a click opens nothing.</summary>
+    [Fact]
+    public void ControllerNotConnectedShowsWhyAndOpensNothing()
+    {
+        CanvasTile tile = Home();
+        var custom = UnityEngine.Object.FindObjectOfType<CustomDaydreamInput>();
+
+        Type("controller state disconnected");
+        Assert.True(Play.Until(() => custom.messageCanvas.activeSelf && Pointed() == null, 3));
+        Assert.Equal("Controller disconnected.", custom.messageText.text);
+        Type("controller click");
+        Play.Until(() => false, 1);
+        Assert.Equal(CanvasBasedGrid.GridState.Grid, CanvasBasedGrid.gridState);
+
+        Type("controller state error no bluetooth");
+        Assert.True(Play.Until(() => custom.messageText.text == "ERROR: no bluetooth", 3));
+
+        Type("controller state connected");
+        Assert.True(Play.Until(() => !custom.messageCanvas.activeSelf && Pointed() == tile, 3));
+        Type("controller click");
+        Assert.True(Play.Until(() => Detail.title.text == tile.data.Title, 5));
+    }
+
+    /// <summary>The rig outlives the scenes: after playback turned the pointers off and Home loaded again with its
+    /// own copy of the rig, one module points again and clicks.</summary>
+    [Fact]
+    public void RigComesBackToHomeAfterPlaybackWithOneWorkingPointer()
+    {
+        Home();
+        Type("controller click");
+        Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Detail, 5));
+        Type("click Stream");
+        Assert.True(Play.Until(() => Play.Scene == TransitionController.ActiveLevels[(int)Levels.VideoPlayer], 20));
+        Assert.True(Play.Until(() => Play.Scene == "HomeAndroid" && Pointed() != null && Pointed().data != null, 40));
+
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<EventSystem>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Android_DD_ControllerInput>());
+        Assert.True(MotionControllerInputFancyInControl.instance == Android_DD_ControllerInput.Instance);
+        Assert.True(Android_DD_ControllerInput.Instance.Cursors[0].gameObject.activeSelf);
+        Type("controller click");
+        Assert.True(Play.Until(() => Detail.title.text == Pointed().data.Title, 5));
+    }
+}

@@ -1,0 +1,153 @@
+// Playback (issue 7): stream or play a downloaded video through the video scene to the Android activity and back
+// Home; a stream's own audio is awaited; the playback controls and their analytics hits.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Servers;
+using UnityEngine;
+using Xunit;
+
+public class PlaybackTests
+{
+    static readonly List<string> log = new List<string>();
+
+    static PlaybackTests()
+    {
+        Debug.Logged += line => { lock (log) log.Add(line); };
+    }
+
+    static bool Logged(string text)
+    {
+        lock (log) return log.Any(l => l.Contains(text));
+    }
+
+    static int Count(string text)
+    {
+        lock (log) return log.Count(l => l.Contains(text));
+    }
+
+    /// <summary>Starts the app over the sample catalogue, or a copy of it without the stream's audio.</summary>
+    static void StartApp(bool withoutAudio = false)
+    {
+        string data = Play.Fresh();
+        string folder = null;
+        if (withoutAudio)
+        {
+            folder = Path.Combine(data, "served");
+            string sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue");
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".ogg")))
+            {
+                string copy = folder + file.Substring(sample.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+        }
+        Play.Catalogue(folder);
+        lock (log) log.Clear();
+        Play.Start();
+        Assert.True(HomeTests.Shown("tile: 2"));
+    }
+
+    /// <summary>Opens the tile's detail and clicks the button (Stream or Play).</summary>
+    static void Open(string tile, string button)
+    {
+        HomeTests.Open(tile);
+        Type("click " + button);
+    }
+
+    static void Type(string line) { HomeTests.Type(line); }
+
+    static bool InVideoScene { get { return Play.Scene == "VideoPlayerWithNewUI_v3" && Logged("_instance = this finished"); } }
+
+    [Fact]
+    public void StreamStartsTheStreamingActivityAndReturnsHome()
+    {
+        StartApp();
+        Open("tile: 0", "Stream");
+        Assert.True(Play.Until(() => Logged("PlayStreamingContentActivity: streaming content 1,") && Play.Scene == "HomeAndroid"));
+        Assert.True(Logged("\"title\":\"Harbour at Dawn\""));
+        Assert.True(VideoPlayerController.videoIsStreaming);
+        Assert.Equal(VideoAlignment.MONO, VideoPlayerController.videoAlignment);
+    }
+
+    [Fact]
+    public void DownloadedVideoPlaysLocallyFromItsPath()
+    {
+        StartApp();
+        Open("tile: 0", "Download");
+        Assert.True(Play.Until(() => GameObject.Find("Play") != null));
+        Type("click Play");
+        Assert.True(Play.Until(() => Logged("PlayLocalContentActivity: playing content 1 from file:") && Play.Scene == "HomeAndroid"));
+        Assert.False(VideoPlayerController.videoIsStreaming);
+        Assert.True(Logged("Content_1/1.mp4"));
+        Assert.False(Logged("PlayStreamingContentActivity"));
+    }
+
+    [Fact]
+    public void StreamedAudioIsAwaitedForThirtySecondsAtMost()
+    {
+        // Served slowly, the audio arrives while the scene waits; only then does the activity start.
+        StartApp();
+        StaticFileServer.BytesPerSecond = 10;
+        try
+        {
+            Open("tile: 2", "Stream");
+            Assert.True(Play.Until(() => InVideoScene, 6));
+            Assert.False(ContentDownloader.IsAudioDownloaded(3));
+            Assert.False(Logged("PlayStreamingContentActivity"));
+            Assert.True(Play.Until(() => Play.Scene == "HomeAndroid" && Logged("PlayStreamingContentActivity: streaming content 3,"), 25));
+            Assert.True(ContentDownloader.IsAudioDownloaded(3));
+        }
+        finally
+        {
+            StaticFileServer.BytesPerSecond = 0;
+        }
+
+        // Audio that never comes gives the video player's error after thirty seconds, and no activity.
+        StartApp(withoutAudio: true);
+        Open("tile: 2", "Stream");
+        Assert.True(Play.Until(() => InVideoScene, 6));
+        Func<bool> error = () => GameObject.Find("ErrorSystem/ErrorGUI/ErrorCanvas/Panel/Title")?.GetComponent<TMPro.TextMeshProUGUI>().text == "An Internal Video Player Error has Occurred";
+        Assert.False(Play.Until(error, 29));
+        Assert.True(Play.Until(error, 2));
+        Assert.Equal(ErrorType.VideoPlayerError, ErrorSystem.activeErrorType);
+        Assert.False(Logged("PlayStreamingContentActivity"));
+        ErrorSystem.HideErrorGUI();
+        Assert.True(Play.Until(() => !ErrorSystem.errorVisible));
+    }
+
+    [Fact]
+    public void ControlsWhileTheAudioIsAwaitedReachThePlayerAndSendTheirHits()
+    {
+        StartApp(withoutAudio: true);
+        Open("tile: 2", "Stream");
+        // The failed audio download says so first.
+        Assert.True(Play.Until(() => InVideoScene && ErrorSystem.errorVisible, 6));
+        Type("click ButtonA");
+        Assert.True(Play.Until(() => !BridavikInput.InputIsBlocked));
+        var ui = CanvasBasedVideoPlaybackUI.instance;
+
+        Type("key Space");
+        Assert.True(Play.Until(() => ui.pausedState == CanvasBasedVideoPlaybackUI.VideoUIPausedState.Paused));
+        Assert.Equal(VideoPlayerState.VIDEO_PAUSED, VideoPlayerController.videoState);
+        Assert.Contains("Title: \"Mountain Ridge\"", UnityEngine.EventSystems.ConsolePointer.Screen());
+        Assert.True(Logged("action=pause label=3 - Mountain Ridge"));
+
+        Type("click Scrubber");
+        Assert.True(Play.Until(() => Logged("action=seek label=3 - Mountain Ridge")));
+
+        Type("click PlayButton");
+        Assert.True(Play.Until(() => ui.pausedState == CanvasBasedVideoPlaybackUI.VideoUIPausedState.Playing));
+        Assert.Equal(VideoPlayerState.VIDEO_PLAYING, VideoPlayerController.videoState);
+        Assert.True(Logged("action=play label=3 - Mountain Ridge"));
+
+        Type("key Space");
+        Assert.True(Play.Until(() => ui.pausedState == CanvasBasedVideoPlaybackUI.VideoUIPausedState.Paused));
+        Type("click BackToMenu");
+        Assert.True(Play.Until(() => Play.Scene == "HomeAndroid"));
+        Assert.Equal(2, Count("action=pause label=3"));
+        Assert.True(Logged("action=forced_exit label=3 - Mountain Ridge"));
+        Assert.False(Logged("PlayStreamingContentActivity"));
+    }
+}
