@@ -1,4 +1,4 @@
-// Replaces the Java activity com.unity3d.player.UnityPlayerActivity: the activity the app runs in; it logs the activities it is asked to start.
+// Replaces the Java activity com.unity3d.player.UnityPlayerActivity: the activity the app runs in; it logs the activities and permissions it is asked for.
 using android.content;
 using UnityEngine;
 
@@ -10,6 +10,12 @@ namespace com.unity3d.player
         public void startActivity(Intent intent)
         {
             Debug.Log("UnityPlayerActivity: startActivity " + intent);
+        }
+
+        /// <summary>The runtime permissions asked for: logged (nothing here guards storage).</summary>
+        public void requestPermissions(string[] permissions, int requestCode)
+        {
+            Debug.Log("UnityPlayerActivity: requestPermissions " + string.Join(", ", permissions) + " (request " + requestCode + ")");
         }
     }
 }

@@ -163,19 +163,38 @@ namespace UnityEngine
                 if (f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour)) continue;
                 if (stub || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                 {
-                    object value = f.GetValue(from);
-                    if (value is IList list && !(value is Array a && a.Rank > 1) && (f.FieldType.IsArray || f.FieldType.IsGenericType))
-                    {
-                        IList copy = f.FieldType.IsArray ? (IList)Array.CreateInstance(f.FieldType.GetElementType(), list.Count) : (IList)Activator.CreateInstance(f.FieldType);
-                        for (int i = 0; i < list.Count; i++)
-                        {
-                            if (f.FieldType.IsArray) copy[i] = list[i]; else copy.Add(list[i]);
-                        }
-                        value = copy;
-                    }
-                    f.SetValue(to, value);
+                    f.SetValue(to, CopyValue(f.GetValue(from)));
                 }
             }
+        }
+
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        /// <summary>Plain [Serializable] objects are serialized values, not references.</summary>
+        static bool IsPlain(object value)
+        {
+            return value != null && !(value is Object) && !(value is string) && !(value is IList) && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        /// <summary>A field's value as a copy holds it: lists, arrays and plain serializable objects are copied, the rest shared.</summary>
+        static object CopyValue(object value)
+        {
+            if (value is IList list && (value.GetType().IsArray ? ((Array)value).Rank == 1 : value.GetType().IsGenericType))
+            {
+                IList copy = value.GetType().IsArray ? (IList)Array.CreateInstance(value.GetType().GetElementType(), list.Count) : (IList)Activator.CreateInstance(value.GetType());
+                for (int i = 0; i < list.Count; i++)
+                {
+                    if (copy.IsFixedSize) copy[i] = CopyValue(list[i]); else copy.Add(CopyValue(list[i]));
+                }
+                return copy;
+            }
+            if (!IsPlain(value)) return value;
+            object plain = memberwiseClone.Invoke(value, null);
+            foreach (FieldInfo f in plain.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                f.SetValue(plain, CopyValue(f.GetValue(plain)));
+            }
+            return plain;
         }
 
         /// <summary>As Unity's serializer does: a project component's serialized lists, arrays and strings
@@ -192,18 +211,20 @@ namespace UnityEngine
             }
         }
 
-        static void Remap(Object target, Dictionary<Object, Object> map)
+        static void Remap(object target, Dictionary<Object, Object> map)
         {
-            foreach (FieldInfo f in Fields(target.GetType()))
+            foreach (FieldInfo f in target is Object ? Fields(target.GetType()) : target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 object value = f.GetValue(target);
                 if (value is Object o && map.TryGetValue(o, out Object mapped)) f.SetValue(target, mapped);
                 else if (value is Events.UnityEventBase ev) f.SetValue(target, ev.CopyFor(map));
+                else if (IsPlain(value)) Remap(value, map);
                 else if (value is IList list && !(value is string))
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
                         if (list[i] is Object e && map.TryGetValue(e, out Object m)) list[i] = m;
+                        else if (IsPlain(list[i])) Remap(list[i], map);
                     }
                 }
             }
