@@ -45,7 +45,7 @@ static class Program
         Then(ISDK.PostMsgType.PMT_APP_INFO, () => ISDK.Instance.RequestAppInfo("2"));
         Then(ISDK.PostMsgType.PMT_BUY_APP, () => ISDK.Instance.BuyApp("2", "123456"));
         Then(ISDK.PostMsgType.PMT_APP_DOWNLOAD, () => ISDK.Instance.RequestAppDownloadUrl("2"));
-        Then(ISDK.PostMsgType.PMT_APP_DOWNLOAD, () => ISDK.Instance.RequestAppDownloadUrl("3"));
+        Then(ISDK.PostMsgType.PMT_APP_DOWNLOAD, () => ISDK.Instance.RequestAppDownloadUrl("1"));
         Then(ISDK.PostMsgType.PMT_LOGOUT, () => ISDK.Instance.DoLogout());
         Next();
 

@@ -56,7 +56,7 @@ public static partial class Scenes
         if (!home3DTilesShown)
         {
             home3DTilesShown = true;
-            ConsolePointer.Describers.Add(Home3DTileState);
+            ConsolePointer.Describers.Add(Home3DState);
         }
     }
 
@@ -118,9 +118,10 @@ public static partial class Scenes
     }
 
     /// <summary>For the console's screen: a 3D tile shows its video's title, and "outlined" while its
-    /// material draws the focus outline.</summary>
-    static string Home3DTileState(GameObject go)
+    /// material draws the focus outline; the detail is "away" while it is sent below the view (uiY -1000).</summary>
+    static string Home3DState(GameObject go)
     {
+        if (go.GetComponent<Detail>() != null) return go.transform.position.y < -100f ? "away" : null;
         Tile tile = go.GetComponent<Tile>();
         if (tile == null || tile.Data == null) return null;
         bool outlined = go.GetComponent<RawImage>().material.GetFloat("_OutlineMix") > 0.5f;

@@ -79,8 +79,8 @@ public class IvrTests
         Assert.Equal(200, Ask(ISDK.PostMsgType.PMT_REFRESH_APP_LIST, ISDK.Instance.RefreshAppList));
         Assert.Equal(new[] { "Sample Cinema", "Sample Racer", "Sample Gallery" }, ISDK.Instance.GetOnlineAppList().Select(a => a.AppName));
         Assert.Equal(402, Ask(ISDK.PostMsgType.PMT_BUY_APP, () => ISDK.Instance.BuyApp("2", "123456")));
-        Assert.Equal(200, Ask(ISDK.PostMsgType.PMT_APP_DOWNLOAD, () => ISDK.Instance.RequestAppDownloadUrl("3")));
-        Assert.EndsWith("/com.example.gallery.apk", ISDK.Instance.GetAppDownloadUrl());
+        Assert.Equal(200, Ask(ISDK.PostMsgType.PMT_APP_DOWNLOAD, () => ISDK.Instance.RequestAppDownloadUrl("1")));
+        Assert.EndsWith("/com.example.cinema.apk", ISDK.Instance.GetAppDownloadUrl());
     }
 
     [Fact]
