@@ -85,8 +85,9 @@ namespace UnityEngine.EventSystems
             GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             foreach (GameObject root in GameObject.All.Where(g => g.activeInHierarchy && g.GetComponent<Canvas>() != null && g.GetComponent<Canvas>().enabled && (g.transform.parent == null || g.transform.parent.GetComponentInParent<Canvas>() == null)).ToArray())
             {
-                lines.AppendLine("[" + root.name + "]");
-                Walk(root.transform, 1, selected, lines);
+                var shown = new StringBuilder();
+                Walk(root.transform, 1, selected, shown);
+                if (shown.Length > 0) lines.Append("[" + root.name + "]" + Environment.NewLine + shown);
             }
             GameObject[] loose = GameObject.All.Where(g => g.activeInHierarchy && g.GetComponent<Graphic>() != null && g.GetComponentInParent<Canvas>() == null).ToArray();
             if (loose.Length > 0) lines.AppendLine("[outside any canvas]");

@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            Debug.Log("Application.Quit");
+            if (!quitting) Debug.Log("Application.Quit");
             quitting = true;
         }
     }
