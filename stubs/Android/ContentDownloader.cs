@@ -188,42 +188,19 @@ namespace com.brinelindigital.contentdownloadplugin
         /// <summary>Streams url into file (as file.part until whole), raising the task's progress from start by up to share.</summary>
         void Fetch(Task task, string url, string file, float start, float share)
         {
-            string part = file + ".part";
             try
             {
-                task.request = WebRequest.Create(url);
-                using (WebResponse response = task.request.GetResponse())
-                using (Stream input = response.GetResponseStream())
-                using (Stream output = File.Create(part))
+                if (Servers.FileDownload.Fetch(url, file, () => task.canceled, done => Progress(task, start + share * done), r => task.request = r))
                 {
-                    byte[] buffer = new byte[65536];
-                    long done = 0;
-                    int n;
-                    while (!task.canceled && (n = input.Read(buffer, 0, buffer.Length)) > 0)
-                    {
-                        output.Write(buffer, 0, n);
-                        done += n;
-                        if (response.ContentLength > 0)
-                        {
-                            Progress(task, start + share * done / response.ContentLength);
-                        }
-                    }
-                }
-                if (!task.canceled)
-                {
-                    File.Delete(file);
-                    File.Move(part, file);
                     Progress(task, start + share);
                 }
             }
             finally
             {
                 task.request = null;
-                File.Delete(part);
             }
         }
 
-        /// <summary>Reports progress in steps of at least 1%.</summary>
         void Progress(Task task, float progress)
         {
             task.progress = progress;

@@ -266,26 +266,9 @@ namespace Servers
                     Uri uri = new Uri(baseUri, urls[i]);
                     string file = Path.Combine(job.Target, Path.GetFileName(uri.LocalPath));
                     written.Add(file);
-                    using (WebResponse response = WebRequest.Create(uri).GetResponse())
-                    using (Stream input = response.GetResponseStream())
-                    using (FileStream output = File.Create(file))
+                    if (!FileDownload.Fetch(uri.AbsoluteUri, file, () => canceled, done => { lock (stateLock) progress = (i + done) / urls.Count; }))
                     {
-                        byte[] buffer = new byte[64 * 1024];
-                        long read = 0;
-                        int n;
-                        while ((n = input.Read(buffer, 0, buffer.Length)) > 0)
-                        {
-                            if (canceled)
-                            {
-                                throw new OperationCanceledException();
-                            }
-                            output.Write(buffer, 0, n);
-                            read += n;
-                            lock (stateLock)
-                            {
-                                progress = (i + (response.ContentLength > 0 ? (float)read / response.ContentLength : 0)) / urls.Count;
-                            }
-                        }
+                        throw new OperationCanceledException();
                     }
                 }
                 File.WriteAllText(Path.Combine(job.Target, "data.json"), job.Json);
