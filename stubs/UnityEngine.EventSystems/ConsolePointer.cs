@@ -129,7 +129,6 @@ namespace UnityEngine.EventSystems
             {
                 if (!s.enabled) continue;
                 string kind = s is Slider slider ? "slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + " of " + slider.minValue.ToString("0.##", CultureInfo.InvariantCulture) + ".." + slider.maxValue.ToString("0.##", CultureInfo.InvariantCulture)
-                    : s is Scrollbar bar ? "scrollbar " + bar.value.ToString("0.##", CultureInfo.InvariantCulture)
                     : s is Button ? "button" : "control";
                 words.Add("[" + kind + (s.IsInteractable() ? "" : ", disabled") + "]");
             }

@@ -18,16 +18,7 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-
-        internal void Finish()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -45,7 +36,6 @@ namespace UnityEngine
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waitingOn;
         float resumeAt;
-        internal string method;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -53,8 +43,6 @@ namespace UnityEngine
             this.owner = owner;
             stack.Push(routine);
         }
-
-        internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 
         internal bool AtEndOfFrame { get { return waitingOn is WaitForEndOfFrame; } }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<KeyValuePair<float, Object>> destroys = new List<KeyValuePair<float, Object>>();
         static readonly Queue<Action> mainThread = new Queue<Action>();
-        static Thread loopThread;
 
         /// <summary>Raised once a frame after LateUpdate: for what advances by itself (tweens).</summary>
         public static event Action Frame;
@@ -48,7 +47,6 @@ namespace UnityEngine
         /// <summary>Runs one frame of dt seconds: Start, Update, coroutines, LateUpdate, end of frame, scene loads, destroys.</summary>
         public static void Step(float dt)
         {
-            loopThread = Thread.CurrentThread;
             Time.Advance(dt);
             Input.NextFrame();
             ConsoleController.RunDueLines();

@@ -112,8 +112,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
-
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
@@ -160,11 +158,7 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return All.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string method, object value, SendMessageOptions options)
         {
             foreach (Component c in components.ToArray())
             {
@@ -172,13 +166,13 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void BroadcastMessage(string method, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
-            SendMessage(method, value, options);
+            SendMessage(method, null, options);
             foreach (Transform child in transform.children.ToArray())
             {
-                child.gameObject.BroadcastMessage(method, value, options);
+                child.gameObject.BroadcastMessage(method, options);
             }
         }
 

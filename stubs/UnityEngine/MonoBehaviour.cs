@@ -52,30 +52,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            MethodInfo m = FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? new object[0] : new[] { value }));
-        }
-
-        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.Runs(routine)) c.Stop();
-            }
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.method == methodName) c.Stop();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray())
@@ -84,26 +60,13 @@ namespace UnityEngine
             }
         }
 
-        public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1); }
+        public void Invoke(string methodName, float time) { StartCoroutine(Invoking(methodName, time)); }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { StartCoroutine(Invoking(methodName, time, repeatRate)).method = "Invoke:" + methodName; }
-
-        IEnumerator Invoking(string methodName, float time, float repeatRate)
+        IEnumerator Invoking(string methodName, float time)
         {
             yield return new WaitForSeconds(time);
-            do
-            {
-                Message(methodName);
-                if (repeatRate >= 0) yield return new WaitForSeconds(repeatRate);
-            }
-            while (repeatRate >= 0);
+            Message(methodName);
         }
-
-        public void CancelInvoke() { foreach (Coroutine c in coroutines.ToArray()) if (c.method?.StartsWith("Invoke:") == true) c.Stop(); }
-
-        public void CancelInvoke(string methodName) { StopCoroutine("Invoke:" + methodName); }
-
-        public bool IsInvoking(string methodName) { return coroutines.Exists(c => c.method == "Invoke:" + methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

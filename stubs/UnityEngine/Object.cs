@@ -10,7 +10,7 @@ namespace UnityEngine
     public class Object
     {
         static int nextId;
-        readonly int id = ++nextId;
+        int id = ++nextId;
         internal bool destroyed;
         string objectName = "";
 
@@ -71,42 +71,20 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>A copy of this object: GameObjects and components are copied with their
-        /// children and components, with references inside the copy pointed at the copy.</summary>
-        protected virtual Object Copy() { var o = (Object)MemberwiseClone(); o.Renumber(); return o; }
-
-        void Renumber() { typeof(Object).GetField("id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, ++nextId); }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
-            if (t != null) t.SetParent(parent, worldPositionStays);
-            return copy;
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
-
+        /// <summary>A copy: a GameObject with its children and components, references inside the
+        /// copy pointed at the copy; any other object field by field.</summary>
         public static Object Instantiate(Object original)
         {
-            if (original is Component c) return CopyTree(c.gameObject).Item2[c];
-            if (original is GameObject go) return CopyTree(go).Item1;
-            Object copy = original.Copy();
+            if (original is GameObject go) return CopyTree(go);
+            var copy = (Object)original.MemberwiseClone();
+            copy.id = ++nextId;
             copy.name = original.name + "(Clone)";
             return copy;
         }
 
-        static Tuple<GameObject, Dictionary<Object, Object>> CopyTree(GameObject original)
+        static GameObject CopyTree(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyObject(original, null, map);
@@ -116,7 +94,7 @@ namespace UnityEngine
                 if (pair.Key is Component) Remap(pair.Value, map);
             }
             root.Activate();
-            return Tuple.Create(root, map);
+            return root;
         }
 
         static GameObject CopyObject(GameObject original, Transform parent, Dictionary<Object, Object> map)

@@ -25,12 +25,8 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") { return Load().TryGetValue(key, out object v) ? v.ToString() : defaultValue; }
 
-        public static void SetString(string key, string value) { Set(key, value); }
-
         public static int GetInt(string key, int defaultValue = 0) { return Load().TryGetValue(key, out object v) ? System.Convert.ToInt32(v) : defaultValue; }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-
-        public static void Save() { }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return SceneManager.GetActiveScene().buildIndex == buildIndex; } }
     }
 
     public enum LoadSceneMode { Single, Additive }
@@ -39,8 +38,6 @@ namespace UnityEngine.SceneManagement
             sceneLoaded = null;
         }
 
-        public static int sceneCountInBuildSettings { get { return scenes.Count; } }
-
         public static Scene GetActiveScene() { return active; }
 
         static int IndexOf(string name)
@@ -59,7 +56,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>The scene loads at the end of the frame.</summary>
         public static AsyncOperation LoadSceneAsync(int index)
         {
-            pendingOp?.Finish();
+            if (pendingOp != null) pendingOp.isDone = true;
             pending = index;
             pendingOp = new AsyncOperation();
             return pendingOp;
@@ -80,7 +77,7 @@ namespace UnityEngine.SceneManagement
             active = new Scene { name = scenes[index].Key, buildIndex = index };
             Debug.Log("Scene loaded: " + active.name + " (" + index + ")");
             scenes[index].Value();
-            op.Finish();
+            op.isDone = true;
             sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
     }

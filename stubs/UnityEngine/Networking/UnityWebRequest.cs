@@ -19,7 +19,7 @@ namespace UnityEngine.Networking
         public AsyncOperation Send()
         {
             AsyncOperation op = new AsyncOperation();
-            fetch = new WebFetch(method, url, null, null, () => EngineLoop.MainThread(op.Finish));
+            fetch = new WebFetch(method, url, null, null, () => EngineLoop.MainThread(() => op.isDone = true));
             return op;
         }
 
