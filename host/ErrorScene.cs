@@ -1,5 +1,4 @@
 // The loading scene's persistent error dialog: the ErrorSystem, its ErrorGUI and the older messaging panels.
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -16,7 +15,6 @@ public static partial class Scenes
         root.SetActive(false);
         var system = root.AddComponent<global::ErrorSystem>();
         system.isErrorSystem = true;
-        system.listOfAllTiles = new List<RaycastableSelectableElement>();
 
         var gui = Node("ErrorGUI", root.transform).AddComponent<ErrorGUI>();
         // Sizes are in metres: the canvas is not scaled, and SetButtons places the buttons at -0.4 to 0.4.

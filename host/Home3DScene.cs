@@ -16,8 +16,6 @@ public static partial class Scenes
     /// <summary>The pause panel's scene, named after its harness.</summary>
     public const string PauseTestScene = "VideoPauseTest";
 
-    static bool home3DTilesShown;
-
     /// <summary>Appends the 3D home and the pause panel's scene to the build's list.</summary>
     public static void AddHome3DToBuild()
     {
@@ -53,11 +51,7 @@ public static partial class Scenes
         grid.detail.gameObject.SetActive(true);
         gridObject.SetActive(true);
 
-        if (!home3DTilesShown)
-        {
-            home3DTilesShown = true;
-            ConsolePointer.Describers.Add(Home3DState);
-        }
+        if (!ConsolePointer.Describers.Contains(Home3DState)) ConsolePointer.Describers.Add(Home3DState);
     }
 
     /// <summary>The tile prefab under an inactive holder: a 1 x 0.5 image with its own material.</summary>

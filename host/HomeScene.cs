@@ -1,5 +1,4 @@
 // The Home scene: the grid of videos on a world-space canvas, the detail view, the camera, and the controller rig it holds.
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -8,8 +7,6 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static bool tileTitlesShown;
-
     /// <summary>"HomeAndroid": each root is filled while inactive and then woken, as a scene's objects
     /// wake with their inspector values set. Sizes are in metres (the canvases are not scaled: the
     /// grid and its tiles measure their rects against world positions).</summary>
@@ -31,11 +28,7 @@ public static partial class Scenes
         grid.transform.root.gameObject.SetActive(true);
         detail.SetActive(true);
 
-        if (!tileTitlesShown)
-        {
-            tileTitlesShown = true;
-            ConsolePointer.Describers.Add(TileTitle);
-        }
+        if (!ConsolePointer.Describers.Contains(TileTitle)) ConsolePointer.Describers.Add(TileTitle);
     }
 
     /// <summary>The grid's canvas: scroll view, viewport and the grid with its tile prefab.</summary>
@@ -64,7 +57,6 @@ public static partial class Scenes
         layout.constraintCount = 1;
 
         var grid = content.AddComponent<CanvasBasedGrid>();
-        grid.listOfAllTiles = new List<RaycastableSelectableElement>();
         grid.tile = TilePrefab();
         // The stand-in draws nothing, so the tiles stay flat in their cells, where pointers' rays meet them.
         grid.disableCurve = true;
@@ -150,7 +142,6 @@ public static partial class Scenes
         var root = Ui("Detail", canvas.transform);
         ((RectTransform)root.transform).sizeDelta = new Vector2(1.6f, 1.0f);
         var detail = root.AddComponent<CanvasBasedDetail>();
-        detail.listOfAllTiles = new List<RaycastableSelectableElement>();
         detail.mainCam = cam;
 
         var view = Stretched(Ui("DetailView", root.transform));

@@ -1,6 +1,5 @@
 // The video scene: the Android video player with its eye spheres, the playback controls, analytics, 360 audio,
 // music, and the PC and PS4 players that remove themselves.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -93,7 +92,6 @@ public static partial class Scenes
         canvas.AddComponent<GraphicRaycaster>();
         var root = Ui("PlaybackUI", canvas.transform);
         var ui = root.AddComponent<CanvasBasedVideoPlaybackUI>();
-        ui.listOfAllTiles = new List<RaycastableSelectableElement>();
         ui.mainCam = cam;
         ui.leftBlur = cam.gameObject.AddComponent<BlurOptimized>();
         ui.rightBlur = cam.gameObject.AddComponent<BlurOptimized>();

@@ -45,15 +45,7 @@ public class DownloadTests
     [Fact]
     public void CanceledOrFailedDownloadLeavesTheVideoNotDownloaded()
     {
-        string served = Path.Combine(Play.Fresh(), "served");
-        Directory.CreateDirectory(served);
-        string sample = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "catalogue");
-        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-        {
-            string to = Path.Combine(served, file.Substring(sample.Length + 1));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(file, to);
-        }
+        string served = Play.SampleCopy(Play.Fresh());
         File.Delete(Path.Combine(served, "videos", "2.mp4"));
         Play.Catalogue(served);
         Play.Start();

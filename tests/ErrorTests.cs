@@ -98,14 +98,7 @@ public class ErrorTests
     [Fact]
     public void FailedDownloadShowsItsMessageAndOkGivesInputBack()
     {
-        string folder = Path.Combine(Play.Fresh(), "served");
-        string sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue");
-        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(folder, file.Substring(sample.Length + 1));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
+        string folder = Play.SampleCopy(Play.Fresh());
         File.Delete(Path.Combine(folder, "videos", "2.mp4"));
         Play.Catalogue(folder);
         Play.Start();

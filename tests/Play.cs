@@ -46,6 +46,20 @@ static class Play
         Environment.SetEnvironmentVariable("BRIDAVIK_CATALOGUE_URL", Servers.StaticFileServer.Address + "catalogue.json");
     }
 
+    /// <summary>A copy of the sample catalogue in the folder "served" under the data folder, for a case to change.</summary>
+    public static string SampleCopy(string data)
+    {
+        string sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue");
+        string folder = Path.Combine(data, "served");
+        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(folder, file.Substring(sample.Length + 1));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        return folder;
+    }
+
     /// <summary>The start: the scene list and build index 0.</summary>
     public static void Start()
     {

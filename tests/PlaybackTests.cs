@@ -34,14 +34,8 @@ public class PlaybackTests
         string folder = null;
         if (withoutAudio)
         {
-            folder = Path.Combine(data, "served");
-            string sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue");
-            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".ogg")))
-            {
-                string copy = folder + file.Substring(sample.Length);
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            folder = Play.SampleCopy(data);
+            File.Delete(Path.Combine(folder, "audio", "3.ogg"));
         }
         Play.Catalogue(folder);
         lock (log) log.Clear();

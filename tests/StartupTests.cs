@@ -37,14 +37,7 @@ public class StartupTests
     public void AnImageChangedOnTheServerIsFetchedAgainAndRecached()
     {
         string data = Play.Fresh();
-        string folder = Path.Combine(data, "server");
-        string sample = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "catalogue");
-        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-        {
-            string to = Path.Combine(folder, file.Substring(sample.Length + 1));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(file, to);
-        }
+        string folder = Play.SampleCopy(data);
         Play.Catalogue(folder);
         StartToHome();
 
