@@ -1,6 +1,6 @@
 // The controllers, the gaze and the headset's parts, as the scenes hold them: the persistent rig of input,
 // event system and controllers (Home holds it; the video scene loads it from Resources when it is missing),
-// each scene's idle-controller timeouts, and what the start-up scene adds to the headset's camera rig.
+// each scene's idle-controller timeouts, and what the loading scene adds to the headset's camera rig.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -60,7 +60,7 @@ public static partial class Scenes
         daydream.AddComponent<Android_DD_TrackedObject>().index = Android_DD_TrackedObject.EIndex.Daydream;
         controllers.GetComponent<Android_DD_ControllerManager>().daydream = daydream;
         Node("GvrControllerMain", rig.transform).AddComponent<GvrController>();
-        events.AddComponent<Android_DD_ControllerInput>().cursorSprite = CursorSprite();
+        events.AddComponent<Android_DD_ControllerInput>().cursorSprite = BlankSprite("cursor");
 
         var input = Node("DaydreamInput", rig.transform);
         var touchpad = input.AddComponent<VRInput>();
@@ -99,17 +99,12 @@ public static partial class Scenes
         controllers.AddComponent<AndroidVR_ControllerManager>().cameraObject = pointer;
         controllers.AddComponent<AndroindTesting>().cameraObject = pointer;
         controllers.AddComponent<Android_ControllerManager>().daydream = daydream;
-        events.AddComponent<AndroidControllerInput>().cursorSprite = CursorSprite();
+        events.AddComponent<AndroidControllerInput>().cursorSprite = BlankSprite("cursor");
         var idle = rig.AddComponent<AntiAndroidMovementHandler>();
         idle.controllerObjectsToDisable = new[] { pointer };
         idle.minimumSimultaneousControllers = 0;
         rig.AddComponent<AndroidPowerManagement>();
         return pointer;
-    }
-
-    static Sprite CursorSprite()
-    {
-        return Sprite.Create(new Texture2D(2, 2) { name = "cursor" }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
     }
 
     /// <summary>A controller object with its model as its first child.</summary>
@@ -127,7 +122,7 @@ public static partial class Scenes
         Node("ControllerTimeouts", null, typeof(ModifyAntiMovementMonitorDisablerControllerTimeouts));
     }
 
-    /// <summary>The start-up scene's camera rig: its parts for the other headsets (the offset and zoom of a
+    /// <summary>The loading scene's camera rig: its parts for the other headsets (the offset and zoom of a
     /// tracked camera, the six-axis camera, the Lormevan setup).</summary>
     static void HeadsetStartup(GameObject rig, Camera cam)
     {

@@ -35,12 +35,14 @@ public static partial class Scenes
         return typeof(Grid).Assembly.GetType(name, true);
     }
 
-    /// <summary>"VRHomePage": the camera at the centre of the tiles' ring, the input with its sounds, the grid
-    /// with its tile prefab and the detail; each root is filled while inactive and then woken.</summary>
+    /// <summary>"VRHomePage": the camera at the centre of the tiles' ring, the input with its sounds, the
+    /// persistent controller rig that the dialogs need, the grid with its tile prefab and the detail; each
+    /// root is filled while inactive and then woken.</summary>
     static void Home3D()
     {
         EyeCamera("Main Camera", null).gameObject.AddComponent<CameraControl>();
         Node("Input", null, AppType("InputWrapper"), typeof(UISounds));
+        ControllerRig().SetActive(true);
 
         var gridObject = Node("Grid", null, typeof(Canvas));
         gridObject.SetActive(false);

@@ -68,6 +68,12 @@ public static partial class Scenes
         return Node(name, parent, types);
     }
 
+    /// <summary>A blank placeholder for a sprite of the scene's art, named as its texture.</summary>
+    static Sprite BlankSprite(string name)
+    {
+        return Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+    }
+
     /// <summary>A camera rendering to both eyes, tagged MainCamera.</summary>
     public static Camera EyeCamera(string name, Transform parent)
     {
@@ -77,18 +83,20 @@ public static partial class Scenes
         return cam;
     }
 
-    /// <summary>Build index 0: the camera rig, which turns VR on and loads level 1, and the splash image.</summary>
+    /// <summary>Build index 0: the splash image, which shows for three seconds and loads level 1.</summary>
     static void Startup()
+    {
+        var canvas = Ui("Canvas", null, typeof(Canvas));
+        Ui("IdealStart", canvas.transform, typeof(Image), typeof(IdealStart)).GetComponent<Image>().sprite = BlankSprite("splash");
+    }
+
+    /// <summary>Build index 1: what persists across scenes: the camera rig, which turns VR on (it loads level 1
+    /// only from build index 0); BridavikCaching2 fetches the catalogue and opens Home.</summary>
+    static void Loading()
     {
         var rig = Node("CameraRig", null, typeof(CameraRenderMode));
         HeadsetStartup(rig, EyeCamera("Main Camera", rig.transform));
-        var canvas = Ui("Canvas", null, typeof(Canvas));
-        Ui("IdealStart", canvas.transform, typeof(Image), typeof(IdealStart));
-    }
 
-    /// <summary>Build index 1: what persists across scenes; BridavikCaching2 fetches the catalogue and opens Home.</summary>
-    static void Loading()
-    {
         var cameraParent = Node("CameraParent", null);
         EyeCamera("Main Camera", cameraParent.transform);
 

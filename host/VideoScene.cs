@@ -129,7 +129,7 @@ public static partial class Scenes
     {
         var image = Ui(name, parent).AddComponent<Image>();
         ((RectTransform)image.transform).sizeDelta = new Vector2(size, size);
-        image.sprite = Sprite.Create(new Texture2D(2, 2) { name = "buffering" }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+        image.sprite = BlankSprite("buffering");
         image.gameObject.SetActive(false);
         return image;
     }

@@ -1,5 +1,7 @@
 // The keyboard-driven 3D home, as the start joins it with --home3d, and its pause panel.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -21,11 +23,12 @@ public class Home3DTests
         return condition();
     }
 
-    /// <summary>The start with --home3d, until the 3D home takes keys with its first tile focused.</summary>
-    static Detail Start3DHome()
+    /// <summary>The start with --home3d (over the catalogue in the folder given, else the sample), until the 3D
+    /// home takes keys with its first tile focused.</summary>
+    static Detail Start3DHome(string folder = null)
     {
-        Play.Fresh();
-        Play.Catalogue();
+        if (folder == null) Play.Fresh();
+        Play.Catalogue(folder);
         Play.Start();
         Scenes.UseHome3D();
         Assert.True(Paced(() => Play.Scene == Scenes.Home3DScene && Line("tile-0x0").Contains("outlined") && !BridavikInput.InputIsBlocked), ConsolePointer.Screen());
@@ -145,6 +148,42 @@ public class Home3DTests
         }
         finally
         {
+            TransitionController.ActiveLevels[(int)Levels.Home] = "HomeAndroid";
+        }
+    }
+
+    /// <summary>A download whose video answers 404 raises its dialog over the 3D home, which runs without an
+    /// exception while it shows; OK closes it and the arrows move the focus on the grid again.</summary>
+    [Fact]
+    public void AFailedDownloadsDialogCanBeReadAndClosed()
+    {
+        var exceptions = new List<string>();
+        Action<string> log = line => { if (line.StartsWith("Exception")) exceptions.Add(line); };
+        try
+        {
+            string folder = Play.SampleCopy(Play.Fresh());
+            File.Delete(Path.Combine(folder, "videos", "1.mp4"));
+            Detail detail = Start3DHome(folder);
+            OpenDetail(detail);
+            Debug.Logged += log;
+            Key("RightArrow");
+            Key("Space");
+            Assert.True(Paced(() => ErrorSystem.errorVisible && Line("Title") == "Title: \"Download Failed\""), ConsolePointer.Screen());
+            Assert.Contains("Label: \"OK\"", ConsolePointer.Screen());
+            Play.Until(() => false, 1f);
+            Assert.Empty(exceptions);
+
+            ConsoleController.Enqueue("click OK");
+            Assert.True(Play.Until(() => ErrorSystem.activeErrorType == ErrorType.None));
+            Assert.DoesNotContain("Download Failed", ConsolePointer.Screen());
+            Key("Escape");
+            Assert.True(Play.Until(() => Home.State.Position == Home.GRID && !BridavikInput.InputIsBlocked));
+            Key("DownArrow");
+            Assert.True(Play.Until(() => Line("tile-1x0").Contains("outlined")), ConsolePointer.Screen());
+        }
+        finally
+        {
+            Debug.Logged -= log;
             TransitionController.ActiveLevels[(int)Levels.Home] = "HomeAndroid";
         }
     }

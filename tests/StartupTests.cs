@@ -1,5 +1,8 @@
 using System.IO;
 using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.VR;
 using Xunit;
 
 public class StartupTests
@@ -8,6 +11,23 @@ public class StartupTests
     {
         Play.Start();
         Assert.True(Play.Until(() => Play.Scene == "HomeAndroid" && BridavikCaching2.availableIds?.Count > 0, 20));
+    }
+
+    [Fact]
+    public void SplashShowsForThreeSecondsThenTheLoadingSceneTurnsVROn()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        Play.Start();
+        EngineLoop.Run(2.9f);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.NotNull(GameObject.Find("IdealStart"));
+        Assert.False(CameraRenderModeBase.Connected);
+        EngineLoop.Run(0.3f);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Null(GameObject.Find("IdealStart"));
+        Assert.True(Play.Until(() => VRSettings.enabled && CameraRenderModeBase.Connected, 1));
+        StartToHome();
     }
 
     [Fact]
