@@ -4,10 +4,13 @@ using System.Diagnostics;
 using System.Threading;
 using IVR;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// Does an app's part with the IVR SDK: the store requests against the store stand-in (each result
-/// printed as ISDKCallback delivers it), the camera rig for a few frames, and touchpad keys.
+/// printed as ISDKCallback delivers it), the camera rig for a few frames, touchpad keys and the
+/// touchpad controller's messages, and the SDK's demo panel HodleDemoHigh under the gaze.
 /// </summary>
 static class Program
 {
@@ -132,7 +135,7 @@ static class Program
         Child(root, "Anchor");
         Camera left = Child(root, "LeftEye").AddComponent<Camera>();
         Camera right = Child(root, "RightEye").AddComponent<Camera>();
-        root.AddComponent<IVRManager>();
+        root.AddComponent<IVRManager>().m_useResetPosition = true;
         for (int frame = 1; frame <= 3; frame++)
         {
             // The head turns 10 degrees right a frame (the plugin's handedness negates y).
@@ -171,23 +174,64 @@ static class Program
         IVRTouchPad.TouchEvent_onSingleTap += () => Console.WriteLine("  single tap");
         IVRTouchPad.TouchEvent_onPressDown += () => Console.WriteLine("  press down");
         IVRTouchPad.TouchEvent_OnPressUp += () => Console.WriteLine("  press up");
+        IVRTouchPad.TouchEvent_onScroll += delta => Console.WriteLine("  scroll " + delta);
+        IVRTouchPad.TouchEvent_onDoubleTap += () => Console.WriteLine("  double tap");
+        IVRTouchPad.TouchEvent_onLongPress += () => Console.WriteLine("  long press, head pose " + UnityPluginSender.HeadPose);
         IVRTouchPad.KeyEventAction += key => Console.WriteLine("  key " + key.keycode + " " + key.action);
         IVRTouchPad.KeyEvent_Back += () => Console.WriteLine("  back");
         pad.AddKeyEvent(() => { Console.WriteLine("  back taken by the top layer"); return true; }, IVRTouchPad.KeyLayout.Layout_7);
         pad.AddKeyEvent(() => { Console.WriteLine("  back reached the global layer"); return true; }, IVRTouchPad.KeyLayout.Layout_1);
-
-        // A panel under the gaze gets the gestures through IVRAnchorHandler.
-        GameObject panel = new GameObject("Panel");
-        VREventListener listener = VREventListener.Get(panel);
-        listener.onKey = (go, code) => Console.WriteLine("  " + go.name + " got key " + code);
-        listener.OnClickEvent = go => Console.WriteLine("  " + go.name + " clicked");
-        IVRAnchorHandler.Instance.Hover(listener, true);
 
         foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.Space, KeyCode.Keypad2, KeyCode.Keypad3, KeyCode.Z, KeyCode.Escape })
         {
             Console.WriteLine("key " + key);
             Input.Press(key.ToString());
             EngineLoop.Step(1f / 60);
+        }
+
+        // Gestures only the touchpad's controller sends, as Unity messages with a string argument.
+        Send(pad, "onDoubleTap", "");
+        Send(pad, "onLongPress", ""); // the rig's IVRManager has m_useResetPosition set: the head is recentred
+        Console.WriteLine("  head pose " + UnityPluginSender.HeadPose);
+
+        // The SDK's demo panel, 2 m straight ahead: it locks its panel and shows what the touchpad does to it.
+        GameObject panel = new GameObject("Panel");
+        panel.transform.position = new Vector3(0f, 0f, 2f);
+        Text text = Child(panel, "Text").AddComponent<Text>();
+        panel.AddComponent<HodleDemoHigh>();
+        EngineLoop.Step(1f / 60);
+        Gaze(panel, true);
+        Console.WriteLine("  Panel: " + text.text);
+        Send(pad, "OnPressDown", "");
+        Send(pad, "OnPressUp", "");
+        Console.WriteLine("  Panel: " + text.text);
+        Send(pad, "onMove", "10,5");
+        Console.WriteLine("  Panel: " + text.text);
+        Gaze(panel, false);
+        Send(pad, "OnPressDown", "");
+        Send(pad, "OnPressUp", "");
+        Console.WriteLine("  Panel: " + text.text + ", shown " + panel.activeSelf);
+    }
+
+    static void Send(IVRTouchPad pad, string message, string argument)
+    {
+        Console.WriteLine("message " + message + " \"" + argument + "\"");
+        pad.gameObject.SendMessage(message, argument, SendMessageOptions.RequireReceiver);
+    }
+
+    /// <summary>The gaze enters or leaves the object, meeting it at its position.</summary>
+    static void Gaze(GameObject go, bool enter)
+    {
+        Console.WriteLine("gaze " + (enter ? "enters " : "leaves ") + go.name);
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        data.pointerCurrentRaycast = new RaycastResult { gameObject = go, worldPosition = go.transform.position };
+        if (enter)
+        {
+            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerEnterHandler);
+        }
+        else
+        {
+            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerExitHandler);
         }
     }
 }

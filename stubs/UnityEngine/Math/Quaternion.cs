@@ -1,5 +1,6 @@
 // Stand-in for Unity's Quaternion: rotations with Unity's conventions (Euler order Z, X, then Y; degrees).
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -146,5 +147,8 @@ namespace UnityEngine
             Vector3 t = 2 * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
+
+        /// <summary>"(x, y, z, w)" with one decimal, as Unity prints a quaternion.</summary>
+        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 }

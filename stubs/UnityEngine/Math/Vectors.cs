@@ -1,5 +1,6 @@
 // Stand-in for Unity's Vector2, Vector3 and Vector4: plain float vectors with their maths.
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -32,6 +33,9 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Vector2 v && x == v.x && y == v.y; }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+
+        /// <summary>"(x, y)" with one decimal, as Unity prints a vector.</summary>
+        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
     }
 
     public struct Vector3
@@ -94,6 +98,8 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Vector3 v && x == v.x && y == v.y && z == v.z; }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+
+        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
     public struct Vector4
