@@ -229,6 +229,37 @@ public class IvrTests
         Assert.Equal(new[] { "7", "3 takes", "3 too", "back" }, order);
     }
 
+    /// <summary>What only the touchpad's controller sends: a move of "x,y" scrolls by that distance (a move of
+    /// another part count is none), and a long press recentres the head only when the rig asks for it.</summary>
+    [Fact]
+    public void ControllerMovesScrollAndALongPressRecentresWhenTheRigAsks()
+    {
+        Play.Fresh();
+        Transform rig = Rig();
+        IVRTouchPad pad = new GameObject("IVRTouchPad").AddComponent<IVRTouchPad>();
+        var scrolls = new List<Vector2>();
+        IVRTouchPad.PointDelegate scroll = delta => scrolls.Add(delta);
+        IVRTouchPad.TouchEvent_onScroll += scroll;
+        Quaternion turned = Quaternion.Euler(0f, -30f, 0f);
+        UnityPluginSender.HeadPose = turned;
+        try
+        {
+            pad.gameObject.SendMessage("onMove", "10,5", SendMessageOptions.RequireReceiver);
+            pad.gameObject.SendMessage("onMove", "10", SendMessageOptions.RequireReceiver);
+            pad.gameObject.SendMessage("onLongPress", "", SendMessageOptions.RequireReceiver);
+            Assert.Equal(turned, UnityPluginSender.HeadPose);
+            rig.GetComponent<IVRManager>().m_useResetPosition = true;
+            pad.gameObject.SendMessage("onLongPress", "", SendMessageOptions.RequireReceiver);
+            Assert.Equal(Quaternion.identity, UnityPluginSender.HeadPose);
+        }
+        finally
+        {
+            IVRTouchPad.TouchEvent_onScroll -= scroll;
+            UnityPluginSender.HeadPose = Quaternion.identity;
+        }
+        Assert.Equal(new[] { new Vector2(10f, 5f) }, scrolls);
+    }
+
     [Fact]
     public void ALockedPanelTakesTheClicksUntilItHides()
     {
