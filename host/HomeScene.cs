@@ -44,9 +44,17 @@ public static partial class Scenes
 
         var scrollView = Stretched(Ui("ScrollView", canvas.transform));
         var viewport = Stretched(Ui("Viewport", scrollView.transform));
-        var content = Stretched(Ui("Grid", viewport.transform));
+        // The content starts at the viewport's left edge and fills its height; its width follows its tiles.
+        var content = Ui("Grid", viewport.transform);
+        var contentRect = (RectTransform)content.transform;
+        contentRect.anchorMin = Vector2.zero;
+        contentRect.anchorMax = new Vector2(0f, 1f);
+        contentRect.pivot = new Vector2(0f, 0.5f);
+        contentRect.sizeDelta = Vector2.zero;
+        contentRect.localPosition = new Vector3(((RectTransform)viewport.transform).rect.xMin, 0f, 0f);
+        content.AddComponent<ContentSizeFitter>().horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
         var scroll = scrollView.AddComponent<ScrollRectSensitive>();
-        scroll.content = (RectTransform)content.transform;
+        scroll.content = contentRect;
         scroll.viewport = (RectTransform)viewport.transform;
         scroll.vertical = false;
 
@@ -94,6 +102,10 @@ public static partial class Scenes
         var catcher = Stretched(Ui("PointerArea", tileObject.transform));
         catcher.AddComponent<RawImage>().color = new Color(1f, 1f, 1f, 0f);
         catcher.AddComponent<CanvasTileBufferDeselect>();
+        // A region of the tile: presses and swipes on it go to the tile.
+        var region = catcher.AddComponent<RaycastableSelectableElement>();
+        region.raycastableStyle = RaycastableElementStyle.REGIONS;
+        region.selectableRegionParent = tileObject;
 
         var icon = Ui("DownloadedIcon", tileObject.transform);
         ((RectTransform)icon.transform).sizeDelta = new Vector2(0.12f, 0.12f);

@@ -1,20 +1,21 @@
-// Controllers (issue 8): the Daydream controller stand-in pointing, clicking, swiping and idling on Home, as the
-// start joins its rig.
-using System;
-using System.Collections.Generic;
+// Controllers (issues 8 and 14): the Daydream controller stand-in pointing, clicking, swiping (scrolling the grid)
+// and idling on Home, as the start joins its rig.
+using System.IO;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class ControllerTests
 {
-    /// <summary>Starts the app with the Daydream controller stand-in connected; once Home is up, raises the
-    /// controller (at rest it points below the grid) until its pointer rests on a tile and Home's fade-in (which
-    /// holds buttons back) is over; returns that tile.</summary>
-    static CanvasTile Home()
+    /// <summary>Starts the app with the Daydream controller stand-in connected (over the sample catalogue, or seven
+    /// videos); once Home is up, raises the controller (at rest it points below the grid) until its pointer rests on
+    /// a tile and Home's fade-in (which holds buttons back) is over; returns that tile.</summary>
+    static CanvasTile Home(bool sevenVideos = false)
     {
-        Play.Fresh();
-        Play.Catalogue();
+        string data = Play.Fresh();
+        Play.Catalogue(sevenVideos ? SevenVideos(data) : null);
         GvrController.AddConsoleCommands();
         Type("controller state connected", "controller recenter");
         Play.Start();
@@ -22,6 +23,25 @@ public class ControllerTests
         Type("controller orient -10 0 0");
         Assert.True(Play.Until(() => Pointed() != null && Pointed().data != null && !BridavikInput.Fading, 10));
         return Pointed();
+    }
+
+    /// <summary>A copy of the sample catalogue with four more videos (the first one's, titled "Video 5" to "Video 8"):
+    /// seven, more than the grid shows at once.</summary>
+    static string SevenVideos(string data)
+    {
+        string folder = Play.SampleCopy(data);
+        string path = Path.Combine(folder, "catalogue.json");
+        JObject catalogue = JObject.Parse(File.ReadAllText(path));
+        var videos = (JArray)catalogue["videoData"];
+        for (int id = 5; id <= 8; id++)
+        {
+            JToken video = videos[0].DeepClone();
+            video["id"] = id;
+            video["title"] = "Video " + id;
+            videos.Add(video);
+        }
+        File.WriteAllText(path, catalogue.ToString());
+        return folder;
     }
 
     static CanvasTile Pointed()
@@ -50,23 +70,43 @@ public class ControllerTests
         Assert.True(Play.Until(() => Detail.title.text == tile.data.Title, 5));
     }
 
+    static ScrollRectSensitive Scroll { get { return CanvasBasedGrid.Instance.scrollRect; } }
+
+    /// <summary>A tile takes input and shows its image.</summary>
+    static bool Reachable(CanvasTile tile) { return tile.button.interactable && tile.GetComponent<RawImage>().enabled; }
+
+    /// <summary>A swipe to the right on a tile scrolls the grid to the tiles past its right edge, which then take
+    /// input and show their images; a swipe to the left scrolls back.</summary>
     [Fact]
-    public void SwipeReachesTheScrollListeners()
+    public void SwipeOnATileScrollsTheGridBothWays()
     {
-        Home();
-        var swipes = new List<BridavikInput.SwipeDirection>();
-        Action<BridavikInput.SwipeDirection> listener = swipes.Add;
-        BridavikInput.SubscribeToScrollEvents(listener);
-        try
-        {
-            Type("controller touch 0.5 0.9", "controller touch 0.5 0.2", "controller release");
-            Assert.True(Play.Until(() => swipes.Count > 0, 3));
-            Assert.Equal(BridavikInput.SwipeDirection.Up, Assert.Single(swipes));
-        }
-        finally
-        {
-            BridavikInput.UnsubscribeToScrollEvents(listener);
-        }
+        Home(sevenVideos: true);
+        CanvasTile[] tiles = CanvasBasedGrid.Instance.GetComponentsInChildren<CanvasTile>();
+        Assert.Equal(0f, Scroll.normalizedPosition.x);
+        Assert.False(Reachable(tiles[5]) || Reachable(tiles[6]));
+
+        Type("controller touch 0.2 0.5", "controller touch 0.9 0.5", "controller release");
+        Assert.True(Play.Until(() => Scroll.normalizedPosition.x > 0.5f && Reachable(tiles[5]) && Reachable(tiles[6]), 3));
+        // A swipe while the grid still scrolls is dropped, so the next one waits for it to end.
+        Play.Until(() => false, 1);
+
+        Type("controller touch 0.9 0.5", "controller touch 0.2 0.5", "controller release");
+        Assert.True(Play.Until(() => Scroll.normalizedPosition.x < 0.001f && !Reachable(tiles[6]), 3));
+    }
+
+    /// <summary>Pointing at the last tile in view (past the canvas' right edge) scrolls the grid on; the last video's
+    /// tile, brought in, opens its detail.</summary>
+    [Fact]
+    public void PointingAtTheLastTileInViewScrollsOnToTheLastVideo()
+    {
+        Home(sevenVideos: true);
+        Type("controller orient -10 35 0");
+        Assert.True(Play.Until(() => Scroll.normalizedPosition.x > 0.5f, 3));
+        Play.Until(() => false, 1); // the scroll ends
+        Type("controller orient -10 30 0");
+        Assert.True(Play.Until(() => Pointed() != null && Pointed().data.Title == "Video 8", 3));
+        Type("controller click");
+        Assert.True(Play.Until(() => Detail.title.text == "Video 8", 5));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-// Stand-in for Unity's GridLayoutGroup: places its active children in cells of a grid, from the top left, each frame.
+// Stand-in for Unity's GridLayoutGroup: places its active children in cells of a grid, from the top left, each frame
+// (after a ContentSizeFitter beside it has sized it to the columns).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -41,6 +42,12 @@ namespace UnityEngine.UI
             if (constraint == Constraint.FixedRowCount) rows = System.Math.Max(1, constraintCount);
             if (constraint == Constraint.FixedColumnCount || (constraint == Constraint.Flexible && startAxis == Axis.Horizontal)) rows = (count + columns - 1) / columns;
             else columns = (count + rows - 1) / rows;
+            ContentSizeFitter fitter = GetComponent<ContentSizeFitter>();
+            if (fitter != null)
+            {
+                fitter.SetLayoutHorizontal(columns * (cellSize.x + spacing.x) - spacing.x);
+                r = rt.rect;
+            }
             int i = 0;
             foreach (Transform child in transform)
             {
