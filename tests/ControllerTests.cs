@@ -1,5 +1,5 @@
 // Controllers (issue 8): the Daydream controller stand-in pointing, clicking, swiping and idling on Home, as the
-// start joins its rig.
+// start joins its rig; and the gaze (issue 15), pointed by turning the headset.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -132,5 +132,31 @@ public class ControllerTests
         Assert.True(Android_DD_ControllerInput.Instance.Cursors[0].gameObject.activeSelf);
         Type("controller click");
         Assert.True(Play.Until(() => Detail.title.text == Pointed().data.Title, 5));
+    }
+
+    /// <summary>The start with --gaze recentres the head it finds turned 8 degrees left, so the gaze looks between two
+    /// tiles: turning the head onto a tile (8 degrees further left) selects it and the select key opens it;
+    /// back at the grid, turning to the right opens another.</summary>
+    [Fact]
+    public void GazeTurnedOntoATileSelectsItAndTheSelectKeyOpensIt()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        Scenes.UseGaze();
+        Type("head 0 -8 0");
+        Play.Start();
+        Assert.True(Play.Until(() => Play.Scene == "HomeAndroid", 30));
+        Func<CanvasTile> selected = () => EventSystem.current.currentSelectedGameObject?.GetComponentInParent<CanvasTile>();
+        var opened = new List<string>();
+        foreach (string turn in new[] { "head 0 -16 0", "head 0 0 0" })
+        {
+            Type(turn);
+            Assert.True(Play.Until(() => selected() != null && !opened.Contains(selected().data.Title) && !BridavikInput.Fading, 5));
+            opened.Add(selected().data.Title);
+            Type("key Space");
+            Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Detail && Detail.title.text == opened[opened.Count - 1], 5));
+            Type("key Escape");
+            Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid, 5));
+        }
     }
 }

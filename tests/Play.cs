@@ -1,6 +1,7 @@
 // Starts the app as the start does, in a fresh data folder, and steps its frames.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,12 +11,12 @@ using Xunit;
 
 static class Play
 {
-    /// <summary>As a new start of the app: forgets every object and scene, sets the app's static fields as
-    /// a new process has them, and points persistentDataPath at a new empty folder.</summary>
+    /// <summary>As a new start of the app: forgets every object and scene, sets the app's and the start's static
+    /// fields as a new process has them, and points persistentDataPath at a new empty folder.</summary>
     public static string Fresh()
     {
         SceneManager.Clear();
-        foreach (Type type in typeof(BridavikCaching2).Assembly.GetTypes())
+        foreach (Type type in typeof(BridavikCaching2).Assembly.GetTypes().Concat(typeof(Scenes).Assembly.GetTypes()))
         {
             if (type.ContainsGenericParameters) continue;
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

@@ -18,6 +18,7 @@ namespace UnityEngine
             { "select", name => Report(EventSystems.ConsolePointer.Select(name), name) },
             { "key", key => Input.Press(((KeyCode)Enum.Parse(typeof(KeyCode), key, true)).ToString()) },
             { "button", Input.Press },
+            { "head", VR.InputTracking.Turn },
             { "wait", seconds => resumeAt = Time.unscaledTime + float.Parse(seconds, CultureInfo.InvariantCulture) },
             { "screen", _ => Console.Out.WriteLine(EventSystems.ConsolePointer.Screen()) },
             { "quit", _ => Application.Quit() },

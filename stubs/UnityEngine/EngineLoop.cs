@@ -44,7 +44,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame of dt seconds: Start, Update, coroutines, LateUpdate, end of frame, scene loads, destroys.</summary>
+        /// <summary>Runs one frame of dt seconds: the head pose, Start, Update, coroutines, LateUpdate, end of frame, scene loads, destroys.</summary>
         public static void Step(float dt)
         {
             Time.Advance(dt);
@@ -60,6 +60,7 @@ namespace UnityEngine
                 }
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
             }
+            VR.InputTracking.PoseEyeCameras();
             Call("Start", b => !b.started && (b.started = true));
             Call("Update", b => b.started);
             Resume(false);
