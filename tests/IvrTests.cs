@@ -83,6 +83,17 @@ public class IvrTests
         Assert.EndsWith("/com.example.cinema.apk", ISDK.Instance.GetAppDownloadUrl());
     }
 
+    /// <summary>The server sends a user's missing email as null: the sign-in still completes with the rest of the user.</summary>
+    [Fact]
+    public void SignInOfAUserWithoutAnEmailCompletes()
+    {
+        Poster();
+        Assert.Equal(200, Ask(Login, () => ISDK.Instance.DoLogin("13800000002", "secret2")));
+        Assert.Null(ISDK.Instance.GetAccountInfo().Email);
+        Assert.Equal("2 Sample Street", ISDK.Instance.GetAccountInfo().Address);
+        Assert.Equal(200, Ask(PayInfo, () => { }));
+    }
+
     [Fact]
     public void FailedRequestsGiveTheServersCodeOr500()
     {

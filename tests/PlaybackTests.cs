@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using Servers;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PlaybackTests
@@ -65,6 +66,38 @@ public class PlaybackTests
         Assert.Equal(VideoAlignment.MONO, VideoPlayerController.videoAlignment);
     }
 
+    /// <summary>A side-by-side stereo video gives each eye its half of the frame; a mono one after it gives both
+    /// eyes the whole frame.</summary>
+    [Fact]
+    public void StereoGivesEachEyeItsHalfOfTheFrameAndMonoTheWholeFrame()
+    {
+        StartApp();
+        Open("tile: 2", "Stream");
+        Assert.True(Play.Until(() => Logged("PlayStreamingContentActivity: streaming content 3,")));
+        Assert.Equal(VideoAlignment.STEREO_LR, VideoPlayerController.videoAlignment);
+        Assert.Equal(new Vector2(0.5f, 1f), VideoPlayerController.leftEyeScale);
+        Assert.Equal(new Vector2(0.5f, 0f), VideoPlayerController.rightEyeOffset);
+
+        Assert.True(HomeTests.Shown("tile: 0"));
+        Open("tile: 0", "Stream");
+        Assert.True(Play.Until(() => Logged("PlayStreamingContentActivity: streaming content 1,") && Play.Scene == "HomeAndroid"));
+        Assert.Equal(new Vector2(1f, 1f), VideoPlayerController.leftEyeScale);
+        Assert.Equal(new Vector2(1f, 1f), VideoPlayerController.rightEyeScale);
+        Assert.Equal(Vector2.zero, VideoPlayerController.rightEyeOffset);
+    }
+
+    /// <summary>Off the console the PS4 video plugin's calls answer without it: the connection reads as down, an
+    /// audio decode gives no clip and the callbacks are not set up.</summary>
+    [Fact]
+    public void OffTheConsoleThePS4PluginsCallsAnswerWithoutIt()
+    {
+        Assert.False(ErrorSystem.CheckConnected());
+        AudioClip clip;
+        Assert.False(Bridavik.PS4BridavikVideo.DecodeMP3AudioFileAtPath(new byte[16], out clip));
+        Assert.Null(clip);
+        Bridavik.PS4BridavikVideo.InitCallbacks();
+    }
+
     [Fact]
     public void DownloadedVideoPlaysLocallyFromItsPath()
     {
@@ -109,6 +142,52 @@ public class PlaybackTests
         Assert.False(Logged("PlayStreamingContentActivity"));
         ErrorSystem.HideErrorGUI();
         Assert.True(Play.Until(() => !ErrorSystem.errorVisible));
+    }
+
+    /// <summary>The pause panel's scrubber follows the stick only while the panel is shown: not when the cursor
+    /// reaches it during playback, nor after a resume that leaves it focused.</summary>
+    [Fact]
+    public void ThePausePanelsScrubberMovesOnlyWhileThePanelIsShown()
+    {
+        StartApp();
+        SceneManager.LoadScene(Scenes.PauseTestScene);
+        Assert.True(Play.Until(() => VideoPause.instance != null && VideoPause.instance.title.text == "Harbour at Dawn" && !BridavikInput.InputIsBlocked, 30));
+        VideoPause pause = VideoPause.instance;
+        int scrubs = 0;
+        pause.ScrubberEvent += (normalized, time) => scrubs++;
+        Type("key DownArrow");
+        Type("key DownArrow");
+        Type("key RightArrow");
+        Assert.Equal(0, scrubs);
+        Assert.Equal("0:00", pause.time.text);
+
+        Type("key Space");
+        Assert.True(Play.Until(() => pause.IsPaused));
+        Type("key RightArrow");
+        Assert.NotEqual(0, scrubs);
+        Type("key Escape");
+        Assert.True(Play.Until(() => !pause.IsPaused));
+        int paused = scrubs;
+        string time = pause.time.text;
+        Type("key RightArrow");
+        Assert.Equal(paused, scrubs);
+        Assert.Equal(time, pause.time.text);
+    }
+
+    /// <summary>Progress hits go out once a bucket per viewing; once a film is watched to its end, the next
+    /// film's progress is reported from its start.</summary>
+    [Fact]
+    public void TheNextFilmsProgressIsReportedAfterOneIsWatchedToItsEnd()
+    {
+        Play.Fresh();
+        new GameObject("GoogleAnalytics", typeof(GoogleAnalyticsV3), typeof(GoogleAnalyticsReporter));
+        EngineLoop.Step(0);
+        lock (log) log.Clear();
+        GoogleAnalyticsReporter.EventPercentPlayed("1", "Harbour at Dawn", 100, 100);
+        GoogleAnalyticsReporter.EventFinish("1", "Harbour at Dawn", 100);
+        GoogleAnalyticsReporter.EventPercentPlayed("2", "Forest Walk", 30, 100);
+        Assert.True(Logged("action=percent_played_100 label=1 - Harbour at Dawn"));
+        Assert.True(Logged("action=percent_played_30 label=2 - Forest Walk"));
     }
 
     [Fact]

@@ -226,7 +226,7 @@ namespace IVR
         {
             if( m_RespondData.ContainsKey( key ) )
             {
-                return m_RespondData[ key ].ToString();
+                return null == m_RespondData[ key ] ? null : m_RespondData[ key ].ToString();
             }
             else
             {
@@ -241,7 +241,7 @@ namespace IVR
 
             if( m_RespondData.ContainsKey( key ) )
             {
-                if( false == int.TryParse( m_RespondData[ key ].ToString(), out iValue ) )
+                if( null != m_RespondData[ key ] && false == int.TryParse( m_RespondData[ key ].ToString(), out iValue ) )
                 {
                     Debug.LogWarning( "Key [" + key + "] is not an Integer! Try long type!" );
                     long l;

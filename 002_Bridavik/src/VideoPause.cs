@@ -188,7 +188,7 @@ public class VideoPause : MonoBehaviour {
     }
 
     public void Update() {
-        if( layout.Focused == scrubber ) {
+        if( IsPaused && layout.Focused == scrubber ) {
             float lastProgress = videoProgress;
             float newProgress = videoProgress + InputWrapper.HorizontalAxis * REACTION_SPEED;
             newProgress = Mathf.Clamp01( newProgress );

@@ -158,16 +158,16 @@ public class VideoPlayerController : MonoBehaviour
             VideoPlayerController.videoAlignment = VideoAlignment.MONO;
         }
 
-        // Every format starts from the full frame, so STEREO_LR and any alignment without its own
+        // Every format starts from the full frame, so MONO and any alignment without its own
         // branch below map both eyes to the whole texture.
         VideoPlayerController.leftEyeOffset = new Vector2(0, 0);
         VideoPlayerController.leftEyeScale = new Vector2(1, 1);
         VideoPlayerController.rightEyeOffset = new Vector2(0, 0);
         VideoPlayerController.rightEyeScale = new Vector2(1, 1);
 
-        // MONO samples the left half of the frame for the left eye and the right half for the
-        // right eye, so the same layout as STEREO_LR is used.
-        if (VideoPlayerController.videoAlignment == VideoAlignment.MONO)
+        // STEREO_LR samples the left half of the frame for the left eye and the right half for the
+        // right eye.
+        if (VideoPlayerController.videoAlignment == VideoAlignment.STEREO_LR)
         {
             VideoPlayerController.leftEyeOffset = new Vector2(0, 0);
             VideoPlayerController.leftEyeScale = new Vector2(0.5f, 1f);
@@ -464,8 +464,9 @@ public class VideoPlayerController : MonoBehaviour
 
         SFXController.instance.PlayOneShot(SFXController.instance.Pause, false);
         // Sets the scrubber to the last rendered time over the duration, for example 30 / 120 =
-        // 0.25. _Duration is 1 or more only after a SetDuration call; before that it is 0.
-        CanvasBasedVideoPlaybackUI.instance.HandleScrubberSetValueWithoutChangingValueNormalized(_LastRenderTime / _Duration);
+        // 0.25. _Duration is 1 or more only after a SetDuration call; before that it is 0 and the
+        // scrubber goes to the start.
+        CanvasBasedVideoPlaybackUI.instance.HandleScrubberSetValueWithoutChangingValueNormalized(_Duration > 0 ? _LastRenderTime / _Duration : 0);
 
         VideoPlayerController.videoState = VideoPlayerState.VIDEO_PAUSED;
     }

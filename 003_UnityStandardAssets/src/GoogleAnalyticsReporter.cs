@@ -111,6 +111,9 @@ public class GoogleAnalyticsReporter : MonoBehaviour {
 	}
 
 	public static void EventExit(string filmID, string filmTitle, long time){
+		// Leaving or finishing a film ends its viewing, so the next film's buckets are reported
+		// from the start.
+		LastPercentPlayed = 0;
 		EventHitBuilder builder = new EventHitBuilder();
 		builder.SetEventCategory("Content");
 		builder.SetEventAction("exit");
@@ -119,6 +122,7 @@ public class GoogleAnalyticsReporter : MonoBehaviour {
 		LogEvent(builder);
 	}
 	public static void EventForcedExit(string filmID, string filmTitle, long time){
+		LastPercentPlayed = 0;
 		EventHitBuilder builder = new EventHitBuilder();
 		builder.SetEventCategory("Content");
 		builder.SetEventAction("forced_exit");
@@ -127,6 +131,7 @@ public class GoogleAnalyticsReporter : MonoBehaviour {
 		LogEvent(builder);
 	}
 	public static void EventFinish(string filmID, string filmTitle, long time){
+		LastPercentPlayed = 0;
 		EventHitBuilder builder = new EventHitBuilder();
 		builder.SetEventCategory("Content");
 		builder.SetEventAction("finish");
@@ -277,7 +282,7 @@ public class GoogleAnalyticsReporter : MonoBehaviour {
 		int percent = (int)(time / (float)length * 10) * 10;
 		// Only a higher bucket than the last one sent fires, so each step is reported once per
 		// viewing; a jump from 10 to 40 reports 40 alone. LastPercentPlayed is shared across all
-		// films.
+		// films and cleared when a viewing ends or seeks.
 		if(percent > LastPercentPlayed){
 			EventHitBuilder builder = new EventHitBuilder();
 			builder.SetEventCategory("Content");

@@ -24,11 +24,12 @@ namespace Servers
             public int fee, app_type, downloads;
         }
 
+        // The second account has no email: its sign-in answers it as null.
         static readonly Account[] accounts =
         {
             new Account { mobile = "13800000001", passwd = "secret1", name = "Sample User", email = "sample@example.com",
                 user_id = "u1001", address = "1 Sample Street", payinfo = "pay-u1001", owned = new string[0] },
-            new Account { mobile = "13800000002", passwd = "secret2", name = "Second User", email = "second@example.com",
+            new Account { mobile = "13800000002", passwd = "secret2", name = "Second User", email = null,
                 user_id = "u1002", address = "2 Sample Street", payinfo = "", owned = new string[0] },
         };
 

@@ -190,6 +190,7 @@ namespace Bridavik
 
 		// Callback setup for native events
 		public static void InitCallbacks() {
+			#if UNITY_PS4 && !UNITY_EDITOR
 			PrxBridavikPS4Video_SetupCallbacks(_videoLoaded,
 																		_playerReady,
 																		_playerInitialized,
@@ -201,6 +202,7 @@ namespace Bridavik
 																		_avError,
 																		_genericError,
 																		_systemEvent);
+			#endif
 		}
 
 		// Init
@@ -328,6 +330,7 @@ namespace Bridavik
 		}		
 		
 		public static bool ConnectionUp() {
+			#if UNITY_PS4 && !UNITY_EDITOR
 			switch (PrxBridavikPS4Video_ConnectionState()) {
 			case -1:
 			case 0:
@@ -339,6 +342,7 @@ namespace Bridavik
 			default :
 				break;
 			}
+			#endif
 			return false;
 		}
 		public static void initBandwidthTest () {
@@ -401,6 +405,9 @@ namespace Bridavik
 		public static bool DecodeMP3AudioFileAtPath(byte[] data, out AudioClip clip) {
 			Debug.Log("Starting audio decode");
 			clip = null;
+			#if !UNITY_PS4 || UNITY_EDITOR
+			return false;
+			#endif
 
 			int SampleRate = 0;
 			int Samples = 0;
@@ -426,13 +433,14 @@ namespace Bridavik
 
 			Debug.Log("AUDIO SAMPLE LENGTH : " + Samples);
 
+			if (error < 0) {
+				Debug.Log("FAILLLL BOATT  TOOOTOTTT");
+				return false;
+			}
+
 			float[] dataArray = new float[targetChunkSize * Samples/4];
 
 			Marshal.Copy(result, dataArray, 0, dataArray.Length);
-
-			if (error < 0) {
-				Debug.Log("FAILLLL BOATT  TOOOTOTTT");
-			}
 
 			Debug.Log("Making audio clip");
 			clip = AudioClip.Create("Clip", Samples, 2, SampleRate, false);
