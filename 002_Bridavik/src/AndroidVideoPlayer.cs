@@ -100,7 +100,7 @@ public class AndroidVideoPlayer : VideoPlayerController
 		{
 			PlayerCtrl.SetNativeAudioSource(
 				ContentDownloader.GetLocalAudioPaths(data.id),
-				41100);
+				44100);
 		}
 
 		AutoPlay.Init();

@@ -287,6 +287,7 @@ public class BridavikCaching2 : MonoBehaviour
 
             if (header.error != null)
             {
+                header.Dispose();
                 yield return StartCoroutine(ReportError(ErrorType.NoNetwork));
             }
             else
@@ -296,6 +297,7 @@ public class BridavikCaching2 : MonoBehaviour
                     Region = header.GetResponseHeader("X-Detected-Country");
                     Debug.Log(Region);
                 }
+                header.Dispose();
 
                 Debug.Log(jsonRoute);
 
@@ -306,6 +308,7 @@ public class BridavikCaching2 : MonoBehaviour
                 if (jsonReq.error == null)
                 {
                     jsonData = new List<BRIDAVIK_JSONDATA>();
+                    Coroutine jsonError = null;
 
                     try
                     {
@@ -318,19 +321,19 @@ public class BridavikCaching2 : MonoBehaviour
                         }
                         else
                         {
-                            StartCoroutine(ReportError(ErrorType.Server404));
+                            jsonError = StartCoroutine(ReportError(ErrorType.Server404));
                             Debug.Log("ERROR PARSING JSON");
                         }
 
-                        if (jsonData.Count == 0 || jsonData[0].videoData.Count == 0)
+                        if (jsonError == null && (jsonData.Count == 0 || jsonData[0].videoData.Count == 0))
                         {
-                            StartCoroutine(ReportError(ErrorType.Server404));
+                            jsonError = StartCoroutine(ReportError(ErrorType.Server404));
                         }
                     }
                     catch (Exception e)
                     {
                         Debug.Log("SYSTEM EXCEPTION : " + e.Message);
-                        StartCoroutine(ReportError(ErrorType.InternalError));
+                        jsonError = StartCoroutine(ReportError(ErrorType.InternalError));
                     }
 
                     try
@@ -350,7 +353,15 @@ public class BridavikCaching2 : MonoBehaviour
                         Debug.LogError("FileIO Failed for downloaded json");
                     }
 
-                    yield return StartCoroutine(MergeDownloadAndLiveJSONData());
+                    // A reported error rebuilds the lists itself, so the merge runs only without one.
+                    if (jsonError != null)
+                    {
+                        yield return jsonError;
+                    }
+                    else
+                    {
+                        yield return StartCoroutine(MergeDownloadAndLiveJSONData());
+                    }
                 }
                 else
                 {
@@ -608,6 +619,7 @@ public class BridavikCaching2 : MonoBehaviour
 
         header.GetResponseHeaders().TryGetValue("Content-Length", out value);
         int.TryParse(value, out length);
+        header.Dispose();
 
         if (cachedIconSize != length) {
             Debug.LogWarning("Icon " + id + " has new icon.");
@@ -709,7 +721,8 @@ public class BridavikCaching2 : MonoBehaviour
             float time = 0;
 
             // Each attempt gets about 5 seconds of frame time, and there are up to 6 attempts. So
-            // a dead URL is reported as Server404 only after roughly 30 seconds.
+            // a dead URL is reported as Server404 only after roughly 30 seconds. An attempt that
+            // ends in an error or an empty body fails as well.
             while (time < timeout && !dFile.isDone)
             {
                 yield return new WaitForEndOfFrame();
@@ -717,7 +730,7 @@ public class BridavikCaching2 : MonoBehaviour
                 time += Time.deltaTime;
             }
 
-            if (dFile.isDone)
+            if (dFile.isDone && dFile.error == null && dFile.size > 0)
             {
                 succeeded = true;
                 break;
@@ -733,6 +746,8 @@ public class BridavikCaching2 : MonoBehaviour
         if (!succeeded)
         {
             StartCoroutine(ReportError(ErrorType.Server404));
+            ++VideoIconsCached;
+            --currentQueue;
         }
         else
         {
@@ -802,10 +817,11 @@ public class BridavikCaching2 : MonoBehaviour
             }
 
             Destroy(dFile.texture);
+            dFile.Dispose();
             dFile = null;
 
-            // This is counted only on the success path. A load that gives up after its retries
-            // never raises it.
+            // A load that gives up after its retries is counted as well, above, so the waits on
+            // these counters end.
             ++VideoIconsCached;
             --currentQueue;
         }

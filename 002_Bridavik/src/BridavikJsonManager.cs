@@ -437,11 +437,11 @@ public class BRIDAVIK_VIDEODATA
                 //Setting up AC thumbnails
                 for (int i = 0; i < videoDataTemplate.icons.Count; i++)
                 {
-                    if (videoDataTemplate.icons[i].name == "ac_thumb_detail")
+                    if (videoDataTemplate.icons[i].name == "ac_thumb_detail" && string.IsNullOrEmpty(detailImage))
                     {
                         detailImage = videoDataTemplate.icons[i].url;
                     }
-                    else if (videoDataTemplate.icons[i].name == "ac_thumb_main")
+                    else if (videoDataTemplate.icons[i].name == "ac_thumb_main" && string.IsNullOrEmpty(thumbnail))
                     {
                         thumbnail = videoDataTemplate.icons[i].url;
                     }

@@ -1,9 +1,10 @@
 // Stand-in for Unity's UnityWebRequest: a HEAD request over http:// or file://, polled until done.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly string url, method;
         WebFetch fetch;
@@ -37,6 +38,11 @@ namespace UnityEngine.Networking
         {
             string value;
             return GetResponseHeaders().TryGetValue(name, out value) ? value : null;
+        }
+
+        public void Dispose()
+        {
+            if (fetch != null && !fetch.done) fetch.Abort();
         }
     }
 }
