@@ -1,5 +1,6 @@
 // Controllers (issues 8 and 14): the Daydream controller stand-in pointing, clicking, swiping (scrolling the grid)
-// and idling on Home, as the start joins its rig; and the gaze (issue 15), pointed by turning the headset.
+// and idling on Home, as the start joins its rig; and the gaze (issue 15), pointed by turning the headset; the
+// headset's events and the sky's butterflies turning.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -132,17 +133,44 @@ public class ControllerTests
         Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid, 5));
     }
 
-    /// <summary>Only a connected controller points: otherwise the rig says why, its pointer leaves the tiles and
-    /// a click opens nothing.</summary>
+    /// <summary>The app button held down for a while on the pause panel resumes once.</summary>
+    [Fact]
+    public void HeldAppButtonResumesThePausePanelOnce()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        GvrController.AddConsoleCommands();
+        Play.Start();
+        Assert.True(Play.Until(() => Play.Scene == "HomeAndroid", 30));
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.PauseTestScene);
+        Assert.True(Play.Until(() => VideoPause.instance != null && VideoPause.instance.title.text == "Harbour at Dawn" && !BridavikInput.InputIsBlocked, 10));
+        VideoPause pause = VideoPause.instance;
+        int resumed = 0;
+        pause.ResumeEvent += (progress, time) => resumed++;
+        Type("key Space");
+        Assert.True(Play.Until(() => pause.IsPaused, 3));
+
+        Type("controller app down");
+        Assert.True(Play.Until(() => !pause.IsPaused, 3));
+        Play.Until(() => false, 0.5f);
+        Type("controller app up");
+        Play.Until(() => false, 0.2f);
+        Assert.Equal(1, resumed);
+    }
+
+    /// <summary>Only a connected controller points: otherwise the rig says why, hides the controller, its pointer
+    /// leaves the tiles and a click opens nothing.</summary>
     [Fact]
     public void ControllerNotConnectedShowsWhyAndOpensNothing()
     {
         CanvasTile tile = Home();
         var custom = UnityEngine.Object.FindObjectOfType<CustomDaydreamInput>();
+        GameObject daydream = UnityEngine.Object.FindObjectOfType<Android_DD_ControllerManager>().daydream;
 
         Type("controller state disconnected");
         Assert.True(Play.Until(() => custom.messageCanvas.activeSelf && Pointed() == null, 3));
         Assert.Equal("Controller disconnected.", custom.messageText.text);
+        Assert.False(daydream.activeSelf);
         Type("controller click");
         Play.Until(() => false, 1);
         Assert.Equal(CanvasBasedGrid.GridState.Grid, CanvasBasedGrid.gridState);
@@ -152,6 +180,7 @@ public class ControllerTests
 
         Type("controller state connected");
         Assert.True(Play.Until(() => !custom.messageCanvas.activeSelf && Pointed() == tile, 3));
+        Assert.True(daydream.activeSelf);
         Type("controller click");
         Assert.True(Play.Until(() => Detail.title.text == tile.data.Title, 5));
     }
@@ -174,6 +203,64 @@ public class ControllerTests
         Assert.True(Android_DD_ControllerInput.Instance.Cursors[0].gameObject.activeSelf);
         Type("controller click");
         Assert.True(Play.Until(() => Detail.title.text == Pointed().data.Title, 5));
+    }
+
+    /// <summary>The headset's events carry its new state: connected as the loading scene turns VR on, then mounted.</summary>
+    [Fact]
+    public void HeadsetEventsTellTheNewState()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        var told = new List<string>();
+        CameraRenderModeBase.HMDConnectedEvent += connected => told.Add("connected " + connected);
+        CameraRenderModeBase.HMDMountedEvent += mounted => told.Add("mounted " + mounted);
+        Play.Start();
+        Assert.True(Play.Until(() => CameraRenderModeBase.Connected, 10));
+        CameraRenderModeBase.Mounted = true;
+        Assert.Equal(new[] { "connected True", "mounted True" }, told);
+    }
+
+    /// <summary>A butterfly turns as far as it goes round its orbit.</summary>
+    [Fact]
+    public void ButterflyTurnsWithItsOrbit()
+    {
+        Play.Fresh();
+        Transform butterfly = new GameObject("Butterfly", typeof(Animation), typeof(Butterfly)).transform;
+        Func<double> orbit = () => Math.Atan2(butterfly.position.z / 1.33, butterfly.position.x) * 180 / Math.PI;
+        Func<double, double, double> apart = (from, to) => Math.Abs(((to - from) % 360 + 540) % 360 - 180);
+        EngineLoop.Step(1f / 30);
+        double startOrbit = orbit(), startYaw = butterfly.eulerAngles.y;
+        for (int i = 0; i < 100; i++)
+        {
+            EngineLoop.Step(1f / 30);
+        }
+        Assert.InRange(apart(startYaw, butterfly.eulerAngles.y) - apart(startOrbit, orbit()), -0.1, 0.1);
+    }
+
+    /// <summary>Counts what a controller object is told as its manager connects or disconnects it.</summary>
+    class HandlesWatch : MonoBehaviour
+    {
+        public int told;
+        void RegisterControllerHandles() { told++; }
+        void UnRegisterControllerHandles() { told++; }
+        void OnDisable() { told++; }
+    }
+
+    /// <summary>With --gaze, the gaze pointer stays connected while the headset is there: its manager neither
+    /// hides it nor registers or unregisters it frame after frame.</summary>
+    [Fact]
+    public void GazePointerStaysConnectedWithTheHeadset()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        Scenes.UseGaze();
+        Play.Start();
+        Assert.True(Play.Until(() => Play.Scene == "HomeAndroid", 30));
+        GameObject pointer = UnityEngine.Object.FindObjectOfType<AndroidVR_ControllerManager>().cameraObject;
+        var watch = pointer.AddComponent<HandlesWatch>();
+        Play.Until(() => false, 0.5f);
+        Assert.True(pointer.activeSelf);
+        Assert.Equal(0, watch.told);
     }
 
     /// <summary>The start with --gaze recentres the head it finds turned 8 degrees left, so the gaze looks between two

@@ -111,6 +111,26 @@ public class PlaybackTests
         Assert.True(Play.Until(() => !ErrorSystem.errorVisible));
     }
 
+    /// <summary>The 360 audio plays from where a seek in seconds put it, not from a position set before.</summary>
+    [Fact]
+    public void Audio360PlaysFromASeekInSeconds()
+    {
+        Play.Fresh();
+        var go = new GameObject("Audio360");
+        for (int i = 0; i < 4; i++)
+        {
+            go.AddComponent<AudioSource>();
+        }
+        var audio = go.AddComponent<AudioController360>();
+        audio.cameraToRotateAudio = new GameObject("Camera", typeof(Camera)).GetComponent<Camera>();
+        audio.AudioClipCreate(44100 * 60, 2, 44100);
+        Assert.True(Play.Until(() => audio.staggeredLoadingState == AudioController360.StaggeredAudioLoadingState.Done, 1));
+        audio.timeSamples = 44100 * 10;
+        audio.timeSeconds = 30f;
+        audio.Play();
+        Assert.Equal(30f, audio.timeSeconds, 1);
+    }
+
     [Fact]
     public void ControlsWhileTheAudioIsAwaitedReachThePlayerAndSendTheirHits()
     {

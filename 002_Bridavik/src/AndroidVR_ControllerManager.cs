@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.VR;
 
 /// <summary>
 /// Tracks one slot, the camera object. objects, indices and connected must stay the same length
@@ -62,8 +63,13 @@ public class AndroidVR_ControllerManager : MonoBehaviour
 	{
 		for (int i = 0; i < connected.Length; ++i) {
 			bool connect = false;
-			if (!connected [i]) {
+
+			// The camera slot is the headset's gaze, so it is connected while a headset is present.
+			if (i == CameraIndexIndex && VRDevice.isPresent) {
 				connect = true;
+			}
+
+			if (!connected [i]) {
 				if (connect) {
 					objects [i].SetActive (connect);
 					connected [i] = connect;
@@ -71,9 +77,10 @@ public class AndroidVR_ControllerManager : MonoBehaviour
 				}
 			} else {
 				if (!connect) {
-					objects [i].SetActive (connect);
 					connected [i] = connect;
+					// Hidden after unregistering, which activates the object to reach it.
 					UnregisterDevice (i);
+					objects [i].SetActive (connect);
 				}
 			}
 		}

@@ -81,9 +81,10 @@ public class Android_ControllerManager : MonoBehaviour
 				}
 			} else {
 				if (!connect) {
-					objects [objectIndex].SetActive (connect);
 					connected [objectIndex] = connect;
+					// Hidden after unregistering, which activates the object to reach it.
 					UnregisterDevice (objectIndex);
+					objects [objectIndex].SetActive (connect);
 				}
 			}
 		}

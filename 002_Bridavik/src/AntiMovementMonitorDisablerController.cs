@@ -147,11 +147,12 @@ public class AntiMovementMonitorDisablerController : MonoBehaviour
             }
 
             // sum up all of the frame-cache array.
+            o.frameCacheAverage = 0;
             for ( int j = 0; j < o.frameCacheOfInactivity.Length; j++ ) {
                 o.frameCacheAverage += o.frameCacheOfInactivity[j];
             }
             // Average out the frame-cache array (don't divide by 0, obviously).
-            o.frameCacheAverage /= o.frameCacheOfInactivity.Length - 1;
+            o.frameCacheAverage /= o.frameCacheOfInactivity.Length;
 
             // Store our position for next loop
             o.lastPosition = Vector3.Lerp(o.lastPosition, o.obj.localRotation.eulerAngles, Time.deltaTime * 5);

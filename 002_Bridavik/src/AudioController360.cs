@@ -110,6 +110,7 @@ public class AudioController360 : MonoBehaviour
                 if (audioSourceNorth != null)
                 {
                     audioSourceNorth.time = value;
+                    _timeSamples = audioSourceNorth.timeSamples;
                 }
                 if (audioSourceEast != null)
                 {
@@ -246,8 +247,8 @@ public class AudioController360 : MonoBehaviour
     }
 
     /// <summary>
-    /// The last position set through timeSamples is applied again before starting. A Play in the
-    /// few frames after AudioClipCreate starts only the clips made so far.
+    /// The last position set through timeSamples or timeSeconds is applied again before starting. A
+    /// Play in the few frames after AudioClipCreate starts only the clips made so far.
     /// </summary>
     public void Play()
     {

@@ -363,13 +363,13 @@ public class BridavikInput
     }
 
     /// <summary>
-    /// The ids are 1 for the app button, 2 for the touchpad click held, and 3 for the touchpad
+    /// The ids are 1 for the app button press, 2 for the touchpad click held, and 3 for the touchpad
     /// click release. Any other id reads false.
     /// </summary>
     static bool Raw_DaydreamButton(int id)
     {
         if (id == 1)
-            return GvrController.AppButton;
+            return GvrController.AppButtonDown;
         if (id == 2)
             return GvrController.ClickButton;
         if (id == 3)

@@ -46,7 +46,7 @@ public class Butterfly : MonoBehaviour
 		
 		transform.position = new Vector3(x, y, z);
 		
-		transform.rotation = Quaternion.Euler(0f, angle * direction + Mathf.PI, 0f);
+		transform.rotation = Quaternion.Euler(0f, (angle * direction + Mathf.PI) * Mathf.Rad2Deg, 0f);
 		
 		// The animation speed follows height, floored at 0.5.
 		animState.speed = Mathf.Max(0.5f, y);

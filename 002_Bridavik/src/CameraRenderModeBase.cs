@@ -14,10 +14,10 @@ public class CameraRenderModeBase : MonoBehaviour {
         }
         set
         {
-            // Listeners get the old value, since the event fires before the field is assigned.
+            // Listeners get the new value, while Connected still reads the old one.
             if(_connected != value)
                 if (HMDConnectedEvent != null)
-                    HMDConnectedEvent(_connected);
+                    HMDConnectedEvent(value);
                 
             _connected = value;
         }
@@ -92,11 +92,11 @@ public class CameraRenderModeBase : MonoBehaviour {
         }
         set
         {
-            // On change, listeners get the old value; mounting additionally recenters.
+            // On change, listeners get the new value; mounting additionally recenters.
             if (_mounted != value)
             {
                 if (HMDMountedEvent != null)
-                    HMDMountedEvent(_mounted);
+                    HMDMountedEvent(value);
 
                 if (value)
                 {

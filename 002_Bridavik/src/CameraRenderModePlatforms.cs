@@ -54,7 +54,7 @@ public class CameraRenderModePlatforms : CameraRenderModeBase {
         yield return new WaitForEndOfFrame();
         VRSettings.enabled = true;
         VRSettings.renderScale = renderScale_High;
-        // Setting Connected raises HMDConnectedEvent with the previous value, not the new one.
+        // Setting Connected raises HMDConnectedEvent with the new value.
         Connected = true;
         GvrSettings.SustainedPerformanceMode = false;
 

@@ -26,7 +26,8 @@ public class GvrController : MonoBehaviour
     public static bool ClickButton { get { return Now(clickDown); } }
     public static bool ClickButtonDown { get { return Now(clickDown); } }
     public static bool ClickButtonUp { get { return Now(clickUp); } }
-    public static bool AppButton { get { return Now(appDown); } }
+    /// <summary>Held from its down frame until its up frame.</summary>
+    public static bool AppButton { get { return appDown <= Time.frameCount && Time.frameCount < appUp; } }
     public static bool AppButtonDown { get { return Now(appDown); } }
     public static bool AppButtonUp { get { return Now(appUp); } }
     public static bool Recentered { get { return Now(recentered); } }
@@ -72,8 +73,10 @@ public class GvrController : MonoBehaviour
                 pending.Enqueue(() => clickUp = Time.frameCount + 1);
                 break;
             case "app":
-                pending.Enqueue(() => appDown = Time.frameCount + 1);
-                pending.Enqueue(() => appUp = Time.frameCount + 1);
+                // "app down" holds the button until "app up"; "app" alone is down one frame, up the next.
+                string edge = a.Length > 1 ? a[1].ToLowerInvariant() : "";
+                if (edge != "up") pending.Enqueue(() => { appDown = Time.frameCount + 1; appUp = int.MaxValue; });
+                if (edge != "down") pending.Enqueue(() => appUp = Time.frameCount + 1);
                 break;
             case "touch":
                 var pos = new Vector2(Mathf.Clamp01(Number(1)), Mathf.Clamp01(Number(2)));
@@ -114,7 +117,7 @@ public class GvrController : MonoBehaviour
                 });
                 break;
             default:
-                throw new ArgumentException("use click, app, touch X Y, release, orient X Y Z, recenter or state NAME [DETAILS]");
+                throw new ArgumentException("use click, app [down|up], touch X Y, release, orient X Y Z, recenter or state NAME [DETAILS]");
         }
     }
 }
