@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Servers;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -93,6 +94,12 @@ public class ErrorTests
         Assert.True(Play.Until(() => Play.Scene == "HomeAndroid"));
         Assert.False(ErrorSystem.errorVisible);
         Assert.Equal(new[] { 2 }, BridavikCaching2.availableIds);
+        // The Home left behind no longer hears the dialogs: only live screens do.
+        foreach (string name in new[] { "ErrorEvent", "ErrorClosedEvent" })
+        {
+            var handlers = (Delegate)typeof(ErrorSystem).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.All(handlers.GetInvocationList(), h => Assert.True((UnityEngine.Object)h.Target != null, h.Target + " is destroyed"));
+        }
     }
 
     [Fact]

@@ -188,6 +188,33 @@ public class Home3DTests
         }
     }
 
+    /// <summary>An empty catalogue opens the 3D home under its dialog, and the home runs without an exception.</summary>
+    [Fact]
+    public void AnEmptyCatalogueOpensTheHomeUnderItsDialogWithoutAnException()
+    {
+        var exceptions = new List<string>();
+        Action<string> log = line => { if (line.StartsWith("Exception")) exceptions.Add(line); };
+        Debug.Logged += log;
+        try
+        {
+            string folder = Path.Combine(Play.Fresh(), "served");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "catalogue.json"), "{ \"videoData\": [] }");
+            Play.Catalogue(folder);
+            Play.Start();
+            Scenes.UseHome3D();
+            Assert.True(Paced(() => Play.Scene == Scenes.Home3DScene && ErrorSystem.errorVisible), ConsolePointer.Screen());
+            Assert.Equal(ErrorType.Server404, ErrorSystem.activeErrorType);
+            Play.Until(() => false, 1f);
+            Assert.Empty(exceptions);
+        }
+        finally
+        {
+            Debug.Logged -= log;
+            TransitionController.ActiveLevels[(int)Levels.Home] = "HomeAndroid";
+        }
+    }
+
     /// <summary>The pause panel: select pauses, Escape resumes; select on its back ring asks for the menu and
     /// stays paused.</summary>
     [Fact]

@@ -1,4 +1,6 @@
 // Home (issue 4): the grid of videos, a tile's detail and the way back.
+using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -52,6 +54,39 @@ public class HomeTests
 
         Type("key Escape");
         Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid && !Screen.Contains("Title: \"Harbour")));
+    }
+
+    /// <summary>A tile removed while the grid rests goes at once, and the grid stays resting.</summary>
+    [Fact]
+    public void ATileRemovedOnTheRestingGridGoesAndTheGridStays()
+    {
+        StartHome();
+        CanvasBasedGrid.Instance.RemoveGridItem(2);
+        Play.Until(() => false, 1f);
+        Assert.Equal(CanvasBasedGrid.GridState.Grid, CanvasBasedGrid.gridState);
+        Assert.Null(GameObject.Find("tile: 1"));
+        Assert.DoesNotContain("Forest Walk", Screen);
+    }
+
+    /// <summary>A video available until a date (as the catalogue's 1.0 schema gives it) shows its countdown on its
+    /// tile; each of the countdown's texts keeps the one material of its own that it draws with.</summary>
+    [Fact]
+    public void ACountdownOnATileKeepsOneMaterialForEachText()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        Play.Start();
+        Assert.True(Play.Until(() => Play.Scene == "TransitionScene", 30));
+        BridavikCaching2.GetVideoData(1).use_countdown_end = true;
+        BridavikCaching2.GetVideoData(1).available_until_date = "2099-01-01T00:00:00";
+        Assert.True(Shown("tile: 2"));
+
+        var texts = GameObject.Find("tile: 0").GetComponentsInChildren<CanvasTileRenderingChildTMPro>();
+        Assert.Equal(5, texts.Length);
+        var materials = texts.Select(t => t.GetComponent<TextMeshProUGUI>().material).ToArray();
+        Play.Until(() => false, 0.5f);
+        Assert.Equal(materials, texts.Select(t => t.GetComponent<TextMeshProUGUI>().material));
+        Assert.Equal(5, materials.Distinct().Count());
     }
 
     [Fact]

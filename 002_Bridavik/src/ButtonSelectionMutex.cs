@@ -36,6 +36,15 @@ public class ButtonSelectionMutex : MonoBehaviour {
             GotErrorSoDisableInput(ErrorType.Custom);
         }
 	}
+
+	/// <summary>
+	/// The error events are static and outlive the scene, so a subclass that overrides OnDestroy
+	/// must call base.OnDestroy.
+	/// </summary>
+	public virtual void OnDestroy() {
+        ErrorSystem.ErrorEvent -= GotErrorSoDisableInput;
+        ErrorSystem.ErrorClosedEvent -= ErrorCompletedSoEnableInput;
+	}
 	
 	public void GotErrorSoDisableInput(ErrorType type) {
         // The error system's own mutex keeps its raycaster on, but its tiles are still turned off

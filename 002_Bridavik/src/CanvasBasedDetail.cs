@@ -235,7 +235,7 @@ public class CanvasBasedDetail : ButtonSelectionMutex
         startPos = thisRectTransform.InverseTransformPoint(startingRect.position);
         endPos = thisRectTransform.InverseTransformPoint(endingRect.position);
 
-        startRot = startingRect.localRotation;
+        startRot = startingRect.rotation;
         endRot = endingRect.rotation;
   
         Texture2D gridThumb = BridavikCaching2.GetVideoThumbIcon(data.data.id) as Texture2D;
@@ -275,7 +275,7 @@ public class CanvasBasedDetail : ButtonSelectionMutex
         // still move while the tween runs. The end pose is captured only once in
         // DoTheThumbnailImageLerp.
         startPos = thisRectTransform.InverseTransformPoint(startingRect.position);
-        startRot = startingRect.localRotation;
+        startRot = startingRect.rotation;
 
         movableTarget.anchoredPosition3D = Vector3.Lerp(startPos, endPos, val);
         movableTarget.SetSize(Vector2.Lerp(startSize, endSize, val));
@@ -303,8 +303,9 @@ public class CanvasBasedDetail : ButtonSelectionMutex
         detailViewParent.alpha = val;
     }
 
-    public void OnDestroy()
+    public override void OnDestroy()
     {
+        base.OnDestroy();
         CanvasBasedGrid.OnChangingGridState -= OnChangingGridScene;
         CanvasBasedGrid.OnChangedGridState -= OnChangedGridScene;
         Downloader.DownloadCanceledEvent -= DownloadCanceled;
@@ -417,7 +418,7 @@ public class CanvasBasedDetail : ButtonSelectionMutex
                 deleteDownload.GetComponent<RectTransform>().anchoredPosition = new Vector2(DownloadOrigin.x - (BackToMenuOrigin.x / 2), DownloadOrigin.y);
                 cancelDownload.GetComponent<RectTransform>().anchoredPosition = new Vector2(DownloadOrigin.x - (BackToMenuOrigin.x / 2), DownloadOrigin.y);
                 download.GetComponent<RectTransform>().anchoredPosition = new Vector2(DownloadOrigin.x - (BackToMenuOrigin.x / 2), DownloadOrigin.y);
-                back.transform.localPosition = new Vector2(BackToMenuOrigin.x / 2, BackToMenuOrigin.y);
+                back.GetComponent<RectTransform>().anchoredPosition = new Vector2(BackToMenuOrigin.x / 2, BackToMenuOrigin.y);
             }
             else
             {

@@ -157,8 +157,10 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
         //WAIT UNTIL BRIDAVIK CACHING HAS RESPONDED FROM ITS START.  (Which happens at Network scene).  This handles switching to exit scenes
         if(BridavikCaching2.instance == null)
         {
-           // Returning skips all setup, so fields such as idTileLookup stay null on this path.
+           // Returning skips all setup, so fields such as idTileLookup stay null on this path;
+           // disabled, the grid runs no Start or Update before the load.
            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+           enabled = false;
            return;
         }
 
@@ -199,8 +201,9 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
         PopulateGrid();
     }
 
-    public void OnDestroy()
+    public override void OnDestroy()
     {
+        base.OnDestroy();
         Downloader.DownloadCompleteEvent -= new Downloader.DownloadEventHandler(ContentIsDownloadedForID);
 
         Downloader.DownloadDeletedEvent -= new Downloader.DownloadEventHandler(ContentIsDeletedForID);
@@ -212,9 +215,14 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
     public void RemoveGridItem (int id)
     {
 
-        MoveToGrid();
+        MoveToGridOnlyIfInDetail();
 
         IDToRemove = id;
+        // In the grid there is no transition to wait for.
+        if (gridState == GridState.Grid)
+        {
+            RemoveGridItemAfterTransition();
+        }
     }
 
     private void RemoveGridItemAfterTransition()
@@ -232,6 +240,12 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
         }
         RemoveSelectableFromAllTilesList(can);
         RemoveSelectableFromList(can);
+        // The removed tile can no longer take the selection back, so its neighbour does.
+        if (lastSelectedTile == can.gameObject && transform.childCount > 1)
+        {
+            int cell = idTileLookup[IDToRemove].transform.GetSiblingIndex();
+            lastSelectedTile = transform.GetChild(cell > 0 ? cell - 1 : 1).GetComponentInChildren<Button>().gameObject;
+        }
         GameObject.Destroy(idTileLookup[IDToRemove]);
         idTileLookup.Remove(IDToRemove);
 

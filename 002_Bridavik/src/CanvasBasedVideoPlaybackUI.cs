@@ -52,6 +52,8 @@ public class CanvasBasedVideoPlaybackUI : ButtonSelectionMutex
 
     public int pauseTweenID;
 
+    int bufferingTweenID;
+
     public static CanvasBasedVideoPlaybackUI instance
     {
         get { return _instance; }
@@ -133,6 +135,12 @@ public class CanvasBasedVideoPlaybackUI : ButtonSelectionMutex
                 bigBufferingImage.color = Color.clear;
                 miniBufferingImage.color = Color.clear;
 
+                // A fade-out still running is cancelled, so its completion cannot hide the
+                // spinner shown again.
+                if (LeanTween.isTweening(bufferingTweenID))
+                {
+                    LeanTween.cancel(bufferingTweenID);
+                }
                 LeanTween.value(gameObject, LerpBigBuffering, 0.0f, 1.0f, 0.25f);
             }
             else if (pausedState == VideoUIPausedState.Paused || pausedState == VideoUIPausedState.TransitioningPlayingToPaused)
@@ -160,7 +168,7 @@ public class CanvasBasedVideoPlaybackUI : ButtonSelectionMutex
 
                 // The image is deactivated only after the fade-out ends, so it does not vanish in
                 // a single frame.
-                LeanTween.value(gameObject, LerpBigBuffering, 1.0f, 0.0f, 0.25f).setOnComplete(LerpedOutBigImage);
+                bufferingTweenID = LeanTween.value(gameObject, LerpBigBuffering, 1.0f, 0.0f, 0.25f).setOnComplete(LerpedOutBigImage).id;
             }
             else if (pausedState == VideoUIPausedState.Paused || pausedState == VideoUIPausedState.TransitioningPlayingToPaused)
             {

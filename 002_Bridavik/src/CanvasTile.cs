@@ -120,6 +120,8 @@ public class CanvasTile : RaycastableSelectableElement, ISelectHandler, IBeginDr
         CanvasBasedGrid.OnGridItemRemoved -= OnGridItemRemovedHandler;
         if (countdownScript != null)
             countdownScript.EndCountdown();
+        if (data != null)
+            Destroy(rawImg.material);
     }
 
     /// <summary>

@@ -27,6 +27,7 @@ public class CanvasTileRenderingChild : MonoBehaviour {
     public void OnDestroy() {
         parentTile.OnColorAndGradientUpdated -= SetAlphaAndGradient;
         parentTile.OnBrightnessUpdated -= SetBrightness;
+        Destroy(img.material);
     }
 	
 	void Update () {

@@ -27,20 +27,20 @@ public class CanvasTileRenderingChildTMPro : MonoBehaviour {
         setup = true;
 
         textComponent = GetComponent<TextMeshProUGUI>();
+
+        // A material copy is made once so that each text instance keeps its own _OffsetAndScale.
+        textComponent.material = new Material(textComponent.material);
 	}
 
     public void OnDestroy() {
         if (setup) {
             parentTile.OnColorAndGradientUpdated -= SetAlphaAndGradient;
             parentTile.OnBrightnessUpdated -= SetBrightness;
+            Destroy(textComponent.material);
         }
     }
 	
 	void Update () {
-
-        // A new material copy is made every frame so that each text instance keeps its own
-        // _OffsetAndScale.
-        textComponent.material = new Material(textComponent.material);
 
         textComponent.materialForRendering.SetVector("_OffsetAndScale", offsetandscale);
     }

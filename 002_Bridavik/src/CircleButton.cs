@@ -83,7 +83,9 @@ public class CircleButton : MonoBehaviour, IFocusable {
     public CircleButton SetLabel(string l){
 		// A "%" in the label becomes a line break, and the text is upper-cased.
 		this.labelHolder.text = l.Replace("%","\n").ToUpper(); //hacky line breaks
+		labelHolder.gameObject.SetActive(true);
 		iconHolder.gameObject.SetActive(false);
+		hasIcon = false;
 		return this;
 	}
 

@@ -181,9 +181,11 @@ public class Detail : MonoBehaviour, IFadeable
 	}
 
 	/// <summary>
-	/// Needs SetCurrent to have run first, or data is null here.
+	/// Does nothing until SetCurrent has given the panel its data.
 	/// </summary>
 	void Update(){
+		if(data == null)
+			return;
 		if(Downloader.GetDownloadState(data.data.id) == DownloadState.Downloading || Downloader.GetDownloadState(data.data.id) == DownloadState.SetToDownload)
 		{
 			// The ring eases toward the real progress instead of jumping; Lerp by deltaTime closes

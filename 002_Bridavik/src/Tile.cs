@@ -44,10 +44,10 @@ public class Tile : MonoBehaviour, IFadeable, IFocusable
 		properties = _properties;
 		data = _data;
         
+		// Each tile gets its own copy so the per-tile colour and float writes below don't
+		// change the shared defaultMaterial.
+		GetComponent<RawImage>().material = new Material(defaultMaterial);
 		if (data != null) {
-			// Each tile gets its own copy so the per-tile colour and float writes below don't
-			// change the shared defaultMaterial.
-			GetComponent<RawImage>().material = new Material(defaultMaterial);
 			tab.isActive = true;
 		} else {
 			tab.isActive = false;
@@ -198,21 +198,26 @@ public class Tile : MonoBehaviour, IFadeable, IFocusable
 		selfAlpha = a;
 	}
 
+	int alphaTween;
+
 	public void CreateTab(float delay=0)
 	{
 		float d = .4f;
 
-		// Tweening from the current selfAlpha lets a create interrupt a destroy without a jump.
-		LeanTween.value(gameObject, onAlpha, selfAlpha, 1, d)
+		// Tweening from the current selfAlpha lets a create interrupt a destroy without a jump;
+		// the interrupted tween is cancelled so only one writes selfAlpha.
+		LeanTween.cancel(alphaTween);
+		alphaTween = LeanTween.value(gameObject, onAlpha, selfAlpha, 1, d)
 			.setEase(LeanTweenType.easeOutCubic)
-			.setDelay(delay);
+			.setDelay(delay).id;
 	}
 
 	public void DestroyTab(float delay=0)
 	{
 		float d = .4f;
-		LeanTween.value(gameObject, onAlpha, selfAlpha, 0, d)
+		LeanTween.cancel(alphaTween);
+		alphaTween = LeanTween.value(gameObject, onAlpha, selfAlpha, 0, d)
 			.setEase(LeanTweenType.easeOutCubic)
-			.setDelay(delay);
+			.setDelay(delay).id;
 	}
 }

@@ -57,11 +57,12 @@ public class Grid : MonoBehaviour
 	private int maxScroll;
 	
 	/// <summary>
-	/// Without the cache the grid cannot fill, so this goes back to scene 0.
+	/// Without the cache the grid cannot fill, so this goes back to scene 0 and stays disabled.
 	/// </summary>
 	void Awake(){
 		if(BridavikCaching2.instance == null){
 			UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+			enabled = false;
 			return;
 		}
 		
@@ -119,7 +120,9 @@ public class Grid : MonoBehaviour
 		layout.Move(0, 0);
 		
 		// The first focused tile's data goes to the detail panel before any cursor input arrives.
-		detail.SetCurrent(((Tile)(layout.Focused)).Data);
+		// With no videos nothing is focused, and the panel stays without data.
+		if (layout.Focused != null)
+			detail.SetCurrent(((Tile)(layout.Focused)).Data);
 
 		InputWrapper.CursorEvent += OnCursor;
 		InputWrapper.ActionEvent += OnAction;
