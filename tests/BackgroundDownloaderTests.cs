@@ -37,7 +37,7 @@ public class BackgroundDownloaderTests : IDisposable
             + string.Join(",", urls.Select(u => "{\"url\":\"" + u + "\",\"size\":0}")) + "]}}";
     }
 
-    /// <summary>Asks for heartbeats (a quarter second apart, as the client reads one reply a pass) until the condition holds.</summary>
+    /// <summary>Asks for heartbeats, a quarter second apart, until the condition holds.</summary>
     static bool Heartbeats(Func<bool> condition, Action each = null)
     {
         for (int i = 0; i < 80; i++)
@@ -100,6 +100,47 @@ public class BackgroundDownloaderTests : IDisposable
         Assert.Contains("\"id\":11", File.ReadAllText(Path.Combine(target, "11", "data.json")));
         Assert.False(Directory.Exists(Path.Combine(target, "12")));
         Assert.False(client.IsCompleted(12));
+    }
+
+    [Fact]
+    public void RepliesReadTogetherAreEachHeardAndRequestsKeepTheirLetters()
+    {
+        BackgroundDownloader.Start();
+        IPCClient client = IPCClient.Instance;
+        client.Connect(true);
+        int beats = 0;
+        IPCClient.HeartbeatResponseEvent beat = (current, queued, done) => Interlocked.Increment(ref beats);
+        client.SubscribeToHeartbeatResponseEvent(beat);
+        string target = Path.Combine(root, "target", "Grüße 31");
+        client.RequestVideoSet(Set(31, "v/b.mp4"), target);
+        for (int i = 0; i < 5; i++)
+        {
+            client.RequestHeartbeat();
+        }
+        for (int i = 0; i < 50 && beats < 5; i++)
+        {
+            Thread.Sleep(100);
+        }
+        Assert.Equal(5, beats);
+        Assert.True(Heartbeats(() => client.IsCompleted(31)));
+        client.UnsubscribeToHeartbeatResponseEvent(beat);
+        Assert.True(File.Exists(Path.Combine(target, "b.mp4")));
+    }
+
+    [Fact]
+    public void ForcedReconnectRightAfterABurstOfRequestsConnects()
+    {
+        BackgroundDownloader.Start();
+        IPCClient client = IPCClient.Instance;
+        for (int round = 0; round < 50; round++)
+        {
+            client.Connect(true);
+            Assert.True(client.isConnected);
+            for (int i = 0; i < 20; i++)
+            {
+                client.RequestHeartbeat();
+            }
+        }
     }
 
     [Fact]

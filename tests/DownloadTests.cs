@@ -1,4 +1,6 @@
 // Downloads (issue 5): download, cancel, a failed download, delete, Wi-Fi only, and downloads after a restart.
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Servers;
@@ -43,6 +45,19 @@ public class DownloadTests
     }
 
     [Fact]
+    public void ListenerWithOnlySomeEventsSetLeavesTheOthersToTheAppsListener()
+    {
+        Play.Fresh();
+        Play.Catalogue();
+        ContentDownloader.AddListener(new ContentDownloader.Listener { Del_OnDownloadFailed = (id, error) => { } });
+        Play.Start();
+        Assert.True(HomeTests.Shown("tile: 2"));
+
+        Download("tile: 0");
+        Assert.True(Play.Until(() => Downloader.GetDownloaded(1) && Screen.Contains("Play: [button]")));
+    }
+
+    [Fact]
     public void CanceledOrFailedDownloadLeavesTheVideoNotDownloaded()
     {
         string served = Play.SampleCopy(Play.Fresh());
@@ -75,6 +90,26 @@ public class DownloadTests
         Answer("ButtonA");
         Assert.Contains("Download: [button]", Screen);
         Assert.False(Downloader.GetDownloaded(2));
+    }
+
+    [Fact]
+    public void CompletionListenerThatThrowsHearsItOnceAndLaterCompletionsStillArrive()
+    {
+        HomeTests.StartHome();
+        var heard = new List<int>();
+        Downloader.DownloadCompleteEvent += id =>
+        {
+            heard.Add(id);
+            if (id == 1) throw new InvalidOperationException("listener failed");
+        };
+        Download("tile: 0");
+        Assert.True(Play.Until(() => heard.Count > 0));
+        HomeTests.Type("key Escape");
+        Assert.True(Play.Until(() => CanvasBasedGrid.gridState == CanvasBasedGrid.GridState.Grid));
+        Download("tile: 1");
+        Assert.True(Play.Until(() => Downloader.GetDownloaded(2)));
+        Play.Until(() => false, 1);
+        Assert.Equal(new List<int> { 1, 2 }, heard);
     }
 
     [Fact]

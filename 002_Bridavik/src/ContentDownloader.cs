@@ -401,33 +401,46 @@ public class ContentDownloader : MonoBehaviour {
 		}
 		
 		public void onServiceStateChanged(int state) {
-			// Each handler calls its delegate without a null check, so every Del_ field must be
-			// set before the native side can raise that event.
-			Del_OnServiceStateChanged(state);
+			// A Del_ field left unset is skipped, so a listener sets only the events it needs.
+			if(Del_OnServiceStateChanged != null) {
+				Del_OnServiceStateChanged(state);
+			}
 		}
 
 		public void onDownloadAdded(int contentId, int contentState) {
-			Del_OnDownloadAdded(contentId, contentState);
+			if(Del_OnDownloadAdded != null) {
+				Del_OnDownloadAdded(contentId, contentState);
+			}
 		}
 
 		public void onProgressChanged(int contentId, float progress) {
-			Del_OnProgressChanged(contentId, progress);
+			if(Del_OnProgressChanged != null) {
+				Del_OnProgressChanged(contentId, progress);
+			}
 		}
 
 		public void onDownloadCompleted(int contentId, bool onlyAudio) {
-			Del_OnDownloadCompleted(contentId, onlyAudio);
+			if(Del_OnDownloadCompleted != null) {
+				Del_OnDownloadCompleted(contentId, onlyAudio);
+			}
 		}
 
 		public void onDownloadCanceled(int contentId) {
-			Del_OnDownloadCanceled(contentId);
+			if(Del_OnDownloadCanceled != null) {
+				Del_OnDownloadCanceled(contentId);
+			}
 		}
 
 		public void onDownloadFailed(int contentId, string error) {
-			Del_OnDownloadFailed(contentId, error);
+			if(Del_OnDownloadFailed != null) {
+				Del_OnDownloadFailed(contentId, error);
+			}
 		}
 		
 		public void onContentDeleted(int contentId) {
-			Del_OnContentDeleted(contentId);
+			if(Del_OnContentDeleted != null) {
+				Del_OnContentDeleted(contentId);
+			}
 		}
 	}
 	

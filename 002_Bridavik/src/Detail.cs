@@ -57,6 +57,7 @@ public class Detail : MonoBehaviour, IFadeable
 	}
 
 	public void DownloadCanceled(int id){
+		if(id != data.data.id) return;
 		download.circle_fill.fillAmount = 0;
 		SetStateStream();
 	}

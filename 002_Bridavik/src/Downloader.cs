@@ -524,18 +524,19 @@ public class Downloader : MonoBehaviour
     }
 
     /// <summary>
-    /// Actions run while the lock is held, so an action that queues another on this thread changes
-    /// the list mid-loop and the foreach throws.
+    /// Actions run while the lock is held. Each leaves the queue before it runs, so one that throws
+    /// runs only once and the actions after it run on the next frame.
     /// </summary>
     private void ExecuteEventQueue()
     {
         lock (eventQueueLock)
         {
-            foreach(Action action in eventQueue)
+            while (eventQueue.Count > 0)
             {
+                Action action = eventQueue[0];
+                eventQueue.RemoveAt(0);
                 action.Invoke();
             }
-            eventQueue.Clear();
         }
     }
 

@@ -179,7 +179,13 @@ public class IPCClient
             this.tRead.Abort();
         if (this.tWrite != null)
         {
-            foreach(Thread t in this.tWrite)
+            // Writer threads take themselves out of tWrite as they end, so a copy is walked.
+            Thread[] writers;
+            lock (tWrite)
+            {
+                writers = this.tWrite.ToArray();
+            }
+            foreach(Thread t in writers)
             {
                 if (t.IsAlive)
                 {
@@ -262,13 +268,14 @@ public class IPCClient
     #region read block
     public void ReadStream()
     {
+        // Text read but not yet ended by a newline waits here for the rest of its message.
+        StringBuilder sb = new StringBuilder();
         while (this.client != null && client.Connected)
         {
             NetworkStream ns = this.client.GetStream();
             try
             {
                 byte[] receivebytes = new byte[10*1024];
-                StringBuilder sb = new StringBuilder();
                 int bytes = 0;
                 // Reading continues while bytes are already waiting, so a reply larger than the 10
                 // KB buffer is joined across several reads.
@@ -280,13 +287,18 @@ public class IPCClient
                         sb.Append(Encoding.ASCII.GetString(receivebytes, 0, bytes));
                     }
                 }
-                if(sb.Length > 0)
+                // Each message is one JSON object ended by a newline, so every ended line read so
+                // far is handed over on its own.
+                string text = sb.ToString();
+                int end = text.LastIndexOf('\n');
+                if(end >= 0)
                 {
-                    // Everything readable in one pass is handed over as a single message, so the
-                    // parsing expects exactly one JSON object per pass.
-                    ProcessICPMessage(sb.ToString());
+                    foreach(string message in text.Substring(0, end).Split('\n'))
+                    {
+                        ProcessICPMessage(message);
+                    }
+                    sb.Remove(0, end + 1);
                 }
-                sb.Remove(0, sb.Length);
             } catch(Exception e)
             {
                 Debug.Log(String.Format("Could not read from network stream. Reason {0}", e.Message));
@@ -436,7 +448,10 @@ public class IPCClient
         if (this.client != null && this.client.Connected)
         {
             Thread t = new Thread(() => { WriteStream(message); });
-            tWrite.Add(t);
+            lock (tWrite)
+            {
+                tWrite.Add(t);
+            }
             t.Start();       
         } else
         {
@@ -465,18 +480,24 @@ public class IPCClient
                     if (ns.CanWrite)
                     {
                         // Each message is one JSON object terminated by a newline.
-                        Byte[] sendBytes = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(message) + "\n");
+                        Byte[] sendBytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(message) + "\n");
                         ns.Write(sendBytes, 0, sendBytes.Length);
                     }
                 } catch (Exception e)
                 {
                     Debug.Log(String.Format("Could not send request to the Background Downloader. Reason: {0}", e.Message));
-                    tWrite.Remove(Thread.CurrentThread);
+                    lock (tWrite)
+                    {
+                        tWrite.Remove(Thread.CurrentThread);
+                    }
                     return;
                 }
             }
         }
-        tWrite.Remove(Thread.CurrentThread);
+        lock (tWrite)
+        {
+            tWrite.Remove(Thread.CurrentThread);
+        }
     }
     #endregion
 

@@ -119,7 +119,7 @@ namespace Servers
         }
 
         /// <summary>
-        /// Reads one message a line: "RHB" is answered with a heartbeat line, "RV" queues a set,
+        /// Reads one message a UTF-8 line: "RHB" is answered with a heartbeat line, "RV" queues a set,
         /// "CV" cancels one.
         /// </summary>
         void Serve(TcpClient client)
@@ -127,7 +127,7 @@ namespace Servers
             try
             {
                 NetworkStream stream = client.GetStream();
-                StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                StreamReader reader = new StreamReader(stream, Encoding.UTF8);
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
