@@ -102,12 +102,13 @@ public class PlaybackTests
     public void DownloadedVideoPlaysLocallyFromItsPath()
     {
         StartApp();
-        Open("tile: 0", "Download");
+        Open("tile: 1", "Download");
         Assert.True(Play.Until(() => GameObject.Find("Play") != null));
         Type("click Play");
-        Assert.True(Play.Until(() => Logged("PlayLocalContentActivity: playing content 1 from file:") && Play.Scene == "HomeAndroid"));
+        Assert.True(Play.Until(() => Logged("PlayLocalContentActivity: playing content 2 from file:") && Play.Scene == "HomeAndroid"));
         Assert.False(VideoPlayerController.videoIsStreaming);
-        Assert.True(Logged("Content_1/1.mp4"));
+        Assert.True(Logged("Content_2/2.mp4"));
+        Assert.Equal(VideoAlignment.STEREO_TB, VideoPlayerController.videoAlignment);
         Assert.False(Logged("PlayStreamingContentActivity"));
     }
 

@@ -229,8 +229,8 @@ public class VideoPlayerController : MonoBehaviour
         // load up the data for this video 
         BRIDAVIK_VIDEODATA vData;
 
-        // A downloaded copy is used before streaming. The local file uses local_video_format and
-        // sets contentID; a streamed video uses video_format and leaves contentID empty.
+        // A downloaded copy is used before streaming. The local file, a copy of video, sets
+        // contentID; a streamed video leaves contentID empty. Both use video_format.
         if (ContentDownloader.IsDownloaded(id)) {
             // start loading the data
             vData = BridavikCaching2.GetVideoData(id);
@@ -246,7 +246,7 @@ public class VideoPlayerController : MonoBehaviour
 
             VideoPlayerController.contentID = vData.content_descriptor;
 
-            VideoPlayerController.ResetVideoAlignment(vData.local_video_format);
+            VideoPlayerController.ResetVideoAlignment(vData.video_format);
         } else if (BridavikCaching2.GetVideoDataExists(id)) {
             // start loading the data
             vData = BridavikCaching2.GetVideoData(id);
