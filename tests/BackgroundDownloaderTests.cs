@@ -13,6 +13,7 @@ public class BackgroundDownloaderTests : IDisposable
 
     public BackgroundDownloaderTests()
     {
+        Play.Fresh();
         string served = Path.Combine(root, "served", "v");
         Directory.CreateDirectory(served);
         File.WriteAllBytes(Path.Combine(served, "a.mp4"), new byte[200000]);
