@@ -746,8 +746,6 @@ public class BridavikCaching2 : MonoBehaviour
         if (!succeeded)
         {
             StartCoroutine(ReportError(ErrorType.Server404));
-            ++VideoIconsCached;
-            --currentQueue;
         }
         else
         {
@@ -819,12 +817,12 @@ public class BridavikCaching2 : MonoBehaviour
             Destroy(dFile.texture);
             dFile.Dispose();
             dFile = null;
-
-            // A load that gives up after its retries is counted as well, above, so the waits on
-            // these counters end.
-            ++VideoIconsCached;
-            --currentQueue;
         }
+
+        // A load that gives up after its retries is counted as well, so the waits on these
+        // counters end.
+        ++VideoIconsCached;
+        --currentQueue;
     }
 
     private void FindCachedIcons()
