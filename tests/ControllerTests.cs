@@ -142,9 +142,7 @@ public class ControllerTests
         GvrController.AddConsoleCommands();
         Play.Start();
         Assert.True(Play.Until(() => Play.Scene == "HomeAndroid", 30));
-        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.PauseTestScene);
-        Assert.True(Play.Until(() => VideoPause.instance != null && VideoPause.instance.title.text == "Harbour at Dawn" && !BridavikInput.InputIsBlocked, 10));
-        VideoPause pause = VideoPause.instance;
+        VideoPause pause = Play.PauseScene();
         int resumed = 0;
         pause.ResumeEvent += (progress, time) => resumed++;
         Type("key Space");

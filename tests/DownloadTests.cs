@@ -170,8 +170,7 @@ public class DownloadTests
     /// <summary>A new start over the same data folder.</summary>
     static void Restart(string data)
     {
-        Play.Fresh();
-        System.Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
+        Play.Fresh(data);
         Play.Start();
     }
 }

@@ -78,8 +78,7 @@ public class ErrorTests
         Downloader.AddItem(2);
         Assert.True(Play.Until(() => Downloader.GetDownloaded(2), 60));
 
-        Play.Fresh();
-        Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
+        Play.Fresh(data);
         StaticFileServer.Stop();
         Play.Start();
         Assert.True(Play.Until(() => Showing(ErrorType.NoNetworkWithDownloadedContent), 60));

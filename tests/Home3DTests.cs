@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class Home3DTests
@@ -224,9 +223,7 @@ public class Home3DTests
         Play.Catalogue();
         Play.Start();
         Assert.True(Paced(() => Play.Scene == TransitionController.ActiveLevels[(int)Levels.Home]));
-        SceneManager.LoadScene(Scenes.PauseTestScene);
-        Assert.True(Paced(() => VideoPause.instance != null && VideoPause.instance.title.text == "Harbour at Dawn" && !BridavikInput.InputIsBlocked));
-        VideoPause pause = VideoPause.instance;
+        VideoPause pause = Play.PauseScene();
         bool menu = false;
         pause.BackMenuEvent += () => menu = true;
 

@@ -12,8 +12,9 @@ using Xunit;
 static class Play
 {
     /// <summary>As a new start of the app: forgets every object and scene, sets the app's and the start's static
-    /// fields as a new process has them, and points persistentDataPath at a new empty folder.</summary>
-    public static string Fresh()
+    /// fields as a new process has them, and points persistentDataPath at the data folder given (a restart over
+    /// it), else at a new empty folder.</summary>
+    public static string Fresh(string data = null)
     {
         SceneManager.Clear();
         foreach (Type type in typeof(BridavikCaching2).Assembly.GetTypes().Concat(typeof(Scenes).Assembly.GetTypes()))
@@ -25,7 +26,7 @@ static class Play
             }
             type.TypeInitializer?.Invoke(null, null);
         }
-        string data = Path.Combine(Path.GetTempPath(), "bridavik-test-" + Guid.NewGuid().ToString("N"));
+        data = data ?? Path.Combine(Path.GetTempPath(), "bridavik-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
         return data;
     }
@@ -89,4 +90,12 @@ static class Play
     }
 
     public static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+    /// <summary>Opens the pause panel's test scene and waits until its panel shows the first video and takes input.</summary>
+    public static VideoPause PauseScene()
+    {
+        SceneManager.LoadScene(Scenes.PauseTestScene);
+        Assert.True(Until(() => VideoPause.instance != null && VideoPause.instance.title.text == "Harbour at Dawn" && !BridavikInput.InputIsBlocked, 30));
+        return VideoPause.instance;
+    }
 }

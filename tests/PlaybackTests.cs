@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using Servers;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PlaybackTests
@@ -151,9 +150,7 @@ public class PlaybackTests
     public void ThePausePanelsScrubberMovesOnlyWhileThePanelIsShown()
     {
         StartApp();
-        SceneManager.LoadScene(Scenes.PauseTestScene);
-        Assert.True(Play.Until(() => VideoPause.instance != null && VideoPause.instance.title.text == "Harbour at Dawn" && !BridavikInput.InputIsBlocked, 30));
-        VideoPause pause = VideoPause.instance;
+        VideoPause pause = Play.PauseScene();
         int scrubs = 0;
         pause.ScrubberEvent += (normalized, time) => scrubs++;
         Type("key DownArrow");

@@ -47,8 +47,7 @@ public class StartupTests
         }
 
         // A second start with the same data folder takes the unchanged images from the disk cache.
-        Play.Fresh();
-        System.Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
+        Play.Fresh(data);
         StartToHome();
         Assert.Equal("1_0.jpg", BridavikCaching2.GetVideoThumbIcon(1).name);
         Assert.Equal("2_1.jpg", BridavikCaching2.GetVideoDetailIcon(2).name);
@@ -93,8 +92,7 @@ public class StartupTests
 
         // An empty answer does not parse: one report, and Home is rebuilt from the download alone.
         File.WriteAllText(Path.Combine(folder, "catalogue.json"), "");
-        Play.Fresh();
-        System.Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
+        Play.Fresh(data);
         int reports = 0;
         ErrorSystem.ErrorEvent += type => reports++;
         StartToHome();
@@ -117,8 +115,7 @@ public class StartupTests
 
         byte[] changed = File.ReadAllBytes(Path.Combine(folder, "images", "1_detail.jpg"));
         File.WriteAllBytes(Path.Combine(folder, "images", "2_thumb.jpg"), changed);
-        Play.Fresh();
-        System.Environment.SetEnvironmentVariable("BRIDAVIK_DATA", data);
+        Play.Fresh(data);
         StartToHome();
         Assert.True(Play.Until(() => new FileInfo(Path.Combine(BridavikCaching2.iconPath, "2_0.jpg")).Length == changed.Length, 5));
         Assert.Equal("2_thumb.jpg", BridavikCaching2.GetVideoThumbIcon(2).name);
