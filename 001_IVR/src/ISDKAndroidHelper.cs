@@ -40,24 +40,24 @@ namespace IVR
 
             adapter = new AndroidJavaObject("com.nortavio.vr.isdk.ISDKPropertyAdapter", activity);
 
-            bool bRet = adapter.Interface_javaobjcall<bool>("InitISDK");
+            bool bRet = adapter.Call<bool>("InitISDK");
             if( bRet )
             {          
                 property.IsLogin = true;
-                property.ColumnID    = adapter.Interface_javaobjcall<string>("GetUser", (int)USER_INDEX.USER_ID );
-                property.Username    = adapter.Interface_javaobjcall<string>("GetUser", (int)USER_INDEX.USERNAME );
-                property.Password    = adapter.Interface_javaobjcall<string>("GetUser", (int)USER_INDEX.PASSWORD );
-                property.Cookie      = adapter.Interface_javaobjcall<string>("GetUser", (int)USER_INDEX.COOKIE );
+                property.ColumnID    = adapter.Call<string>("GetUser", (int)USER_INDEX.USER_ID );
+                property.Username    = adapter.Call<string>("GetUser", (int)USER_INDEX.USERNAME );
+                property.Password    = adapter.Call<string>("GetUser", (int)USER_INDEX.PASSWORD );
+                property.Cookie      = adapter.Call<string>("GetUser", (int)USER_INDEX.COOKIE );
 
 
-                property.UserInfo.Mobile        = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.MOBILE );
-                property.UserInfo.Email         = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.EMAIL );
-                property.UserInfo.Name          = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.NAME );
-                property.UserInfo.UserID        = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.USER_ID );
-                property.UserInfo.Photo         = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.PHOTO );
-                property.UserInfo.BigPhoto      = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.BIG_PHOTO );
-                property.UserInfo.Address       = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.ADDRESS );
-                property.UserInfo.AlipayUserID  = adapter.Interface_javaobjcall<string>("GetInfo", (int)INFO_INDEX.PAYINFO );
+                property.UserInfo.Mobile        = adapter.Call<string>("GetInfo", (int)INFO_INDEX.MOBILE );
+                property.UserInfo.Email         = adapter.Call<string>("GetInfo", (int)INFO_INDEX.EMAIL );
+                property.UserInfo.Name          = adapter.Call<string>("GetInfo", (int)INFO_INDEX.NAME );
+                property.UserInfo.UserID        = adapter.Call<string>("GetInfo", (int)INFO_INDEX.USER_ID );
+                property.UserInfo.Photo         = adapter.Call<string>("GetInfo", (int)INFO_INDEX.PHOTO );
+                property.UserInfo.BigPhoto      = adapter.Call<string>("GetInfo", (int)INFO_INDEX.BIG_PHOTO );
+                property.UserInfo.Address       = adapter.Call<string>("GetInfo", (int)INFO_INDEX.ADDRESS );
+                property.UserInfo.AlipayUserID  = adapter.Call<string>("GetInfo", (int)INFO_INDEX.PAYINFO );
             }
         }
 
@@ -68,7 +68,7 @@ namespace IVR
                 // 此时说明登录透明登录
                 string[] sUserInfo = new string[]{ property.Username, property.Password, property.Cookie };
 
-                int nResult = adapter.Interface_javaobjcall<int>( "SetUser", sUserInfo );
+                int nResult = adapter.Call<int>( "SetUser", sUserInfo );
                 if( 0 < nResult )
                 {
                     property.ColumnID = nResult + "";
@@ -79,7 +79,7 @@ namespace IVR
                         property.UserInfo.AlipayUserID
                     };
 
-                    int nResultEx = adapter.Interface_javaobjcall<int>( "SetInfo", sUserInfoEx );
+                    int nResultEx = adapter.Call<int>( "SetInfo", sUserInfoEx );
                     if( nResultEx != nResult )
                     {
                         UnityEngine.Debug.LogWarning( "Could not save user info!" );
@@ -93,7 +93,7 @@ namespace IVR
             }
             else // 此时表示账户登录
             {
-                bool bResult = adapter.Interface_javaobjcall<bool>( "UpdateCookie", property.Cookie );
+                bool bResult = adapter.Call<bool>( "UpdateCookie", property.Cookie );
                 if( false == bResult )
                 {
                     Debug.LogWarning( "Could not update user cookie!" );
@@ -103,7 +103,7 @@ namespace IVR
                     property.UserInfo.Name, property.UserInfo.UserID, property.UserInfo.Photo, property.UserInfo.BigPhoto, 
                     property.UserInfo.Address, property.UserInfo.AlipayUserID
                 };
-                bResult = adapter.Interface_javaobjcall<bool>( "UpdateInfo", sInfos );
+                bResult = adapter.Call<bool>( "UpdateInfo", sInfos );
                 if( false == bResult )
                 {
                     Debug.LogWarning( "Could not update user info!" );
@@ -117,7 +117,7 @@ namespace IVR
         /// </summary>
         public static void DeleteUser()
         {
-            bool bRet = adapter.Interface_javaobjcall<bool>( "DeleteUser" );
+            bool bRet = adapter.Call<bool>( "DeleteUser" );
             if( false == bRet )
             {
                 Debug.LogError( "can't delate user login info!" );
@@ -130,7 +130,7 @@ namespace IVR
         /// <returns>The device I.</returns>
         public static string GetDeviceID()
         {
-            string sDeviceID = adapter.Interface_javaobjcall<string> ("getDeviceID");
+            string sDeviceID = adapter.Call<string> ("getDeviceID");
             if (string.IsNullOrEmpty (sDeviceID)) 
             {
                 sDeviceID = SystemInfo.deviceUniqueIdentifier;

@@ -29,7 +29,7 @@ namespace IVR
             mDebugJNIObject = new AndroidJavaObject("com.nortavio.vr.debug.DebugController", jo);
             // Read once here; IsDebug returns this cached value, and writes to the public field
             // override it.
-            debug = mDebugJNIObject.Interface_javaobjcall<bool>("isDebug");
+            debug = mDebugJNIObject.Call<bool>("isDebug");
         }
 
         /// <summary>
