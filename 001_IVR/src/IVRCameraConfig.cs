@@ -69,19 +69,18 @@ namespace IVR
         }
 
         /// <summary>
-        /// When self is true this returns the local position, otherwise the world position. Any eye
+        /// When local is true this returns the local position, otherwise the world position. Any eye
         /// type other than left or right gives Vector3.zero.
         /// </summary>
-        public Vector3 GetEyePosition(EyeType type, bool self)
+        public Vector3 GetEyePosition(EyeType type, bool local)
         {
-            EyeType eyeType = type;
-            if (eyeType != EyeType.LEFT_EYE)
+            if (type != EyeType.LEFT_EYE)
             {
-                if (eyeType != EyeType.RIGHT_EYE)
+                if (type != EyeType.RIGHT_EYE)
                 {
                     return Vector3.zero;
                 }
-                if (self)
+                if (local)
                 {
                     return this.mRightEyeTransform.localPosition;
                 }
@@ -89,7 +88,7 @@ namespace IVR
             }
             else
             {
-                if (self)
+                if (local)
                 {
                     return this.mLeftEyeTransform.localPosition;
                 }
@@ -109,12 +108,12 @@ namespace IVR
 
         private void ConfigCamera(Camera camera, EyeType type)
         {
-            IVREye iVREye = camera.GetComponent<IVREye>();
-            if (iVREye == null)
+            IVREye eye = camera.GetComponent<IVREye>();
+            if (eye == null)
             {
-                iVREye = camera.gameObject.AddComponent<IVREye>();
+                eye = camera.gameObject.AddComponent<IVREye>();
             }
-            iVREye.m_EyeType = type;
+            eye.m_EyeType = type;
             // fov holds whatever the last plugin poll wrote. At Start, before any Update, it is
             // still 0.
             camera.fieldOfView = this.fov;
@@ -153,15 +152,15 @@ namespace IVR
         private void UpdatePose()
         {
             bool isoneCamera = IVRStruct.Instance.IsoneCamera;
-            IVRPose poseByEye = this.GetPoseByEye(EyeType.LEFT_EYE);
-            IVRPose poseByEye2 = this.GetPoseByEye(EyeType.RIGHT_EYE);
+            IVRPose leftPose = this.GetPoseByEye(EyeType.LEFT_EYE);
+            IVRPose rightPose = this.GetPoseByEye(EyeType.RIGHT_EYE);
             // The anchor follows only the left eye's orientation. In single-camera mode both eyes
             // copy the anchor's rotation and its unchanged local position.
-            this.mAnchorTransform.localRotation = poseByEye.orientation;
-            this.mLeftEyeTransform.localRotation = (isoneCamera ? this.mAnchorTransform.localRotation : poseByEye.orientation);
-            this.mRightEyeTransform.localRotation = (isoneCamera ? this.mAnchorTransform.localRotation : poseByEye2.orientation);
-            this.mLeftEyeTransform.localPosition = (isoneCamera ? this.mAnchorTransform.localPosition : poseByEye.position);
-            this.mRightEyeTransform.localPosition = (isoneCamera ? this.mAnchorTransform.localPosition : poseByEye2.position);
+            this.mAnchorTransform.localRotation = leftPose.orientation;
+            this.mLeftEyeTransform.localRotation = (isoneCamera ? this.mAnchorTransform.localRotation : leftPose.orientation);
+            this.mRightEyeTransform.localRotation = (isoneCamera ? this.mAnchorTransform.localRotation : rightPose.orientation);
+            this.mLeftEyeTransform.localPosition = (isoneCamera ? this.mAnchorTransform.localPosition : leftPose.position);
+            this.mRightEyeTransform.localPosition = (isoneCamera ? this.mAnchorTransform.localPosition : rightPose.position);
         }
 
         public IVRPose GetPoseByEye(EyeType eye)
@@ -175,20 +174,20 @@ namespace IVR
             }
             // Only the x and y components are negated, which converts the plugin's quaternion into
             // Unity's handedness. The left-eye call has already refreshed x, y, z, w and fov.
-            Quaternion quaternion = new Quaternion(-this.x, -this.y, this.z, this.w);
-            float num = 0.5f * IVRStruct.Instance.m_EyeInfo.ipd;
+            Quaternion orientation = new Quaternion(-this.x, -this.y, this.z, this.w);
+            float eyeX = 0.5f * IVRStruct.Instance.m_EyeInfo.ipd;
             // The left eye sits at negative x and the right eye at positive x, each half the eye
             // spacing from centre.
-            num = ((eye == EyeType.LEFT_EYE) ? (-num) : num);
-            float num2 = IVRStruct.Instance.m_EyeInfo.eyeHeight - IVRStruct.Instance.m_EyeInfo.neckHeight;
-            Vector3 b = new Vector3(0f, num2, IVRStruct.Instance.m_EyeInfo.eyeDepth);
-            // Neck model: the eye offset from the neck pivot is rotated, then the pivot offset b
+            eyeX = ((eye == EyeType.LEFT_EYE) ? (-eyeX) : eyeX);
+            float eyeAboveNeck = IVRStruct.Instance.m_EyeInfo.eyeHeight - IVRStruct.Instance.m_EyeInfo.neckHeight;
+            Vector3 neckToEyes = new Vector3(0f, eyeAboveNeck, IVRStruct.Instance.m_EyeInfo.eyeDepth);
+            // Neck model: the eye offset from the neck pivot is rotated, then the pivot offset neckToEyes
             // is removed. At identity rotation the result is (±ipd/2, 0, 0). For example, ipd
             // 0.064 gives -0.032 for the left eye.
-            Vector3 v = quaternion * (new Vector3(num, 0f, 0f) + b) - b;
+            Vector3 eyePosition = orientation * (new Vector3(eyeX, 0f, 0f) + neckToEyes) - neckToEyes;
             IVRPose result = default(IVRPose);
-            result.position = v;
-            result.orientation = quaternion;
+            result.position = eyePosition;
+            result.orientation = orientation;
             return result;
         }
     }
