@@ -203,7 +203,6 @@ namespace IVR
 
         private WWW PrePost( string url, WWWForm postData )
         {
-            WWW www;
             Dictionary<string, string> headers = postData.headers;
             headers[ "Device" ] = m_DeviceID;
             byte[] data = postData.data;
@@ -214,9 +213,7 @@ namespace IVR
             {
                 headers[ "Cookie" ] = m_Property.Cookie;
             }
-            www = new WWW(url, data, headers);
-
-            return www;
+            return new WWW(url, data, headers);
         }
 
     }

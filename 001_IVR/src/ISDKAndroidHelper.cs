@@ -6,7 +6,7 @@ namespace IVR
     public static class ISDKAndroidHelper
     {
         private static AndroidJavaObject activity;
-        private static AndroidJavaClass javaVrActivityClass;
+        private static AndroidJavaClass unityPlayerClass;
         private static AndroidJavaObject adapter;
 
         private enum USER_INDEX
@@ -35,8 +35,8 @@ namespace IVR
         /// <param name="property">Property.</param>
         public static void ISDK_Init( ISDKProperty property )
         {
-            javaVrActivityClass = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );
-            activity = javaVrActivityClass.GetStatic<AndroidJavaObject>( "currentActivity" );
+            unityPlayerClass = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );
+            activity = unityPlayerClass.GetStatic<AndroidJavaObject>( "currentActivity" );
 
             adapter = new AndroidJavaObject("com.nortavio.vr.isdk.ISDKPropertyAdapter", activity);
 

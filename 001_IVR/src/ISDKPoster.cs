@@ -38,7 +38,7 @@ namespace IVR
             if( false == bBusy && mQueue.Count > 0 )
             {
                 bBusy = true;
-                MessageQueue message = mQueue.Dequeue() as MessageQueue;
+                QueuedPost message = mQueue.Dequeue() as QueuedPost;
                 Debug.Log( "ISDK : Post [" + message.type + "] to server [" + message.post.url + "] !" );
                 StartCoroutine( DoPost( message.post, message.handler, message.type ) );
             }
@@ -46,7 +46,7 @@ namespace IVR
 
         public void PostToServer( ISDK.PostMsgType eType, WWW postRequest, ISDKHandler handler )
         {
-            MessageQueue message = new MessageQueue( eType, postRequest, handler );
+            QueuedPost message = new QueuedPost( eType, postRequest, handler );
             mQueue.Enqueue( message );
         }
 
@@ -77,12 +77,12 @@ namespace IVR
             bBusy = false; // 这行代码必须在所有代码执行后执行
         }
 
-        private class MessageQueue
+        private class QueuedPost
         {
             public ISDK.PostMsgType type;
             public WWW post;
             public ISDKHandler handler;
-            public MessageQueue( ISDK.PostMsgType type, WWW post, ISDKHandler handler )
+            public QueuedPost( ISDK.PostMsgType type, WWW post, ISDKHandler handler )
             {
                 this.type = type;
                 this.post = post;
