@@ -39,7 +39,7 @@ namespace Bridavik
 		[DllImport ("Bridavik_PS4_Video_Plugin")]
 		private static extern void PrxBridavikPS4Video_JumpTo(int time);
 		[DllImport ("Bridavik_PS4_Video_Plugin")]
-		private static extern void PrxBridavikPS4Video_SetSpeed(int time);
+		private static extern void PrxBridavikPS4Video_SetSpeed(int speed);
 		[DllImport ("Bridavik_PS4_Video_Plugin")]
 		private static extern bool PrxBridavikPS4Video_Update(out PS4VideoData result);
 		[DllImport ("Bridavik_PS4_Video_Plugin")]
