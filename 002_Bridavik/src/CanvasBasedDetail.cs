@@ -285,7 +285,7 @@ public class CanvasBasedDetail : ButtonSelectionMutex
     public void TweenEntireCanvas(float from, float to, float delay, bool tweenedIn)
     {
         // The fade-out callback deactivates the panel. The fade-in callback does nothing.
-        Action complete =  tweenedIn ? (Action)TweenedTextAndSuchCanvasIn : (Action)TweenedTextAndSuchCanvasOut;
+        Action complete =  tweenedIn ? TweenedTextAndSuchCanvasIn : (Action)TweenedTextAndSuchCanvasOut;
         LeanTween.value(this.gameObject, TweenCanvasAlpha, from, to, .5f).setDelay(delay).setEase(LeanTweenType.easeOutExpo).setOnComplete(complete);
     }
 
@@ -331,19 +331,19 @@ public class CanvasBasedDetail : ButtonSelectionMutex
             int queuedCount = Downloader.GetNumberOfCurrentlyDownloadingItems();
             // The downloader index is zero-based, so 1 is added for display. The second of three
             // items shows "2/3 - Queued".
-            int orderCount = Downloader.GetPositionOfDownloaderIndex(data.data.id) + 1;
+            int queuePosition = Downloader.GetPositionOfDownloaderIndex(data.data.id) + 1;
             
             // The queue text is shown only when more than one item is downloading. A single
             // download relies on the circle fill alone.
             if (queuedCount > 1)
             {
-                if (orderCount == 1)
+                if (queuePosition == 1)
                 {
-                    queuedDownloadText.text = orderCount + "/" + queuedCount + " - Downloading";
+                    queuedDownloadText.text = queuePosition + "/" + queuedCount + " - Downloading";
                 }
                 else
                 {
-                    queuedDownloadText.text = orderCount + "/" + queuedCount + " - Queued";
+                    queuedDownloadText.text = queuePosition + "/" + queuedCount + " - Queued";
                     
                 }
                 queuedDownloadText.gameObject.SetActive(true);

@@ -126,10 +126,10 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
         // Ids without a tile are ignored.
         if(idTileLookup.ContainsKey(id))
         {
-            CanvasTile can = idTileLookup[id].GetComponentInChildren<CanvasTile>();
-            if (can)
+            CanvasTile canvasTile = idTileLookup[id].GetComponentInChildren<CanvasTile>();
+            if (canvasTile)
             {
-                can.SetDownloadedIconVisible(true);
+                canvasTile.SetDownloadedIconVisible(true);
             }
         }
 
@@ -139,10 +139,10 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
     {
         if(idTileLookup.ContainsKey(id))
         {
-            CanvasTile can = idTileLookup[id].GetComponentInChildren<CanvasTile>();
-            if (can)
+            CanvasTile canvasTile = idTileLookup[id].GetComponentInChildren<CanvasTile>();
+            if (canvasTile)
             {
-                can.SetDownloadedIconVisible(false);
+                canvasTile.SetDownloadedIconVisible(false);
             }
         }
     }
@@ -173,8 +173,7 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
 
         _scrollRect = GetComponentInParent<ScrollRectSensitive>();
         worldCornersOfCanvas = new Vector3[4];
-        RectTransform t = GetComponent<RectTransform>();
-        rootTransform = t.transform.root.GetComponent<RectTransform>();
+        rootTransform = GetComponent<RectTransform>().transform.root.GetComponent<RectTransform>();
         rootTransform.GetWorldCorners(worldCornersOfCanvas);
         cachedCanvasZPos = rootTransform.position.z;
 
@@ -231,17 +230,17 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
         MotionControllerInputFancyInControl.instance.SetSelectedGameObjectTo(null);
         // IDToRemove must be a key of idTileLookup here. The selection is cleared first so the
         // tile about to be destroyed is no longer selected.
-        CanvasTile can = idTileLookup[IDToRemove].GetComponentInChildren<CanvasTile>();
+        CanvasTile canvasTile = idTileLookup[IDToRemove].GetComponentInChildren<CanvasTile>();
 
         if(OnGridItemRemoved != null)
         {
             // Listeners receive the tile's grid index, not the video id.
-            OnGridItemRemoved(can.tileIdx);
+            OnGridItemRemoved(canvasTile.tileIdx);
         }
-        RemoveSelectableFromAllTilesList(can);
-        RemoveSelectableFromList(can);
+        RemoveSelectableFromAllTilesList(canvasTile);
+        RemoveSelectableFromList(canvasTile);
         // The removed tile can no longer take the selection back, so its neighbour does.
-        if (lastSelectedTile == can.gameObject && transform.childCount > 1)
+        if (lastSelectedTile == canvasTile.gameObject && transform.childCount > 1)
         {
             int cell = idTileLookup[IDToRemove].transform.GetSiblingIndex();
             lastSelectedTile = transform.GetChild(cell > 0 ? cell - 1 : 1).GetComponentInChildren<Button>().gameObject;
@@ -252,7 +251,7 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
         IDToRemove = -1;
     }
 
-    public delegate void GridItemRemoved(int val);
+    public delegate void GridItemRemoved(int removedTileIdx);
     public static event GridItemRemoved OnGridItemRemoved;
     /// <summary>
     /// Create all of the tiles form the BRIDAVIK JSON DAA
@@ -274,10 +273,10 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
             idTileLookup.Add(BridavikCaching2.availableIds[i], go);
 
             //SetupLink to the video
-            CanvasTile tl = go.GetComponentInChildren<CanvasTile>();
+            CanvasTile canvasTile = go.GetComponentInChildren<CanvasTile>();
             VideoData vd = new VideoData(BridavikCaching2.GetVideoData(BridavikCaching2.availableIds[i]));
 
-            tl.SetupTile(vd, this, i);
+            canvasTile.SetupTile(vd, this, i);
 
             //Select the first tile in the grid for motion controller
             if (i == 0)

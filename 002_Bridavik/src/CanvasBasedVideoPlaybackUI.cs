@@ -367,13 +367,13 @@ public class CanvasBasedVideoPlaybackUI : ButtonSelectionMutex
     #region Transition & Tweening
 
     /// <summary>
-    /// The tween id is kept so a later pause or resume can cancel this fade. inOrOut picks the
+    /// The tween id is kept so a later pause or resume can cancel this fade. tweenIn picks the
     /// callback that sets the final state.
     /// </summary>
-    public void TweenPauseCanvas(float from, float to, bool inOrOut)
+    public void TweenPauseCanvas(float from, float to, bool tweenIn)
     {
         pauseTweenID = LeanTween.value(gameObject, TweenPauseCanvasGroupAlpha, from, to, 0.35f).setEase(LeanTweenType.easeOutCubic).setOnComplete(
-           inOrOut ? OnTweenedInPauseScreen : (System.Action)OnTweenedOutPauseScreen
+           tweenIn ? OnTweenedInPauseScreen : (System.Action)OnTweenedOutPauseScreen
         ).id;
     }
 

@@ -128,8 +128,8 @@ public class CanvasTile : RaycastableSelectableElement, ISelectHandler, IBeginDr
     /// Keeps tileIdx matching the grid's order after an item is removed: tiles after the removed
     /// index shift down by one, and tiles before it keep their index.
     /// </summary>
-    public void OnGridItemRemovedHandler(int val) {
-        if (tileIdx > val) {
+    public void OnGridItemRemovedHandler(int removedTileIdx) {
+        if (tileIdx > removedTileIdx) {
             tileIdx--;
         }
     }
@@ -201,9 +201,9 @@ public class CanvasTile : RaycastableSelectableElement, ISelectHandler, IBeginDr
             childRaycastableObjectImg = childRaycastableObject.GetComponent<RawImage>();
         }
 
-        // The downloaded icon shows only when the video is downloaded and JSONMode is not 0.
+        // The downloaded icon shows only when the video is downloaded and JSONMode is not DOWNLOADED.
         if (Downloader.GetDownloaded(data.data.id) &&
-            BridavikCaching2.instance.JSONMode != 0) {
+            BridavikCaching2.instance.JSONMode != BridavikJsonURLModes.DOWNLOADED) {
             downloadedIcon.SetActive(true);
         } else {
             downloadedIcon.SetActive(false);
@@ -519,12 +519,12 @@ public class CanvasTile : RaycastableSelectableElement, ISelectHandler, IBeginDr
         }
 
         // A selected tile moves 0.3 closer to the curve centre as its outline tween grows.
-        float zVal = Mathf.Lerp(parentCanvasBasedGrid.tileRadius, parentCanvasBasedGrid.tileRadius - 0.3f, lastTintSelectedOutline);
+        float curveRadius = Mathf.Lerp(parentCanvasBasedGrid.tileRadius, parentCanvasBasedGrid.tileRadius - 0.3f, lastTintSelectedOutline);
         // xNormalized from 0 to 1 sweeps a quarter circle, offset by rotateCenter, which is given
         // in degrees.
-        float giveMeRadians = -(xNormalized * halfPI) + (parentCanvasBasedGrid.rotateCenter * Mathf.Deg2Rad);
-        float z = ((-parentCanvasBasedGrid.zOffset) + Mathf.Sin(giveMeRadians) * zVal);
-        float x_pos = parentCanvasBasedGrid.worldCornersOfCanvas[3].x + Mathf.Cos(giveMeRadians) * zVal; 
+        float curveAngle = -(xNormalized * halfPI) + (parentCanvasBasedGrid.rotateCenter * Mathf.Deg2Rad);
+        float z = ((-parentCanvasBasedGrid.zOffset) + Mathf.Sin(curveAngle) * curveRadius);
+        float x_pos = parentCanvasBasedGrid.worldCornersOfCanvas[3].x + Mathf.Cos(curveAngle) * curveRadius; 
 
         if (parentCanvasBasedGrid.disableCurve) {
             localRectTrans.anchoredPosition3D = new Vector3(0.0f, 0.0f, 0.0f);
@@ -548,7 +548,7 @@ public class CanvasTile : RaycastableSelectableElement, ISelectHandler, IBeginDr
 
             localRectTrans.localRotation = 
                 Quaternion.Slerp(Quaternion.identity,
-                Quaternion.Euler(0.0f, Mathf.Rad2Deg * (-giveMeRadians + halfPI), 0.0f) * Quaternion.Euler(-mRot.y * -20.0f, mRot.x * 10.0f, 0.0f), // vertical/horizontal tilting on each cell
+                Quaternion.Euler(0.0f, Mathf.Rad2Deg * (-curveAngle + halfPI), 0.0f) * Quaternion.Euler(-mRot.y * -20.0f, mRot.x * 10.0f, 0.0f), // vertical/horizontal tilting on each cell
                 parentCanvasBasedGrid.lerpFromCircleToCylinder);
 
         };
@@ -622,18 +622,18 @@ public class CanvasTile : RaycastableSelectableElement, ISelectHandler, IBeginDr
     } 
 
 
-    int descr;
+    int tintTweenID;
     public bool isTintTweening;
     public void SetTintTween(float from, float to)
     {
         // Cancels a running tint tween so two tweens never drive the outline at the same time. The
         // new tween starts from the current value, so the from argument is ignored.
-        if (LeanTween.isTweening(descr)) {
-            LeanTween.cancel(descr);
+        if (LeanTween.isTweening(tintTweenID)) {
+            LeanTween.cancel(tintTweenID);
         }
 
         isTintTweening = true;
-        descr = LeanTween.value(this.gameObject, SetTintSelectedOutline, lastTintSelectedOutline, to, 0.25f).setEase(LeanTweenType.easeOutCubic).setDelay(0.01f).setOnComplete(CompletedTintTween).id;
+        tintTweenID = LeanTween.value(this.gameObject, SetTintSelectedOutline, lastTintSelectedOutline, to, 0.25f).setEase(LeanTweenType.easeOutCubic).setDelay(0.01f).setOnComplete(CompletedTintTween).id;
     }
 
     public void CompletedTintTween()
