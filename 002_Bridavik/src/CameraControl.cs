@@ -42,15 +42,15 @@ public class CameraControl : MonoBehaviour {
 		currentZ = Mathf.Lerp(currentZ, targetZ, .05f);
 
 		// Determine position between detail and grid
-		float z = (currentZ - gridZ) / (detailZ - gridZ);
-		// z is 0 at the grid and 1 at detail; the sine is 0 at both ends and peaks at 1 midway,
-		// e.g. z = 0.5 gives 1.
+		float progressToDetail = (currentZ - gridZ) / (detailZ - gridZ);
+		// progressToDetail is 0 at the grid and 1 at detail; the sine is 0 at both ends and peaks at 1 midway,
+		// e.g. progressToDetail = 0.5 gives 1.
 		for (int i = 0; i < fadeables.Count; ++i) {
-			fadeables[i].Fade (z, Mathf.Sin (z * Mathf.PI));
+			fadeables[i].Fade (progressToDetail, Mathf.Sin (progressToDetail * Mathf.PI));
 		}
 
 		// Occurs once after reaching grid
-		if (targetZ == gridZ && z <= ALMOST0 && !targetReached)
+		if (targetZ == gridZ && progressToDetail <= ALMOST0 && !targetReached)
 		{
 			// Reached is flagged before notifying, so each view fires once per transition; the
 			// lerp never lands exactly, hence the thresholds.
@@ -61,7 +61,7 @@ public class CameraControl : MonoBehaviour {
 		}
 
 		// Occurs once after reaching detail
-		if (targetZ == detailZ && z >= ALMOST1 && !targetReached)
+		if (targetZ == detailZ && progressToDetail >= ALMOST1 && !targetReached)
 		{
 			targetReached = true;
 			for (int i = 0; i < fadeables.Count; ++i) {

@@ -31,7 +31,7 @@ public class CameraRenderModePlatforms : CameraRenderModeBase {
 
     static float CurrentRenderScale = 1;
 
-    static float deltaTime = 0.0f;
+    static float smoothedDeltaTime = 0.0f;
 
     static float deltaTimeCheck;
     static float nextTimeCheck;
@@ -69,11 +69,11 @@ public class CameraRenderModePlatforms : CameraRenderModeBase {
 
             Debug.Log("GVR FAIL");
             // Mounted only when a GvrViewer instance exists and is active and enabled.
-            bool Mounted = GvrViewer.Instance != null && GvrViewer.Instance.isActiveAndEnabled ? true : false;
+            bool mounted = GvrViewer.Instance != null && GvrViewer.Instance.isActiveAndEnabled ? true : false;
 
             Debug.Log("GVR FAIL");
 
-            return Mounted;
+            return mounted;
         }
     }
 
@@ -202,10 +202,10 @@ public class CameraRenderModePlatforms : CameraRenderModeBase {
 
         // Exponential moving average of frame time with 10% weight per frame, smoothing out single
         // spikes.
-        deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+        smoothedDeltaTime += (Time.deltaTime - smoothedDeltaTime) * 0.1f;
 
-        float fps_miliseconds = deltaTime * 1000.0f;
-        float fps =  1.0f / deltaTime;
+        float fps_miliseconds = smoothedDeltaTime * 1000.0f;
+        float fps =  1.0f / smoothedDeltaTime;
 
         if (nextTimeCheck > 1)
         {

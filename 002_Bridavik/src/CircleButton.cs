@@ -89,8 +89,8 @@ public class CircleButton : MonoBehaviour, IFocusable {
 		return this;
 	}
 
-    private CircleButton SetIcon(Texture i){
-		iconHolder.GetComponent<Renderer>().material.mainTexture = i;
+    private CircleButton SetIcon(Texture iconTexture){
+		iconHolder.GetComponent<Renderer>().material.mainTexture = iconTexture;
 		labelHolder.gameObject.SetActive(false);
 		hasIcon = true;
 		return this;
@@ -126,16 +126,16 @@ public class CircleButton : MonoBehaviour, IFocusable {
 		if(!initialized)
 			return;
 
-		Color c = select ? selected : regular;
+		Color ringColor = select ? selected : regular;
 		// Fill takes the opposite colour to the ring, so the two always swap on focus.
-		Color d = !select ? selected : regular;
-		line.material.color = c;
-		circle_white.color = c;
-		circle_fill.color = d;
+		Color fillColor = !select ? selected : regular;
+		line.material.color = ringColor;
+		circle_white.color = ringColor;
+		circle_fill.color = fillColor;
 		if(!hasIcon)
-			labelHolder.color = c;
+			labelHolder.color = ringColor;
 		else
-			iconHolder.GetComponent<Renderer>().material.SetColor("_Tint", c);
+			iconHolder.GetComponent<Renderer>().material.SetColor("_Tint", ringColor);
 		hoverTarget = (select) ? 1 : 0;
 	}
 
@@ -146,12 +146,12 @@ public class CircleButton : MonoBehaviour, IFocusable {
 			for(int i=0; i < resolution; i++)
 			{
 				Vector3 pos = positions[i];
-				float a = (float)i/resolution;
-				a = start + a*(end-start);
-				a *= circumference;
+				float angle = (float)i/resolution;
+				angle = start + angle*(end-start);
+				angle *= circumference;
 
-                float x = radius*Mathf.Cos(a);
-                float y = radius*Mathf.Sin(a);
+                float x = radius*Mathf.Cos(angle);
+                float y = radius*Mathf.Sin(angle);
 				
 				pos.Set(x, y, 0);
 				line.SetPosition(i, pos);

@@ -135,7 +135,7 @@ public class ContentDownloader : MonoBehaviour {
 	/// <param name="contentId"> ContentId for the json that is downloading </param>
 	/// <returns> Progress (0-1.0) </returns>
 	public static float GetProgress(int contentId) {
-		return (float)GetContentDownloader().Call<float>("getProgress", contentId);
+		return GetContentDownloader().Call<float>("getProgress", contentId);
 	}
 	
 	/// <summary>

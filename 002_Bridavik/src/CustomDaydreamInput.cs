@@ -34,18 +34,18 @@ public class CustomDaydreamInput : MonoBehaviour
     /// <summary>
     /// These are static, so subscribers from any instance stay attached until they unsubscribe.
     /// </summary>
-    private static event EventHandler TouchHandler;
+    private static event EventHandler SwipeHandler;
     private static event Action TapHandler;
     public static void SubscribeToSwipeEvent(EventHandler handler)
     {
         // Removing first makes subscribing idempotent. Subscribing the same handler twice leaves
         // one copy.
-        TouchHandler -= handler;
-        TouchHandler += handler;
+        SwipeHandler -= handler;
+        SwipeHandler += handler;
     }
     public static void UnsubscribeToSwipeEvent(EventHandler handler)
     {
-        TouchHandler -= handler;
+        SwipeHandler -= handler;
     }
     public static void SubscribeToTapEvent(Action handler)
     {
@@ -229,8 +229,8 @@ public class CustomDaydreamInput : MonoBehaviour
 
         // NONE is never forwarded. Subscribers receive this component as sender and the direction
         // in SwipeArgs.
-        if(swipeDirection != VRInput.SwipeDirection.NONE && TouchHandler != null)
-            TouchHandler(this, new SwipeArgs() { swipeDirection = swipeDirection });
+        if(swipeDirection != VRInput.SwipeDirection.NONE && SwipeHandler != null)
+            SwipeHandler(this, new SwipeArgs() { swipeDirection = swipeDirection });
     }
 
     private void CheckDirectionalClicks()
