@@ -66,7 +66,7 @@ public class BridavikCaching2 : MonoBehaviour
         get { return instance.startupComplete; }
     }
 
-    private int VideoCount = 0;
+    private int VideoIconsExpected = 0;
     private int VideoIconsCached = 0;
 
     public static string downloadPath;
@@ -175,7 +175,7 @@ public class BridavikCaching2 : MonoBehaviour
         yield return StartCoroutine(StartCaching());
 
         // RefreshCacheEvent listeners get the new data only after every image has been counted in.
-        while (VideoCount > VideoIconsCached)
+        while (VideoIconsExpected > VideoIconsCached)
         {
             yield return new WaitForEndOfFrame();
         }
@@ -439,10 +439,10 @@ public class BridavikCaching2 : MonoBehaviour
             // Each video needs two images, a thumbnail and a detail image, so 10 videos means 20
             // loads. Update and _RefreshCache wait until VideoIconsCached reaches this figure. It
             // is overwritten for each list in jsonData.
-            VideoCount = data.videoData.Count * 2;
+            VideoIconsExpected = data.videoData.Count * 2;
             VideoIconsCached = 0;
 
-            if (VideoCount > 0)
+            if (VideoIconsExpected > 0)
             {
                 if (!downloadOnly)
                 {
@@ -512,78 +512,78 @@ public class BridavikCaching2 : MonoBehaviour
 
         foreach (BRIDAVIK_JSONDATA data in jsonData)
         {
-            foreach (BRIDAVIK_VIDEODATA d in data.videoData)
+            foreach (BRIDAVIK_VIDEODATA entry in data.videoData)
             {
                 // The first occurrence of an id wins. Later duplicates keep neither their data nor
                 // their images.
-                if (videoIcons.ContainsKey(d.id))
+                if (videoIcons.ContainsKey(entry.id))
                 {
                     continue;
                 }
 
                 BRIDAVIK_VideoIcon icon = new BRIDAVIK_VideoIcon();
-                icon.data = d;
-                videoIcons.Add(d.id, icon);
+                icon.data = entry;
+                videoIcons.Add(entry.id, icon);
 
                 //Make sure we're not loading local content, but instead always grab the content at the root.
                 //Downloaded content MUST be loaded through the downloader to get the file:/// correct path and encoding.
-                if (d.contentDownloaded && !d.isRemoteData)
+                if (entry.contentDownloaded && !entry.isRemoteData)
                 {
-                    string jsonPath = ContentDownloader.GetJsonPathForId(d.id);
-                    string assetPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(jsonPath), d.path);
+                    string jsonPath = ContentDownloader.GetJsonPathForId(entry.id);
+                    string assetPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(jsonPath), entry.path);
 
                     //Full path and name to image
-                    string url = "file:///" + System.IO.Path.Combine(assetPath, d.thumbnail);
+                    string url = "file:///" + System.IO.Path.Combine(assetPath, entry.thumbnail);
 
-                    StartCoroutine(LoadImage(url, d.id, 0));
+                    StartCoroutine(LoadImage(url, entry.id, 0));
 
                     //Full path and name to image
-                    url = "file:///" + System.IO.Path.Combine(assetPath, d.detailImage);
+                    url = "file:///" + System.IO.Path.Combine(assetPath, entry.detailImage);
                 
-                    StartCoroutine(LoadImage(url, d.id, 1));
+                    StartCoroutine(LoadImage(url, entry.id, 1));
                 }
-                else if (cachedIcons0.Contains(d.id) && cachedIcons1.Contains(d.id))
+                else if (cachedIcons0.Contains(entry.id) && cachedIcons1.Contains(entry.id))
                 {
                     //Load from cache.
                     bool dirtyCache = false;
 
                     // AsyncCoroutine keeps the last value the wrapped coroutine yielded in result.
                     // The caller must wait on coroutine before reading it.
-                    AsyncCoroutine checkImageIconChange01 = new AsyncCoroutine(this, ImageChanged(d.id, d.thumbnail, 0));
-                    yield return checkImageIconChange01.coroutine;
+                    AsyncCoroutine thumbnailChangeCheck = new AsyncCoroutine(this, ImageChanged(entry.id, entry.thumbnail, 0));
+                    yield return thumbnailChangeCheck.coroutine;
 
-                    AsyncCoroutine checkImageIconChange02 = new AsyncCoroutine(this, ImageChanged(d.id, d.detailImage, 1));
-                    yield return checkImageIconChange02.coroutine;
+                    AsyncCoroutine detailImageChangeCheck = new AsyncCoroutine(this, ImageChanged(entry.id, entry.detailImage, 1));
+                    yield return detailImageChangeCheck.coroutine;
 
-                    dirtyCache = (bool)checkImageIconChange01.result || (bool)checkImageIconChange02.result;
+                    dirtyCache = (bool)thumbnailChangeCheck.result || (bool)detailImageChangeCheck.result;
 
                     if (dirtyCache)
                     {
-                        System.IO.File.Delete(iconPath + "/" + d.id + "_0.jpg");
-                        System.IO.File.Delete(iconPath + "/" + d.id + "_1.jpg");
-                        cachedIcons0.Remove(d.id);
-                        cachedIcons1.Remove(d.id);
+                        System.IO.File.Delete(iconPath + "/" + entry.id + "_0.jpg");
+                        System.IO.File.Delete(iconPath + "/" + entry.id + "_1.jpg");
+                        cachedIcons0.Remove(entry.id);
+                        cachedIcons1.Remove(entry.id);
 
-                        StartCoroutine(LoadImage(d.thumbnail, d.id, 0));
-                        StartCoroutine(LoadImage(d.detailImage, d.id, 1));
+                        StartCoroutine(LoadImage(entry.thumbnail, entry.id, 0));
+                        StartCoroutine(LoadImage(entry.detailImage, entry.id, 1));
                     }
                     else
                     {
                         //Full path and name to image
-                        string url = "file:///" + iconPath + "/" + d.id + "_0.jpg";
+                        string url = "file:///" + iconPath + "/" + entry.id + "_0.jpg";
 
-                        StartCoroutine(LoadImage(url, d.id, 0));
+                        StartCoroutine(LoadImage(url, entry.id, 0));
 
                         //Full path and name to image
-                        url = "file:///" + iconPath + "/" + d.id + "_1.jpg";
+                        url = "file:///" + iconPath + "/" + entry.id + "_1.jpg";
                     
-                        StartCoroutine(LoadImage(url, d.id, 1));
+                        StartCoroutine(LoadImage(url, entry.id, 1));
                     }
                 }
                 else
                 {
-                    StartCoroutine(LoadImage(d.thumbnail, d.id, 0));
-                    StartCoroutine(LoadImage(d.detailImage, d.id, 1));
+                    StartCoroutine(LoadImage(entry.thumbnail, entry.id, 0));
+                    StartCoroutine(LoadImage(entry.detailImage, entry.id, 1));
                 }
                 // Items are set up one per frame, so a large catalogue does not stall a single
                 // frame.
@@ -603,8 +603,8 @@ public class BridavikCaching2 : MonoBehaviour
         long downloadIconSize = 0;
 
         // Get size of cachedIcon
-        System.IO.FileInfo fileInfo0 = new System.IO.FileInfo(iconPath + "/" + id + "_" + iconNum + ".jpg");
-        cachedIconSize = fileInfo0.Length;
+        System.IO.FileInfo cachedIconFile = new System.IO.FileInfo(iconPath + "/" + id + "_" + iconNum + ".jpg");
+        cachedIconSize = cachedIconFile.Length;
 
         // Fetch actual image to compare sizes
         var header = UnityWebRequest.Head(url);
@@ -860,7 +860,7 @@ public class BridavikCaching2 : MonoBehaviour
     void Update()
     {
         //Load the default scene after all the icons load. :)
-        if (VideoCount <= VideoIconsCached && UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1 && startupComplete && !loadedHomeScene)
+        if (VideoIconsExpected <= VideoIconsCached && UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1 && startupComplete && !loadedHomeScene)
         {
             LoadHomeScene();
         }

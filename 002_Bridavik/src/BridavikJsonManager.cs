@@ -85,14 +85,13 @@ public class BRIDAVIK_JSONDATA
         foreach (BRIDAVIK_JSON_1_0.BRIDAVIK_VIDEODATA_TEMPLATE VideoTemplate in data.videoData)
         {
 
-            BRIDAVIK_VIDEODATA VideoData = new BRIDAVIK_VIDEODATA();
-            VideoData.JSONVersion = JSONVERSIONS.BRIDAVIK_JSON_1_0;
+            BRIDAVIK_VIDEODATA entry = new BRIDAVIK_VIDEODATA();
+            entry.JSONVersion = JSONVERSIONS.BRIDAVIK_JSON_1_0;
             // Every parsed entry is marked remote and initialised with remoteData true, whatever
             // isRemoteData was passed in.
-            VideoData.isRemoteData = true;
-            bool success = VideoData.INIT_1_0(VideoTemplate, true);
-            if (success)
-                videoData.Add(VideoData);
+            entry.isRemoteData = true;
+            if (entry.INIT_1_0(VideoTemplate, true))
+                videoData.Add(entry);
 
         }
 
@@ -105,14 +104,13 @@ public class BRIDAVIK_JSONDATA
         foreach (BRIDAVIK_JSON_1_1.BRIDAVIK_VIDEODATA_TEMPLATE VideoTemplate in data.videoData)
         {
 
-            BRIDAVIK_VIDEODATA VideoData = new BRIDAVIK_VIDEODATA();
-            VideoData.JSONVersion = JSONVERSIONS.BRIDAVIK_JSON_1_1;
-            VideoData.isRemoteData = true;
+            BRIDAVIK_VIDEODATA entry = new BRIDAVIK_VIDEODATA();
+            entry.JSONVersion = JSONVERSIONS.BRIDAVIK_JSON_1_1;
+            entry.isRemoteData = true;
             // With remoteData true, INIT_1_1 takes availability from extData and keeps an entry
             // even when neither stream nor download is available.
-            bool success = VideoData.INIT_1_1(VideoTemplate, true);
-            if (success)
-                videoData.Add(VideoData);
+            if (entry.INIT_1_1(VideoTemplate, true))
+                videoData.Add(entry);
         }
     }
 }
@@ -209,9 +207,7 @@ public class BRIDAVIK_VIDEODATA
     public bool InitJSON(string JSON, bool remoteData = false)
     {
 
-        BRIDAVIK_VIDEODATA_TEMPLATE Data = JsonConvert.DeserializeObject<BRIDAVIK_VIDEODATA_TEMPLATE>(JSON);
-
-        return INIT_1_1(Data, remoteData);
+        return INIT_1_1(JsonConvert.DeserializeObject<BRIDAVIK_VIDEODATA_TEMPLATE>(JSON), remoteData);
     }
 
     /// <summary>
@@ -539,76 +535,73 @@ public class BRIDAVIK_VIDEODATA
     /// </summary>
     private string ToString_1_0(bool truncated = true)
     {
-        BRIDAVIK_JSON_1_0.BRIDAVIK_VIDEODATA_TEMPLATE VideoData = new BRIDAVIK_JSON_1_0.BRIDAVIK_VIDEODATA_TEMPLATE();
+        BRIDAVIK_JSON_1_0.BRIDAVIK_VIDEODATA_TEMPLATE template = new BRIDAVIK_JSON_1_0.BRIDAVIK_VIDEODATA_TEMPLATE();
 
-        VideoData.id = this.id;
-        VideoData.title = this.title;
-        VideoData.author = this.author;
-        VideoData.description = this.description;
-        VideoData.videoData[0].streaming_video = this.local_video;
-        VideoData.videoData[0].streaming_video_format = this.local_video_format;
-        VideoData.extData.stream_available = this.stream_available;
-        VideoData.extData.download_available = this.download_available;
-        VideoData.icons[0].name = "detail";
+        template.id = this.id;
+        template.title = this.title;
+        template.author = this.author;
+        template.description = this.description;
+        template.videoData[0].streaming_video = this.local_video;
+        template.videoData[0].streaming_video_format = this.local_video_format;
+        template.extData.stream_available = this.stream_available;
+        template.extData.download_available = this.download_available;
+        template.icons[0].name = "detail";
         if (truncated)
         {
-            VideoData.icons[0].url = this.local_detailImage;
+            template.icons[0].url = this.local_detailImage;
         }
         else
         {
-            VideoData.icons[0].url = this.detailImage;
+            template.icons[0].url = this.detailImage;
         }
-        VideoData.icons[1].name = "thumbnail";
+        template.icons[1].name = "thumbnail";
         if (truncated)
         {
-            VideoData.icons[1].url = this.local_thumbnail;
+            template.icons[1].url = this.local_thumbnail;
         }
         else
         {
-            VideoData.icons[1].url = this.thumbnail;
+            template.icons[1].url = this.thumbnail;
         }
-        string json = JsonConvert.SerializeObject(VideoData);
-        return json;
+        return JsonConvert.SerializeObject(template);
     }
 
     private string ToString_1_1(bool truncated = true)
     {
-        BRIDAVIK_JSON_1_1.BRIDAVIK_VIDEODATA_TEMPLATE VideoData = new BRIDAVIK_JSON_1_1.BRIDAVIK_VIDEODATA_TEMPLATE();
+        BRIDAVIK_JSON_1_1.BRIDAVIK_VIDEODATA_TEMPLATE template = new BRIDAVIK_JSON_1_1.BRIDAVIK_VIDEODATA_TEMPLATE();
 
-        VideoData.id = this.id;
-        VideoData.title = this.title;
-        VideoData.author = this.author;
-        VideoData.description = this.description;
+        template.id = this.id;
+        template.title = this.title;
+        template.author = this.author;
+        template.description = this.description;
 
         // The 1.1 template needs its video element added first; only index 0 is written.
-        VideoData.videoData.Add(new BRIDAVIK_JSON_1_1.BRIDAVIK_CAMERAS_ANDROID());
-        VideoData.videoData[0].video = this.video;
-        VideoData.videoData[0].video_format = this.video_format;
-        VideoData.videoData[0].videoHD = this.videoHD;
-        VideoData.videoData[0].video_formatHD = this.video_formatHD;
-        VideoData.videoData[0].audio = this.audio;
+        template.videoData.Add(new BRIDAVIK_JSON_1_1.BRIDAVIK_CAMERAS_ANDROID());
+        template.videoData[0].video = this.video;
+        template.videoData[0].video_format = this.video_format;
+        template.videoData[0].videoHD = this.videoHD;
+        template.videoData[0].video_formatHD = this.video_formatHD;
+        template.videoData[0].audio = this.audio;
 
         //Drops the audio list when any of its entries is empty.
         foreach (string s in this.audio)
         {
             if (s == null || s.Length <= 0)
             {
-                VideoData.videoData[0].audio = null;
+                template.videoData[0].audio = null;
             }
         }
-        VideoData.videoData[0].streaming = this.streaming;
+        template.videoData[0].streaming = this.streaming;
 
         for (int i = 0; i < thumbnails.Count; i++)
         {
             // Inserting at i keeps thumbnails in their original order ahead of any icons the
             // template may already hold.
-            VideoData.icons.Insert(i, new BRIDAVIK_ICON_ANDROID());
-            VideoData.icons[i].name = thumbnails[i].name;
-            VideoData.icons[i].url = thumbnails[i].url;
+            template.icons.Insert(i, new BRIDAVIK_ICON_ANDROID());
+            template.icons[i].name = thumbnails[i].name;
+            template.icons[i].url = thumbnails[i].url;
         }
 
-        string json = JsonConvert.SerializeObject(VideoData);
-
-        return json;
+        return JsonConvert.SerializeObject(template);
     }
 }
