@@ -104,9 +104,7 @@ public class AndroidControllerInput : MotionControllerInputFancyInControl
 				continue;
 			}
 
-			bool result = GetLookPointerEventData (i);
-
-			if (!result) {
+			if (!GetLookPointerEventData (i)) {
 				continue;
 			}
 

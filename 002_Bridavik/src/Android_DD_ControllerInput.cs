@@ -113,9 +113,7 @@ public class Android_DD_ControllerInput : MotionControllerInputFancyInControl
 
 			UpdateCameraPosition(i);
 
-			bool result = GetLookPointerEventData (i);
-
-			if (!result) {
+			if (!GetLookPointerEventData (i)) {
 				continue;
 			}
 

@@ -43,68 +43,68 @@ public class AntiMovementMonitorDisablerController : MonoBehaviour
     private void Update()
     {
         for ( int i = 0; i < gameObjectModels.Length; i++ ) {
-            var o = gameObjectModels[i];
+            var model = gameObjectModels[i];
 
             // lastPosition is only seeded once all three Euler components are away from zero;
             // until then the delta is taken against its previous value.
-            if ( !o.initializedFirstTime ) {
+            if ( !model.initializedFirstTime ) {
                 // if we start at zero, we must choose a different starting place.
-                if ( Mathf.Approximately(o.obj.localRotation.eulerAngles.x, 0) == false &&
-                    Mathf.Approximately(o.obj.localRotation.eulerAngles.y, 0) == false &&
-                    Mathf.Approximately(o.obj.localRotation.eulerAngles.z, 0) == false ) {
-                    o.lastPosition = o.obj.localRotation.eulerAngles;
-                    o.initializedFirstTime = true;
+                if ( Mathf.Approximately(model.obj.localRotation.eulerAngles.x, 0) == false &&
+                    Mathf.Approximately(model.obj.localRotation.eulerAngles.y, 0) == false &&
+                    Mathf.Approximately(model.obj.localRotation.eulerAngles.z, 0) == false ) {
+                    model.lastPosition = model.obj.localRotation.eulerAngles;
+                    model.initializedFirstTime = true;
                 }
             }
             // calc how much the object moved from previous loop to this loop.
-            o.deltaPosition = o.lastPosition - o.obj.localRotation.eulerAngles;
+            model.deltaPosition = model.lastPosition - model.obj.localRotation.eulerAngles;
 
             // Get object's movement
-            float objectMovement = o.deltaPosition.magnitude;
+            float objectMovement = model.deltaPosition.magnitude;
 
             // Inactivity is detected
-            if ( objectMovement < o.disableIfMovementLessThanThisValue ) 
+            if ( objectMovement < model.disableIfMovementLessThanThisValue ) 
             {
                 // (first-time) Since inactivity has been detected, and we're
                 // currently in a mouse-is-active state, what we do is reset our caches to
                 // accomodate for dectecting spastic mouse recovery once again.
-                if ( o.movementState == AntiMovementObject.MovementState.Moving && 
-                    o.frameCacheAverage < 0.1f ) {
+                if ( model.movementState == AntiMovementObject.MovementState.Moving && 
+                    model.frameCacheAverage < 0.1f ) {
                     // Both timeouts below count from this moment, so with 5 and 20 the cursor
                     // hides 5 s after stillness and the model is disabled at 20 s, not 25.
-                    o.timeCachedWhenUnmoving = Time.unscaledTime;
-                    o.movementState = AntiMovementObject.MovementState.UnmovingAndConsideringDisabling;
+                    model.timeCachedWhenUnmoving = Time.unscaledTime;
+                    model.movementState = AntiMovementObject.MovementState.UnmovingAndConsideringDisabling;
 
                     if ( OnObjectActivityStateChanged != null ) {
-                        OnObjectActivityStateChanged(o);
+                        OnObjectActivityStateChanged(model);
                     }
                 }
-                else if ( o.movementState == AntiMovementObject.MovementState.UnmovingAndConsideringDisabling ) 
+                else if ( model.movementState == AntiMovementObject.MovementState.UnmovingAndConsideringDisabling ) 
                 {
                     // enter cursor disable state
-                    if ( Time.unscaledTime > o.disableCursorTimeThreshold + o.timeCachedWhenUnmoving ) {
-                        o.movementState = AntiMovementObject.MovementState.UnmovingAndCursorShouldDisable;
+                    if ( Time.unscaledTime > model.disableCursorTimeThreshold + model.timeCachedWhenUnmoving ) {
+                        model.movementState = AntiMovementObject.MovementState.UnmovingAndCursorShouldDisable;
                         if ( OnObjectActivityStateChanged != null ) {
-                            OnObjectActivityStateChanged(o);
+                            OnObjectActivityStateChanged(model);
                         }
                     }
                 }
-                else if ( o.movementState == AntiMovementObject.MovementState.UnmovingAndCursorShouldDisable ) 
+                else if ( model.movementState == AntiMovementObject.MovementState.UnmovingAndCursorShouldDisable ) 
                 {
                     // enter disabled state
-                    if ( Time.unscaledTime > o.disableFullyTimeThreshold + o.timeCachedWhenUnmoving ) {
-                        o.movementState = AntiMovementObject.MovementState.Disabled;
+                    if ( Time.unscaledTime > model.disableFullyTimeThreshold + model.timeCachedWhenUnmoving ) {
+                        model.movementState = AntiMovementObject.MovementState.Disabled;
 
                         if ( OnObjectActivityStateChanged != null ) {
-                            OnObjectActivityStateChanged(o);
+                            OnObjectActivityStateChanged(model);
                         }
                     }
                 }
 
                 // increment cache pointer (loop to 0 when reaching end)
-                o.frameCacheIndexPointer = ( o.frameCacheIndexPointer + 1 ) % o.frameCacheOfInactivity.Length;
+                model.frameCacheIndexPointer = ( model.frameCacheIndexPointer + 1 ) % model.frameCacheOfInactivity.Length;
                 // write to cache
-                o.frameCacheOfInactivity[o.frameCacheIndexPointer] = 0;
+                model.frameCacheOfInactivity[model.frameCacheIndexPointer] = 0;
             }
             // Activity is detected--duplicated methods are used to minimize calls when possible
             else 
@@ -123,39 +123,39 @@ public class AntiMovementMonitorDisablerController : MonoBehaviour
                 //      5, 5, 5, 5, 5, 5, 5, 5, 5, 5, <- meets conditions to disable mouse in the unity cursor disablers (2nd state)
                 //      12, 12, 12, 12, 12, 12, 12, 12, 12, 12 <-- current state of mouse four frames later.
                 // }
-                if ( o.movementState != AntiMovementObject.MovementState.Moving && objectMovement > o.enableIfMovementGreaterThanThisValue ) 
+                if ( model.movementState != AntiMovementObject.MovementState.Moving && objectMovement > model.enableIfMovementGreaterThanThisValue ) 
                 {
                     // Filling the cache with 1s makes it read as active, so the next stillness
                     // must fill it with 0s again before it counts as idle.
-                    for ( int j = 0; j < o.frameCacheOfInactivity.Length; j++ ) {
-                        o.frameCacheOfInactivity[j] = 1;
+                    for ( int j = 0; j < model.frameCacheOfInactivity.Length; j++ ) {
+                        model.frameCacheOfInactivity[j] = 1;
                     }
 
                     // only do work if we're currently unmoving, otherwise do nothing.
-                    o.movementState = AntiMovementObject.MovementState.Moving;
+                    model.movementState = AntiMovementObject.MovementState.Moving;
 
                     // performs a cursor-enable
                     if ( OnObjectActivityStateChanged != null ) {
-                        OnObjectActivityStateChanged(o);
+                        OnObjectActivityStateChanged(model);
                     }
                 }
 
                 // increment cache pointer (loop to 0 when reaching end)
-                o.frameCacheIndexPointer = ( o.frameCacheIndexPointer + 1 ) % o.frameCacheOfInactivity.Length;
+                model.frameCacheIndexPointer = ( model.frameCacheIndexPointer + 1 ) % model.frameCacheOfInactivity.Length;
                 // write to cache
-                o.frameCacheOfInactivity[o.frameCacheIndexPointer] = 1;
+                model.frameCacheOfInactivity[model.frameCacheIndexPointer] = 1;
             }
 
             // sum up all of the frame-cache array.
-            o.frameCacheAverage = 0;
-            for ( int j = 0; j < o.frameCacheOfInactivity.Length; j++ ) {
-                o.frameCacheAverage += o.frameCacheOfInactivity[j];
+            model.frameCacheAverage = 0;
+            for ( int j = 0; j < model.frameCacheOfInactivity.Length; j++ ) {
+                model.frameCacheAverage += model.frameCacheOfInactivity[j];
             }
             // Average out the frame-cache array (don't divide by 0, obviously).
-            o.frameCacheAverage /= o.frameCacheOfInactivity.Length;
+            model.frameCacheAverage /= model.frameCacheOfInactivity.Length;
 
             // Store our position for next loop
-            o.lastPosition = Vector3.Lerp(o.lastPosition, o.obj.localRotation.eulerAngles, Time.deltaTime * 5);
+            model.lastPosition = Vector3.Lerp(model.lastPosition, model.obj.localRotation.eulerAngles, Time.deltaTime * 5);
         }
     }
 }

@@ -332,30 +332,30 @@ public class BridavikInput
     /// </summary>
     static bool Raw_Incontrol_Button(IncontrolButtons button, bool down = true)
     {
-        var InputDevice = InputManager.ActiveDevice;
+        var device = InputManager.ActiveDevice;
         switch (button)
         {
             case IncontrolButtons.Action1:
                 if (down)
-                    return InputDevice.Action1.WasPressed;
+                    return device.Action1.WasPressed;
                 else
-                    return InputDevice.Action1.WasReleased;
+                    return device.Action1.WasReleased;
 
             case IncontrolButtons.Action2:
                 if (down)
-                    return InputDevice.Action2.WasPressed;
+                    return device.Action2.WasPressed;
                 else
-                    return InputDevice.Action2.WasReleased;
+                    return device.Action2.WasReleased;
         }
         return false;
     }
     static Vector2 Raw_Incontrol_Analog(IncontrolAnalogs direction)
     {
-        var InputDevice = InputManager.ActiveDevice;
+        var device = InputManager.ActiveDevice;
         switch (direction)
         {
             case IncontrolAnalogs.Direction:
-                return InputDevice.Direction.Value;
+                return device.Direction.Value;
         }
         // A fresh TwoAxisInputControl acts as the neutral, zero-magnitude fallback for unmapped
         // analogs.
@@ -488,13 +488,13 @@ public class BridavikInput
     {
         get
         {
-            Vector2 dir = GvrController.TouchPos;
+            Vector2 touchPos = GvrController.TouchPos;
 			if (Raw_DaydreamButton (3)) {
-				if (dir.x < 0.2f && dir.y > 0.3f && dir.y < 0.7f) {
+				if (touchPos.x < 0.2f && touchPos.y > 0.3f && touchPos.y < 0.7f) {
 					Debug.Log ("Clicked LEFT direction");
 					return -1;
 				}
-				if (dir.x > 0.8f && dir.y > 0.3f && dir.y < 0.7f) {
+				if (touchPos.x > 0.8f && touchPos.y > 0.3f && touchPos.y < 0.7f) {
 					Debug.Log ("Clicked RIGHT direction");
 					return 1;
 				}
@@ -522,13 +522,13 @@ public class BridavikInput
     {
         get
         {
-			Vector2 dir = GvrController.TouchPos;
+			Vector2 touchPos = GvrController.TouchPos;
 			if (Raw_DaydreamButton (3)) {
-				if (dir.x > 0.3f && dir.x < 0.7f && dir.y < 0.2f) {
+				if (touchPos.x > 0.3f && touchPos.x < 0.7f && touchPos.y < 0.2f) {
 					Debug.Log ("Clicked UP direction");
 					return 1;
 				}
-				if (dir.x > 0.3f && dir.x < 0.7f && dir.y > 0.8f) {
+				if (touchPos.x > 0.3f && touchPos.x < 0.7f && touchPos.y > 0.8f) {
 					Debug.Log ("Clicked DOWN direction");
 					return -1;
 				}
