@@ -25,17 +25,17 @@ public class ModifyAntiMovementMonitorDisablerControllerTimeouts : MonoBehaviour
             antiMovementManager.gameObjectModels[i].disableCursorTimeThreshold = disableCursorTimeThresholds;
         }
 
-        // The master cursor is enabled in ActiveLevels[1] and disabled in ActiveLevels[2]; other
+        // The master cursor is enabled in the Home level and disabled in the VideoPlayer level; other
         // scenes leave it as it is.
         if ( MotionControllerInputFancyInControl.instance != null )
         {
-            if ( SceneManager.GetActiveScene().name == TransitionController.ActiveLevels[1] )
+            if ( SceneManager.GetActiveScene().name == TransitionController.ActiveLevels[(int)Levels.Home] )
             {
                 MotionControllerInputFancyInControl
                     .instance
                     .ToggleMasterCursorEnableDisable(true);
             }
-            else if ( SceneManager.GetActiveScene().name == TransitionController.ActiveLevels[2] )
+            else if ( SceneManager.GetActiveScene().name == TransitionController.ActiveLevels[(int)Levels.VideoPlayer] )
             {
                 MotionControllerInputFancyInControl
                     .instance

@@ -46,7 +46,7 @@ public class SFXController : MonoBehaviour {
 
 
     private void SceneLoaded(Scene loadedScene, LoadSceneMode mode) {
-        if (loadedScene.name == TransitionController.ActiveLevels[1]) {
+        if (loadedScene.name == TransitionController.ActiveLevels[(int)Levels.Home]) {
             BackgroundAudioActive = true;
             BackgroundAudioMainMenu.Play();
         }

@@ -156,7 +156,7 @@ public class VideoPause : MonoBehaviour {
         UISounds.Instance.OnPause();
         // The short wait lets the resume sound start before the menu is parked out of view.
         yield return new WaitForSeconds( 0.1f );
-        pauseElements.transform.position = new Vector3( -1000, -1000, -1000 );
+        pauseElements.transform.position = new Vector3( FAR_AWAY, FAR_AWAY, FAR_AWAY );
     }
 
     /*** time and progress stuff ***/
