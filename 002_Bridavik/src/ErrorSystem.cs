@@ -257,7 +257,6 @@ public class ErrorSystem : ButtonSelectionMutex
                                     ErrorButtonBActions[(int)activeErrorType],
                                     ErrorButtonCActions[(int)activeErrorType] );
         }
-        Camera c = null;
         // Only the first camera that renders to an eye is used. If none exists, the dialog is
         // filled and enabled but never faded in, and errorVisible stays false.
         foreach ( Camera cam in Camera.allCameras )
@@ -266,12 +265,11 @@ public class ErrorSystem : ButtonSelectionMutex
                  cam.stereoTargetEye == StereoTargetEyeMask.Left ||
                  cam.stereoTargetEye == StereoTargetEyeMask.Right )
             {
-                c = cam;
-                Vector3 cForward = c.transform.forward.normalized * 1.5f;
+                Vector3 cForward = cam.transform.forward.normalized * 1.5f;
                 cForward.y = 0;
                 // Places the canvas 1.75 units in front of where the user faces, then waits a
                 // frame so the placement applies before the fade starts.
-                Global.CenterObjectWhereUserIsFacingWithCamAtDistance(c,1.75f,ErrorCanvas.transform);
+                Global.CenterObjectWhereUserIsFacingWithCamAtDistance(cam,1.75f,ErrorCanvas.transform);
                 yield return new WaitForEndOfFrame();
                 yield return StartCoroutine( ErrorUI.Show( fadeInAlphaValue ) );
                 errorVisible = true;

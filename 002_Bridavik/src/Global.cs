@@ -6,7 +6,7 @@ public class Global
     {
         // This is 6t^5 - 15t^4 + 10t^3, whose slope and curvature are zero at t = 0 and t = 1. For
         // example, t = 0.25 gives about 0.104 and t = 0.5 gives 0.5.
-        return t = t * t * t * (t * (6f * t - 15f) + 10f);
+        return t * t * t * (t * (6f * t - 15f) + 10f);
     }
 
     public static float map(float oldMin, float oldMax, float newMin, float newMax, float value)

@@ -81,7 +81,7 @@ public class MusicCrossfade : MonoBehaviour {
 				{
 					// Remaining seconds over 9, e.g. 4.5 s left gives 0.5, so both sources play at
 					// half of maxVolume.
-					float normalizedTime = ((float)clipA.clip.length - clipA.time) / 9;
+					float normalizedTime = (clipA.clip.length - clipA.time) / 9;
 					
 					// Completion is normally seen once clipA stops at its end, which needs the
 					// clip not to loop.
@@ -116,7 +116,7 @@ public class MusicCrossfade : MonoBehaviour {
 				///// Currently crossfading over to (A) /////
 				if (transitioning)
 				{
-					float normalizedTime = ((float)clipB.clip.length - clipB.time) / 9;
+					float normalizedTime = (clipB.clip.length - clipB.time) / 9;
 					
 					if (normalizedTime != 0 && clipB.isPlaying)
 					{

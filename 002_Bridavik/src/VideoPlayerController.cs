@@ -433,7 +433,7 @@ public class VideoPlayerController : MonoBehaviour
     virtual protected void Play() {
         if( data != null )
         {
-            GoogleAnalyticsReporter.EventPlay(VideoPlayerController.data.id.ToString(), data.title, (long)CurrentTime);
+            GoogleAnalyticsReporter.EventPlay(VideoPlayerController.data.id.ToString(), data.title, CurrentTime);
         }
 
         VideoPlayerController.videoState = VideoPlayerState.VIDEO_PLAYING;
@@ -459,7 +459,7 @@ public class VideoPlayerController : MonoBehaviour
     virtual protected void Pause() {
         if( data != null )
         {
-            GoogleAnalyticsReporter.EventPause(VideoPlayerController.data.id.ToString(), data.title, (long)CurrentTime);
+            GoogleAnalyticsReporter.EventPause(VideoPlayerController.data.id.ToString(), data.title, CurrentTime);
         }
 
         SFXController.instance.PlayOneShot(SFXController.instance.Pause, false);
@@ -486,7 +486,7 @@ public class VideoPlayerController : MonoBehaviour
         if( data != null )
         {
             // Reports CurrentTime, the position before the seek, not the target time.
-            GoogleAnalyticsReporter.EventSeek(VideoPlayerController.data.id.ToString(), data.title, (long)CurrentTime);
+            GoogleAnalyticsReporter.EventSeek(VideoPlayerController.data.id.ToString(), data.title, CurrentTime);
         }
     }
     
@@ -497,7 +497,7 @@ public class VideoPlayerController : MonoBehaviour
 
     public void Exit()
     {
-		GoogleAnalyticsReporter.EventForcedExit(VideoPlayerController.data.id.ToString(), data.title, (long)CurrentTime);
+		GoogleAnalyticsReporter.EventForcedExit(VideoPlayerController.data.id.ToString(), data.title, CurrentTime);
         StartCoroutine(ExitVideo());
         VideoPlayerController.active = false;
     }
