@@ -125,7 +125,7 @@ public class Detail : MonoBehaviour, IFadeable
 	IEnumerator LoadSplash(){
 		Debug.Log ("Debug: LoadSplash");
 
-		Renderer renderer = (Renderer) GetComponent<Renderer>();
+		Renderer renderer = GetComponent<Renderer>();
 
         Texture2D tex = BridavikCaching2.GetVideoDetailIcon(data.data.id) as Texture2D;
 
@@ -163,9 +163,9 @@ public class Detail : MonoBehaviour, IFadeable
 		b.localPosition = v;
 	}
 
-	private void SlideInButton(Transform b, float d = 0.0f){
+	private void SlideInButton(Transform b, float delay = 0.0f){
 		// Slides the button back to the panel's own z, from -1.5 where Reset placed it.
-		LeanTween.moveZ(b.gameObject, transform.localPosition.z, 0.8f).setDelay(d).setEase(LeanTweenType.easeOutQuint);
+		LeanTween.moveZ(b.gameObject, transform.localPosition.z, 0.8f).setDelay(delay).setEase(LeanTweenType.easeOutQuint);
 	}
 
 	private void Reset(){
@@ -240,8 +240,8 @@ public class Detail : MonoBehaviour, IFadeable
 					return;
 				}
 
-				string[] p = ContentDownloader.GetLocalAudioPaths(data.data.id);
-				if(p == null)
+				string[] audioPaths = ContentDownloader.GetLocalAudioPaths(data.data.id);
+				if(audioPaths == null)
 					return;
 
 				VideoPlayerController.InitVideo(data.data.id);

@@ -38,9 +38,9 @@ public class DownloadSet
 	/// Builds a set with every URL given an http scheme and every target file placed under
 	/// staging_path.
 	/// </summary>
-	public DownloadSet(int uuid, string icon0url, string icon1url, string videoUrl)
+	public DownloadSet(int videoId, string icon0url, string icon1url, string videoUrl)
 	{
-		id = uuid;
+		id = videoId;
 		icon0 = new DownloadItem();
 		icon1 = new DownloadItem();
 		video = new DownloadItem();
@@ -631,5 +631,5 @@ public class Downloader : MonoBehaviour
 		ErrorSystem.ReportError (ErrorType.Custom);
     }
     public void OnProgressChanged(int contentId, float progress) { }
-    public void OnDownloadDeleted(int contendId) { }
+    public void OnDownloadDeleted(int contentId) { }
 }

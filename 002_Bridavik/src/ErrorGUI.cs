@@ -16,8 +16,8 @@ public class ErrorMenuButton
     /// </summary>
     public void SetPos( float X )
     {
-        Vector3 temp = ButtonImage.transform.parent.localPosition;
-        ButtonImage.transform.parent.localPosition = new Vector3( X, temp.y, temp.z );
+        Vector3 parentPosition = ButtonImage.transform.parent.localPosition;
+        ButtonImage.transform.parent.localPosition = new Vector3( X, parentPosition.y, parentPosition.z );
     }
 
     /// <summary>

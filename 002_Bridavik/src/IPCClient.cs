@@ -295,7 +295,7 @@ public class IPCClient
                 {
                     foreach(string message in text.Substring(0, end).Split('\n'))
                     {
-                        ProcessICPMessage(message);
+                        ProcessIPCMessage(message);
                     }
                     sb.Remove(0, end + 1);
                 }
@@ -501,9 +501,9 @@ public class IPCClient
     }
     #endregion
 
-    #region process ICP message
+    #region process IPC message
 
-    private void ProcessICPMessage(string message)
+    private void ProcessIPCMessage(string message)
     {
         if(message != null || message != String.Empty)
         {

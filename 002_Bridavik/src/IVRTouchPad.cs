@@ -73,7 +73,7 @@ public class IVRTouchPad : MonoBehaviour {
         foreach (var item in arr)
         {
 
-            KeyLayout layout = (KeyLayout)(int)item;
+            KeyLayout layout = (KeyLayout)item;
             mKeyList.Add(layout, new List<BoolDelegate>());
         }
     }
@@ -247,11 +247,11 @@ public class IVRTouchPad : MonoBehaviour {
         // For anchors the axes are swapped and y is negated: a pad move of 10,5 gives a wiper of
         // (-5, 10).
         Vector2 wiper = Vector2.zero;
-        float detaX = delta.x;
+        float deltaX = delta.x;
         float deltaY = delta.y;
-        if (Math.Abs(detaX) > 0)
+        if (Math.Abs(deltaX) > 0)
         {
-            wiper.y += detaX;
+            wiper.y += deltaX;
         }
         if (Math.Abs(deltaY) > 0)
         {
@@ -280,26 +280,26 @@ public class IVRTouchPad : MonoBehaviour {
     /// </summary>
     void HandeKey(VRKeyAction _action, string keycode)
     {
-        VRKeyCode temp = VRKeyCode.IDLE;
+        VRKeyCode vrKeyCode = VRKeyCode.IDLE;
         switch (keycode)
         {
             case "24":
-                temp = VRKeyCode.KEYCODE_VOLUME_UP;
+                vrKeyCode = VRKeyCode.KEYCODE_VOLUME_UP;
                 break;
             case "25":
-                temp = VRKeyCode.KEYCODE_VOLUME_DOWN;
+                vrKeyCode = VRKeyCode.KEYCODE_VOLUME_DOWN;
                 break;
             case "4":
-                temp = VRKeyCode.KEYCODE_BACK;
+                vrKeyCode = VRKeyCode.KEYCODE_BACK;
                 break;
 
         }
-        if (temp != VRKeyCode.IDLE && KeyEventAction != null)
+        if (vrKeyCode != VRKeyCode.IDLE && KeyEventAction != null)
         {
             KeyEventAction(new KeyEvent()
             {
                 action = _action,
-                keycode = temp
+                keycode = vrKeyCode
             });
         }
     }
@@ -328,7 +328,7 @@ public class IVRTouchPad : MonoBehaviour {
         System.Array.Reverse(arr);
         foreach (var item in arr)
         {
-            KeyLayout _key = (KeyLayout)(int)item;
+            KeyLayout _key = (KeyLayout)item;
             bool needBreak = false;
             for (int i = 0; i < mKeyList[_key].Count; i++)
             {

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Tab {
 	public string name;
-	public IFocusable f;
+	public IFocusable focusable;
 	public Range row;
 	public Range col;
 	public bool isActive { get { return active; } set { active = value; } }
@@ -22,8 +22,8 @@ public class Tab {
 	private float colAnimStart;
 	private bool active = true;
 
-	public Tab( IFocusable f, Range row, Range col ) {
-		this.f = f;
+	public Tab( IFocusable focusable, Range row, Range col ) {
+		this.focusable = focusable;
 		this.row = row;
 		this.col = col;
 		rowAnim = row.min;
@@ -53,7 +53,7 @@ public class Tab {
 
 		// The focusable must be a MonoBehaviour, because the tween is attached to its GameObject;
 		// any other implementation fails this cast.
-		GameObject o = ( (MonoBehaviour)f ).gameObject;
+		GameObject o = ( (MonoBehaviour)focusable ).gameObject;
 		LeanTween.value( o, onUpdate, 0, 1, 0.5f )
 			.setEase( LeanTweenType.easeInOutQuad ).setDelay( delay );
 	}
@@ -68,7 +68,7 @@ public class Tab {
 /// Move's range check.
 /// </summary>
 class TabbedLayout {
-	private List<Tab> fs;
+	private List<Tab> tabs;
 	private int totalRows;
 	private int totalCols;
 	private int curRow;
@@ -79,7 +79,7 @@ class TabbedLayout {
 	private Tab current;
 
 	public TabbedLayout( int rows, int cols, int curRow = 0, int curCol = 0 ) {
-		fs = new List<Tab>();
+		tabs = new List<Tab>();
 		totalRows = rows;
 		totalCols = cols;
 		this.curRow = curRow;
@@ -92,33 +92,33 @@ class TabbedLayout {
 		return this;
 	}
 
-	public Tab AddFocusable( IFocusable f, int row, int col ) {
-		Tab t = new Tab( f, new Range( row, row ), new Range( col, col ) );
-		fs.Add( t );
+	public Tab AddFocusable( IFocusable focusable, int row, int col ) {
+		Tab t = new Tab( focusable, new Range( row, row ), new Range( col, col ) );
+		tabs.Add( t );
 		return t;
 	}
 
-	public Tab AddFocusable( IFocusable f, Range row, int col ) {
-		Tab t = new Tab( f, row, new Range( col, col ) );
-		fs.Add( t );
+	public Tab AddFocusable( IFocusable focusable, Range row, int col ) {
+		Tab t = new Tab( focusable, row, new Range( col, col ) );
+		tabs.Add( t );
 		return t;
 	}
 
-	public Tab AddFocusable( IFocusable f, int row, Range col ) {
-		Tab t = new Tab( f, new Range( row, row ), col );
-		fs.Add( t );
+	public Tab AddFocusable( IFocusable focusable, int row, Range col ) {
+		Tab t = new Tab( focusable, new Range( row, row ), col );
+		tabs.Add( t );
 		return t;
 	}
 
-	public Tab AddFocusable( IFocusable f, Range row, Range col ) {
-		Tab t = new Tab( f, row, col );
-		fs.Add( t );
+	public Tab AddFocusable( IFocusable focusable, Range row, Range col ) {
+		Tab t = new Tab( focusable, row, col );
+		tabs.Add( t );
 		return t;
 	}
 
 	public IFocusable Focused { 
 		get { 
-			if( current != null ) return current.f;
+			if( current != null ) return current.focusable;
 			return null;
 		}
 	}
@@ -126,29 +126,29 @@ class TabbedLayout {
 	// put this in Start
 	public void Start() {
 		// first place in layout
-		for( int i = 0; i < fs.Count; i++ ) {
-			Tab t = fs[i];
+		for( int i = 0; i < tabs.Count; i++ ) {
+			Tab t = tabs[i];
 			if( t.IsOut( totalRows, totalCols ) ) {
-				t.f.DestroyTab();
+				t.focusable.DestroyTab();
 				continue;
 			}
-			t.f.CreateTab();
+			t.focusable.CreateTab();
 		}
 	}
 
 	public void Shift( int dr, int dc ) {
-		for( int i = 0; i < fs.Count; i++ ) {
-			Tab t = fs[i];
+		for( int i = 0; i < tabs.Count; i++ ) {
+			Tab t = tabs[i];
 			t.Shift( dr, dc );
 			// Stagger grows by 0.01 s per row and per column, so cell (2,3) waits 0.05 s and the
 			// change ripples outward.
 			float delay = t.col.min * 0.01f + t.row.min * 0.01f;
 
 			if( t.IsOut( totalRows, totalCols ) ) {
-				t.f.DestroyTab( delay );
+				t.focusable.DestroyTab( delay );
 			}
 			else {
-				t.f.CreateTab( delay );
+				t.focusable.CreateTab( delay );
 			}
 			t.Animate( delay );
 		}
@@ -175,20 +175,20 @@ class TabbedLayout {
 			if( nCol < 0 ) nCol += totalCols;
 		}
 
-		for( int i = 0; i < fs.Count; i++ ) {
-			Tab t = fs[i];
+		for( int i = 0; i < tabs.Count; i++ ) {
+			Tab t = tabs[i];
 			if( t.row.Contains( nRow ) && t.col.Contains( nCol ) && t.isActive ) {
 				// An active tab at a cell outside the bounds means the content must scroll, so it
 				// is not focused here.
 				outOfRangeFlag = !( ( totalRows == 0 || ( nRow >= 0 && nRow < totalRows ) ) && ( ( totalCols == 0 || ( nCol >= 0 && nCol < totalCols ) ) ) );
 				if( !outOfRangeFlag ) {
-					t.f.Focus();
+					t.focusable.Focus();
 					goMoveTab = t;
 					moved = true;
 				}
 			}
 			else {
-				if( !t.Equals( current ) ) t.f.Blur();
+				if( !t.Equals( current ) ) t.focusable.Blur();
 			}
 		}
 
@@ -204,7 +204,7 @@ class TabbedLayout {
 		if( moved && !goMoveTab.Equals( current ) ) {
 			curRow = nRow;
 			curCol = nCol;
-			if( current != null ) current.f.Blur();
+			if( current != null ) current.focusable.Blur();
 			current = goMoveTab;
 			changed = true;
 		}

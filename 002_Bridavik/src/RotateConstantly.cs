@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class RotateConstantly : MonoBehaviour
 {
-	float newDistance = 0.0f;
+	float angle = 0.0f;
 	public float lerpDistance = -200f;
 
 	public float speed = 0.7f;
@@ -18,7 +18,7 @@ public class RotateConstantly : MonoBehaviour
 	{
 		// Each frame adds about lerpDistance * deltaTime * speed degrees, so the default speed is
 		// roughly -140 degrees per second. The modulo keeps the angle within ±360.
-		newDistance = Mathf.Lerp(newDistance, lerpDistance + newDistance, Time.deltaTime * speed) % 360.0f;
-		transform.localRotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, newDistance));
+		angle = Mathf.Lerp(angle, lerpDistance + angle, Time.deltaTime * speed) % 360.0f;
+		transform.localRotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, angle));
 	}
 }

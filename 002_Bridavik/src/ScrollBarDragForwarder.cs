@@ -7,17 +7,17 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class ScrollBarDragForwarder : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IInitializePotentialDragHandler, ISelectHandler, ISubmitHandler, IDeselectHandler, IPointerExitHandler, IPointerEnterHandler
 {
-	UnityEngine.UI.Slider sr;
+	UnityEngine.UI.Slider slider;
 	// Use this for initialization
 	void Start ()
 	{
 		// The search starts at the parent, so a Slider on this object itself is skipped.
-		sr = transform.parent.GetComponentInParent<UnityEngine.UI.Slider>();
+		slider = transform.parent.GetComponentInParent<UnityEngine.UI.Slider>();
 	}
 
 	public void OnBeginDrag(PointerEventData eventData)
 	{
-		ExecuteEvents.Execute(sr.gameObject, eventData, ExecuteEvents.beginDragHandler);
+		ExecuteEvents.Execute(slider.gameObject, eventData, ExecuteEvents.beginDragHandler);
 	}
 
 
@@ -25,44 +25,44 @@ public class ScrollBarDragForwarder : MonoBehaviour, IBeginDragHandler, IDragHan
 	{
 		// The slider component itself receives the event directly, instead of going through
 		// ExecuteEvents.Execute like the other handlers.
-		ExecuteEvents.dragHandler(sr, eventData);
+		ExecuteEvents.dragHandler(slider, eventData);
 	}
 
 	public void OnEndDrag(PointerEventData eventData)
 	{
-		ExecuteEvents.Execute(sr.gameObject, eventData, ExecuteEvents.endDragHandler);
+		ExecuteEvents.Execute(slider.gameObject, eventData, ExecuteEvents.endDragHandler);
 	}
 
 
 	public void OnInitializePotentialDrag(PointerEventData eventData)
 	{
-		ExecuteEvents.initializePotentialDrag(sr, eventData);
+		ExecuteEvents.initializePotentialDrag(slider, eventData);
 	}
 
 	public void OnSubmit(BaseEventData eventData)
 	{
-		ExecuteEvents.Execute(sr.gameObject, eventData, ExecuteEvents.submitHandler);
+		ExecuteEvents.Execute(slider.gameObject, eventData, ExecuteEvents.submitHandler);
 	}
 
 
 	public void OnPointerEnter(PointerEventData eventData)
 	{
-		ExecuteEvents.Execute(sr.gameObject, eventData, ExecuteEvents.pointerEnterHandler);
+		ExecuteEvents.Execute(slider.gameObject, eventData, ExecuteEvents.pointerEnterHandler);
 	}
 
 	public void OnPointerExit(PointerEventData eventData)
 	{
-		ExecuteEvents.Execute(sr.gameObject, eventData, ExecuteEvents.pointerExitHandler);
+		ExecuteEvents.Execute(slider.gameObject, eventData, ExecuteEvents.pointerExitHandler);
 	}
 
 	public void OnSelect(BaseEventData eventData)
 	{
-		ExecuteEvents.Execute(sr.gameObject, eventData, ExecuteEvents.selectHandler);
+		ExecuteEvents.Execute(slider.gameObject, eventData, ExecuteEvents.selectHandler);
 	}
 
 	public void OnDeselect(BaseEventData eventData)
 	{
-		ExecuteEvents.Execute(sr.gameObject, eventData, ExecuteEvents.deselectHandler);
+		ExecuteEvents.Execute(slider.gameObject, eventData, ExecuteEvents.deselectHandler);
 	}
 
 }

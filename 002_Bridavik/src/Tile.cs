@@ -202,21 +202,21 @@ public class Tile : MonoBehaviour, IFadeable, IFocusable
 
 	public void CreateTab(float delay=0)
 	{
-		float d = .4f;
+		float duration = .4f;
 
 		// Tweening from the current selfAlpha lets a create interrupt a destroy without a jump;
 		// the interrupted tween is cancelled so only one writes selfAlpha.
 		LeanTween.cancel(alphaTween);
-		alphaTween = LeanTween.value(gameObject, onAlpha, selfAlpha, 1, d)
+		alphaTween = LeanTween.value(gameObject, onAlpha, selfAlpha, 1, duration)
 			.setEase(LeanTweenType.easeOutCubic)
 			.setDelay(delay).id;
 	}
 
 	public void DestroyTab(float delay=0)
 	{
-		float d = .4f;
+		float duration = .4f;
 		LeanTween.cancel(alphaTween);
-		alphaTween = LeanTween.value(gameObject, onAlpha, selfAlpha, 0, d)
+		alphaTween = LeanTween.value(gameObject, onAlpha, selfAlpha, 0, duration)
 			.setEase(LeanTweenType.easeOutCubic)
 			.setDelay(delay).id;
 	}

@@ -96,19 +96,19 @@ public class Grid : MonoBehaviour
 					break;
 				}
 
-				GameObject o = Instantiate(tile) as GameObject;
-				o.name = "tile-" + j + "x" + i;
-				o.transform.SetParent (transform, false);
-				Tile t = o.GetComponent<Tile>();
+				GameObject tileObject = Instantiate(tile);
+				tileObject.name = "tile-" + j + "x" + i;
+				tileObject.transform.SetParent (transform, false);
+				Tile newTile = tileObject.GetComponent<Tile>();
 
-				VideoData d = null;
+				VideoData videoData = null;
 				if(curIndex < size)
-					d = new VideoData(BridavikCaching2.GetVideoData(BridavikCaching2.availableIds[curIndex]) );
+					videoData = new VideoData(BridavikCaching2.GetVideoData(BridavikCaching2.availableIds[curIndex]) );
 
-				Tab tab = layout.AddFocusable(t, j, i);
-				t.Setup(tab, properties, d);
+				Tab tab = layout.AddFocusable(newTile, j, i);
+				newTile.Setup(tab, properties, videoData);
 				
-				tiles.Add(o);
+				tiles.Add(tileObject);
 			}
 		}
 
