@@ -43,8 +43,8 @@ public class CameraControl : MonoBehaviour {
 
 		// Determine position between detail and grid
 		float progressToDetail = (currentZ - gridZ) / (detailZ - gridZ);
-		// progressToDetail is 0 at the grid and 1 at detail; the sine is 0 at both ends and peaks at 1 midway,
-		// e.g. progressToDetail = 0.5 gives 1.
+		// progressToDetail is 0 at the grid and 1 at detail; the sine is 0 at both ends and peaks
+		// at 1 midway, e.g. progressToDetail = 0.5 gives 1.
 		for (int i = 0; i < fadeables.Count; ++i) {
 			fadeables[i].Fade (progressToDetail, Mathf.Sin (progressToDetail * Mathf.PI));
 		}
