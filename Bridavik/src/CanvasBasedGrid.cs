@@ -173,7 +173,7 @@ public class CanvasBasedGrid : ButtonSelectionMutex {
 
         _scrollRect = GetComponentInParent<ScrollRectSensitive>();
         worldCornersOfCanvas = new Vector3[4];
-        rootTransform = GetComponent<RectTransform>().transform.root.GetComponent<RectTransform>();
+        rootTransform = rt;
         rootTransform.GetWorldCorners(worldCornersOfCanvas);
         cachedCanvasZPos = rootTransform.position.z;
 
