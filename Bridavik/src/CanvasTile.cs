@@ -201,7 +201,8 @@ public class CanvasTile : RaycastableSelectableElement, ISelectHandler, IBeginDr
             childRaycastableObjectImg = childRaycastableObject.GetComponent<RawImage>();
         }
 
-        // The downloaded icon shows only when the video is downloaded and JSONMode is not DOWNLOADED.
+        // The downloaded icon shows only when the video is downloaded and JSONMode is not
+        // DOWNLOADED.
         if (Downloader.GetDownloaded(data.data.id) &&
             BridavikCaching2.instance.JSONMode != BridavikJsonURLModes.DOWNLOADED) {
             downloadedIcon.SetActive(true);

@@ -25,8 +25,8 @@ public class ModifyAntiMovementMonitorDisablerControllerTimeouts : MonoBehaviour
             antiMovementManager.gameObjectModels[i].disableCursorTimeThreshold = disableCursorTimeThresholds;
         }
 
-        // The master cursor is enabled in the Home level and disabled in the VideoPlayer level; other
-        // scenes leave it as it is.
+        // The master cursor is enabled in the Home level and disabled in the VideoPlayer level;
+        // other scenes leave it as it is.
         if ( MotionControllerInputFancyInControl.instance != null )
         {
             if ( SceneManager.GetActiveScene().name == TransitionController.ActiveLevels[(int)Levels.Home] )

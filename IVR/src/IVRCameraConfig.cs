@@ -181,9 +181,9 @@ namespace IVR
             eyeX = ((eye == EyeType.LEFT_EYE) ? (-eyeX) : eyeX);
             float eyeAboveNeck = IVRStruct.Instance.m_EyeInfo.eyeHeight - IVRStruct.Instance.m_EyeInfo.neckHeight;
             Vector3 neckToEyes = new Vector3(0f, eyeAboveNeck, IVRStruct.Instance.m_EyeInfo.eyeDepth);
-            // Neck model: the eye offset from the neck pivot is rotated, then the pivot offset neckToEyes
-            // is removed. At identity rotation the result is (±ipd/2, 0, 0). For example, ipd
-            // 0.064 gives -0.032 for the left eye.
+            // Neck model: the eye offset from the neck pivot is rotated, then the pivot offset
+            // neckToEyes is removed. At identity rotation the result is (±ipd/2, 0, 0). For
+            // example, ipd 0.064 gives -0.032 for the left eye.
             Vector3 eyePosition = orientation * (new Vector3(eyeX, 0f, 0f) + neckToEyes) - neckToEyes;
             IVRPose result = default(IVRPose);
             result.position = eyePosition;
